@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace DG.Tweening
+{
+	public static class DOTweenAnimationExtensions
+	{
+		/// <summary>
+		/// True when t is T, derives from it or implements it. False when t is null.
+		/// </summary>
+		public static bool IsSameOrSubclassOf<T>(this Component t)
+		{
+			return t is T;
+		}
+	}
+}
