@@ -399,7 +399,7 @@ public class AIVehicle : Actor
 		if (IsUnderwater && Position.y > ws)
 		{
 			locationType = Actor.LocationTypes.Air;
-			if (_preferredLocationType == Actor.LocationTypes.None) {
+			if (_preferredLocationType == Actor.LocationTypes.Underwater) {
 				Rigidbody.useGravity = true;
                 wrongLocationTimer = WRONG_LOCATION_TIME;
 				// Path and stalk vehicles keep their state when crossing the surface.
@@ -411,7 +411,7 @@ public class AIVehicle : Actor
 		else if (!IsUnderwater && Position.y <= ws)
 		{
 			locationType = Actor.LocationTypes.Underwater;
-            if (_preferredLocationType == Actor.LocationTypes.None)
+            if (_preferredLocationType == Actor.LocationTypes.Underwater)
             {
                 Rigidbody.useGravity = false;
 				if (IsAlive==true && State != States.Path && stalkBehaviour == false){
@@ -787,7 +787,7 @@ public class AIVehicle : Actor
 
 		// Declare state machine
         ControlState.Add(
-            null, null, UpdateStateSpawn);
+            null, null, UpdateStateSpawn, null);
         ControlState.Add(
             SetStateSwim, FixedUpdateStateSwim, UpdateStateSwim, ExitStateSwim);
         ControlState.Add(

@@ -159,7 +159,7 @@ public class GlobeManager : MonoBehaviour
 		switch (state) {
 		case MainMenuManager.MenuPlayStates.Unselected:
 			switch (_mainMenu.MenuState) {
-			case MainMenuManager.MenuStates.LevelSelect:
+			case MainMenuManager.MenuStates.Play:
 				transform.Rotate(Vector3.right * 20f * Time.deltaTime);
 				transform.Rotate(Vector3.up * 20f * Time.deltaTime);
 				break;

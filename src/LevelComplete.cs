@@ -181,7 +181,7 @@ public class LevelComplete : MonoBehaviour
         
         
         float sfxLevel = StatsManager.Instance.SfxLevel;
-		_audioManager.Play(LogoSound, Camera.main.transform.position, sfxLevel);
+		_audioManager.Play(LogoSound, Camera.main.transform.position, sfxLevel, 1f, false);
         
         
         StatsManager statsMan = StatsManager.Instance;
@@ -335,7 +335,7 @@ public class LevelComplete : MonoBehaviour
         int zoneIndex = StatsManager.Instance.ZoneBeingPlayed;
         float sfxLevel = 0.7f * StatsManager.Instance.SfxLevel;
         // The sound arrays are indexed by zone, so each needs an entry for every playable zone.
-        _audioManager.Play(HighScoreSounds[zoneIndex], Camera.main.transform.position, sfxLevel);
+        _audioManager.Play(HighScoreSounds[zoneIndex], Camera.main.transform.position, sfxLevel, 1f, false);
         
         highScoreBackground.SetActive(true);
         
@@ -354,7 +354,7 @@ public class LevelComplete : MonoBehaviour
         int zoneIndex = StatsManager.Instance.ZoneBeingPlayed;
         
         float sfxLevel = 0.7f * StatsManager.Instance.SfxLevel;
-        _audioManager.Play(ZoneUnlockSounds[zoneIndex], Camera.main.transform.position, sfxLevel);
+        _audioManager.Play(ZoneUnlockSounds[zoneIndex], Camera.main.transform.position, sfxLevel, 1f, false);
         
         zoneUnlockBackground.active = 
         zoneUnlockPadlock.active	= true;

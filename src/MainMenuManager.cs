@@ -1513,7 +1513,7 @@ public class MainMenuManager : MonoBehaviour
 	        yield return StartCoroutine(FTScreenManager.Instance.Pop(true, false));
 		}
 
-        FTCore.Instance.LoadScene(loadLevel);
+        FTCore.Instance.LoadScene(loadLevel, null);
 
         yield return StartCoroutine(FTScreenManager.Instance.Pop(true));        
     }

@@ -150,7 +150,7 @@ public class MobileLeaderBoard : MonoBehaviour
 		{
 			UploadScore("speeds", StatsManager.Instance.TotalTime * 100);
 		}
-		else if (_uploadLevelType == GameManager.LevelType.Score)
+		else if (_uploadLevelType == GameManager.LevelType.Normal)
 		{
 			UploadScore("score", StatsManager.Instance.TotalScore);
 		}

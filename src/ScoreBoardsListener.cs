@@ -17,7 +17,7 @@ public class ScoreBoardsListener : MonoBehaviour
 		
 	void OnEntityDestroyed(Attack attack, Target target)
 	{		
-		if(GameManager.Instance.levelType != GameManager.LEVEL_TYPE.PLATFORM_NORMAL)
+		if(GameManager.Instance.levelType != GameManager.LevelType.Normal)
 			return;
 				
 		if(target==null)

@@ -91,7 +91,7 @@ public class SettingsPage : MonoBehaviour
 
         // On 16:9 screens the sliders are enlarged and nudged by small offsets to line up with
         // their labels.
-        if (FTCore.Instance.AspectRatio == FTCore.AspectRatios._16by9)
+        if (FTCore.Instance.AspectRatio == FTCore.Aspect.sixteennine)
         {
             RectTransform sfxTrans = SliderUIControls.transform.Find("Slider_Sfx").GetComponent<RectTransform>();
             RectTransform musicTrans = SliderUIControls.transform.Find("Slider_Music").GetComponent<RectTransform>();

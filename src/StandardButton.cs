@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
-using Texture2DExtensions;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -149,7 +149,7 @@ public class StatsListener : MonoBehaviour
         }
         
         //only award points in generic modes, not levels with preset frenzy stuff in it
-        if(GameManager.Instance.levelType != GameManager.LevelType.Generic)
+        if(GameManager.Instance.levelType != GameManager.LevelType.Normal)
         	return;
         
         // The bonus is the original size times the points per entity. For example, 12 fish at 5
@@ -183,7 +183,7 @@ public class StatsListener : MonoBehaviour
         }
 
         //only award points in generic modes, not levels with preset frenzy stuff in it
-        if(GameManager.Instance.levelType != GameManager.LevelType.Generic)
+        if(GameManager.Instance.levelType != GameManager.LevelType.Normal)
         	return;
 
         int shoalSize = shoal.OriginalShoalSize;

@@ -238,7 +238,8 @@ public class StatsManager : MonoBehaviour
 		UnKnown,
 		FirstLoad,
 		RepeatLoad,
-		Bind
+		Bind,
+		NoSaveFound
 	}
 	
 	private int _score = 0;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GameCenter;
 
 /// <summary>
 /// Reports achievements through Social; the Trophies enum value is used directly as an index into
