@@ -7,6 +7,9 @@ namespace Host
 {
 	public static class IntroScene
 	{
+		/// <summary>The splashes in order: logo movie, saving notice, controller notice, intro movie.</summary>
+		public static readonly float[] SplashTimes = { 3f, 0f, 3f, 12f };
+
 		public static void Register()
 		{
 			Engine.RegisterScene("Intro", BuildIntro);
@@ -14,12 +17,91 @@ namespace Host
 
 		static void BuildIntro()
 		{
-			GameObject system = Engine.MarkPrefab(SystemObject());
+			GameObject[] wiseFish = { WiseFish("WiseFish1"), WiseFish("WiseFish2"), WiseFish("WiseFish3") };
+			GameObject system = Engine.MarkPrefab(SystemObject(wiseFish));
 			Make<FTLaunchSettings>("_Launcher").systemObject = system;
+
+			GameObject camera = Make("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+
+			GameObject audio = Make("AudioManager");
+			audio.tag = "AudioManager";
+			audio.AddComponent<FTAudioManager>();
+
+			GameObject mobile = Make("MobileManager");
+			mobile.tag = "MobileManager";
+			mobile.AddComponent<MobileLeaderBoard>();
+
+			GameObject screen = Make("IntroScreen");
+			screen.AddComponent<FTScreen>();
+			FTTransition transition = screen.AddComponent<FTTransition>();
+			transition.transitionIn = FTTransition.TransitionType.None;
+			transition.transitionOut = FTTransition.TransitionType.Fade;
+			transition.timeOut = 0.5f;
+
+			GameObject darkBg = Make("DarkBg", screen);
+			darkBg.AddComponent<MeshRenderer>().material = Blank();
+
+			MovieFade movieFade = Make<MovieFade>("MovieFade", screen);
+			movieFade.gameObject.AddComponent<MeshRenderer>().material = Blank();
+
+			GameObject logoMovie = Make("LogoMovie", screen);
+			logoMovie.AddComponent<GalmeviaAni>().MoviePath = "logo.mp4";
+
+			SaveNotification save = Make<SaveNotification>("SaveNotification", screen);
+			save.tipsHolder = Make("TipsHolder", save.gameObject);
+			save.savingTitle = Label("SavingTitle", save.tipsHolder);
+			save.saveTip = Label("SaveTip", save.tipsHolder);
+			save.floppyFish = Floppy(save.gameObject);
+
+			ControllerNotification controller = Make<ControllerNotification>("ControllerNotification", screen);
+			controller.tipsHolder = Make("TipsHolder", controller.gameObject);
+			controller.controllerTitle = Label("ControllerTitle", controller.tipsHolder);
+			controller.controllerTip = Label("ControllerTip", controller.tipsHolder);
+			controller.controllerTipTwo = Label("ControllerTipTwo", controller.tipsHolder);
+			controller.floppyFish = Floppy(controller.gameObject);
+
+			GameObject introMovie = Make("IntroMovie", screen);
+			GalmeviaAni introAni = introMovie.AddComponent<GalmeviaAni>();
+			introAni.MoviePath = "intro.mp4";
+			introAni.DarkBg = darkBg;
+			SubtitleManager subtitles = introMovie.AddComponent<SubtitleManager>();
+			subtitles.SubTitles = new[] { Locale.L.SUB_INTRO_1, Locale.L.SUB_INTRO_2, Locale.L.SUB_INTRO_3 };
+			subtitles.SubText = Label("SubText", introMovie);
+
+			ButtonPrompts prompts = Make<ButtonPrompts>("SkipPrompt", screen);
+			prompts.SkipHolder = Make("SkipHolder", prompts.gameObject);
+			prompts.SkipText = Label("SkipText", prompts.SkipHolder);
+			prompts.SkipBg = Make("SkipBg", prompts.SkipHolder);
+			prompts.SkipBg.AddComponent<MeshRenderer>().material = Blank();
+			prompts.GoIconBig = Make("GoIconBig", prompts.SkipHolder);
+
+			BindMenu bind = Make<BindMenu>("BindChoice", screen);
+			bind.BindText = Label("BindText", bind.gameObject);
+			GameObject buttons = Make("MenuButtons", bind.gameObject);
+			bind.MenuButtons = new[] { Button("ResumeBtn", buttons, Locale.L.BTN_YES), Button("ExitBtn", buttons, Locale.L.BTN_NO) };
+			bind.ReturnAudio = new AudioClip();
+			// The prompt sits over the saving notice: Exit writes the halted message in place of its tip
+			// and hides its "accessing disk" title.
+			bind.TipText = save.saveTip;
+			bind.LoadingMsg = save.savingTitle.gameObject;
+			bind.FloppyTicker = save.floppyFish.GetComponent<TextureTickerUI>();
+			bind.gameObject.SetActive(false);
+
+			SplashScreens splashes = Make<SplashScreens>("SplashScreens", screen);
+			splashes.splashes = new[] { logoMovie, save.gameObject, controller.gameObject, introMovie };
+			splashes.splashTimes = (float[])SplashTimes.Clone();
+			splashes.nextScene = "MainMenu";
+			splashes.menuDeepLink = "";
+			splashes.SkipPrompt = prompts;
+			splashes.movieFade = movieFade;
+			splashes.BindChoice = bind.gameObject;
+			splashes.DarkBg = darkBg;
 		}
 
 		/// <summary>The prefab FTCore.Initialise turns into the persistent _System.</summary>
-		static GameObject SystemObject()
+		static GameObject SystemObject(GameObject[] wiseFish)
 		{
 			GameObject system = Make("System");
 			FTCore core = system.AddComponent<FTCore>();
@@ -30,31 +112,31 @@ namespace Host
 			core.CoreCanvas = Make<Canvas>("CoreCanvas", system);
 			GameObject canvas = core.CoreCanvas.gameObject;
 
-			stats.FloppyFish = Make("FloppyFish", canvas);
-			stats.FloppyFish.AddComponent<MeshRenderer>();
-			stats.FloppyFish.AddComponent<TextureTickerUI>().materials = new[] { Blank(), Blank() };
+			stats.FloppyFish = Floppy(canvas);
 
 			GameObject loading = Make("LoadingAnimation", canvas);
 			loading.AddComponent<FTObject>();
 			AnimateLoader loader = loading.AddComponent<AnimateLoader>();
-			loader.fishPrefabs = new[] { Make("WiseFish", loading) };
-			loader.fishPrefabs[0].SetActive(false);
-			loader.fishDescriptions = new[] { "WISE_FISH_0" };
-			loader.loadingTitle = Make<Text>("LoadingTitle", loading);
-			loader.fishName = Make<Text>("FishNameText", loading);
-			loader.Tips = Make("LoaderTips", loading);
-			loader.FishName = Make("FishName", loading);
-			loader.LoadingTxtHolder = Make("LoadingTxtHolder", loading);
+			loader.fishPrefabs = wiseFish;
+			loader.fishDescriptions = new[] { "WISE FISH 1", "WISE FISH 2", "WISE FISH 3" };
 			loader.LoadingBg = Make("LoadingBg", loading);
 			loader.LoadingBg.AddComponent<MeshRenderer>().material = Blank();
+			loader.LoadingTxtHolder = Make("LoadingTxtHolder", loading);
+			loader.loadingTitle = Make<Text>("LoadingTitle", loader.LoadingTxtHolder);
+			loader.FishName = Make("FishName", loading);
+			loader.fishName = Make<Text>("FishNameText", loader.FishName);
 			loader.SpecialLevelType = Make("SpecialLevelType", loading);
 			loader.SpecialLevelTypeRend = loader.SpecialLevelType.AddComponent<MeshRenderer>();
 			loader.SpecialMaterials = new[] { Blank(), Blank() };
+			loader.SpecialMaterials[0].name = "SpeedBadge";
+			loader.SpecialMaterials[1].name = "DisasterBadge";
 
-			LoadingTips tips = Make<LoadingTips>("Tips", canvas);
+			// FTCore finds the tips by the name "Tips"; the loader shows and hides the same object.
+			LoadingTips tips = Make<LoadingTips>("Tips", loading);
 			tips.TextBg = Make("TextBg", tips.gameObject);
 			tips.TextHolder = Make("TextHolder", tips.gameObject);
 			tips.ItemText = Make<Text>("TipText", tips.TextHolder);
+			loader.Tips = tips.gameObject;
 
 			Make("SelectionInfo", canvas);
 			Make<Image>("Vignette", canvas);
@@ -62,8 +144,46 @@ namespace Host
 			Make<SpriteText>("SubSubCrumb", canvas);
 			Make<SpriteText>("SubCrumbHeader", canvas);
 			Make<SpriteText>("SubSubCrumbHeader", canvas);
-			Make("Logo", canvas);
+			GameObject logo = Make("Logo", canvas);
+			logo.tag = "Logo";
+			logo.AddComponent<Image>();
 			return system;
+		}
+
+		static GameObject WiseFish(string name)
+		{
+			GameObject fish = Engine.MarkPrefab(Make(name));
+			fish.AddComponent<MeshRenderer>().material = Blank();
+			return fish;
+		}
+
+		/// <summary>The ticking floppy disk shown while saving.</summary>
+		static GameObject Floppy(GameObject parent)
+		{
+			GameObject floppy = Make("FloppyFish", parent);
+			floppy.AddComponent<MeshRenderer>();
+			floppy.AddComponent<TextureTickerUI>().materials = new[] { Blank(), Blank() };
+			return floppy;
+		}
+
+		/// <summary>A SpriteText label; the kit draws it with a mesh, so it has a renderer.</summary>
+		static SpriteText Label(string name, GameObject parent)
+		{
+			SpriteText text = Make<SpriteText>(name, parent);
+			text.gameObject.AddComponent<MeshRenderer>();
+			return text;
+		}
+
+		static StandardButton Button(string name, GameObject parent, Locale.L label)
+		{
+			GameObject go = Make(name, parent);
+			go.AddComponent<Image>();
+			Make<Text>("ButtonText", go);
+			StandardButton button = go.AddComponent<StandardButton>();
+			button.ButtonVal = label;
+			button.AudioHighlight = new AudioClip();
+			button.AudioSelect = new AudioClip();
+			return button;
 		}
 	}
 }

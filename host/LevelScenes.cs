@@ -1,4 +1,5 @@
 // The level scenes W.L and the scenes they lead to.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.Scenes;
@@ -7,8 +8,720 @@ namespace Host
 {
 	public static class LevelScenes
 	{
+		/// <summary>The cut-scene each zone's disaster level leads to, by zone (1 to 4).</summary>
+		public static readonly string[] DisasterScenes = { "Disaster_America", "Disaster_Asia", "Disaster_Africa", "Disaster_Arctic" };
+
+		// Where the parts of a level lie along x (the fish swims right from 0; the water surface is above).
+		public const float WaterSurfaceY = 20f;
+		public const float PreLevelCompleteX = 200f;
+		public const float LevelCompleteX = 215f;
+
 		public static void Register()
 		{
+			for (int zone = 1; zone <= 4; zone++)
+			{
+				for (int level = 0; level < 8; level++)
+				{
+					Level spec = new Level(zone, level);
+					Engine.RegisterScene(spec.Name, () => BuildLevel(spec));
+				}
+			}
+		}
+
+		/// <summary>What tells one level from another: its zone, number, kind, id and the scene after it.</summary>
+		public sealed class Level
+		{
+			public readonly int Zone;
+			public readonly int Number;
+			public readonly LevelTypes.LevelKinds Kind;
+
+			public Level(int zone, int number)
+			{
+				Zone = zone;
+				Number = number;
+				Kind = Kinds(zone)[number];
+			}
+
+			public string Name
+			{
+				get { return Zone + "." + Number; }
+			}
+
+			/// <summary>1 to 32, as LevelSettings.levelId and the saved levels count them.</summary>
+			public int LevelId
+			{
+				get { return (Zone - 1) * 8 + Number + 1; }
+			}
+
+			public GameManager.LevelType Type
+			{
+				get
+				{
+					switch (Kind)
+					{
+						case LevelTypes.LevelKinds.Speed:
+							return GameManager.LevelType.Speed;
+						case LevelTypes.LevelKinds.Disaster:
+							return GameManager.LevelType.Disaster;
+						default:
+							return GameManager.LevelType.Normal;
+					}
+				}
+			}
+
+			/// <summary>A disaster level leads to its cut-scene, the last level of the last zone to the ending.</summary>
+			public string NextLevel
+			{
+				get
+				{
+					if (Kind == LevelTypes.LevelKinds.Disaster)
+					{
+						return DisasterScenes[Zone - 1];
+					}
+					if (Number < 7)
+					{
+						return Zone + "." + (Number + 1);
+					}
+					return Zone < 4 ? (Zone + 1) + ".0" : "End";
+				}
+			}
+
+			static LevelTypes.LevelKinds[] Kinds(int zone)
+			{
+				switch (zone)
+				{
+					case 2:
+						return LevelTypes.Zone2;
+					case 3:
+						return LevelTypes.Zone3;
+					case 4:
+						return LevelTypes.Zone4;
+					default:
+						return LevelTypes.Zone1;
+				}
+			}
+		}
+
+		static void BuildLevel(Level level)
+		{
+			Settings(level);
+			Water();
+			ActorPlayer player = Player();
+			Camera(player);
+			FTAudioManager audio = AudioManager();
+			GameManager manager = Manager(level, audio.gameObject);
+			Make<StatsListener>("StatsListener");
+			TrafficLights();
+			Shoals();
+			StaticCrocodiles();
+			Collectibles();
+			SpecialMovePaths();
+			EndHints();
+			PlayerTracker(player);
+			TouchIndicators();
+			if (level.LevelId == 1)
+			{
+				TipHints(manager);
+			}
+		}
+
+		// ---- Level settings and water ----
+
+		static void Settings(Level level)
+		{
+			LevelSettings settings = Make<LevelSettings>("LevelSettings");
+			settings.tag = "LevelSettings";
+			settings.levelId = level.LevelId;
+			settings.levelType = level.Type;
+			settings.nextLevel = level.NextLevel;
+			settings.BgMusic = Clip("Music " + level.Name, 120f);
+			if (level.Type == GameManager.LevelType.Speed)
+			{
+				// Seconds: the medal drops past each threshold, the fish dies at the limit.
+				settings.goldThreshold = 12;
+				settings.silverThreshold = 16;
+				settings.bronzeThreshold = 20;
+				settings.speedTimeLimit = 30f;
+			}
+			else
+			{
+				// Points.
+				settings.bronzeThreshold = 100;
+				settings.silverThreshold = 200;
+				settings.goldThreshold = 300;
+			}
+		}
+
+		static void Water()
+		{
+			GameObject surface = Make("WaterSurface");
+			surface.tag = "WaterSurface";
+			surface.transform.position = new Vector3(0f, WaterSurfaceY, 0f);
+		}
+
+		// ---- The fish ----
+
+		static ActorPlayer Player()
+		{
+			GameObject go = Make("Galmevia");
+			go.tag = "Player";
+			go.layer = LayerMask.NameToLayer("Player");
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			body.drag = 2f;
+			// The model faces along its local z: at yaw 90 the fish looks right.
+			go.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 2f);
+			Target target = go.AddComponent<Target>();
+			target.maxHealth = 800f;
+			go.AddComponent<AudioSource>();
+			PlayerAudio(go);
+			WaterEffectMessage effects = go.AddComponent<WaterEffectMessage>();
+			effects.moveTrail = new[] { Particles("MoveTrail") };
+			effects.burp = new[] { Particles("BurpBubbles") };
+			effects.enterWater = new[] { Particles("Splash") };
+			effects.leaveWater = new[] { Particles("Spray") };
+
+			GameObject model = Make("Model", go);
+			model.AddComponent<Animation>();
+			GameObject head = Make("Head_1", model);
+			Make("Jaw", head);
+			Make("Shark", model);
+			Make("Shadow", go);
+			foreach (string side in new[] { "Right", "Left" })
+			{
+				foreach (string eye in new[] { "Normal", "Closed", "Evil", "Ill", "MegaIll", "Open" })
+				{
+					Make(side + eye, head);
+				}
+			}
+
+			GameObject bite = Make("Bite", go);
+			bite.tag = "Bite";
+			bite.layer = go.layer;
+			bite.transform.localPosition = new Vector3(0f, 0f, 1.5f);
+			BoxCollider biteBox = bite.AddComponent<BoxCollider>();
+			biteBox.isTrigger = true;
+			biteBox.size = new Vector3(2f, 1.5f, 1.5f);
+			bite.AddComponent<AttackPlayer>();
+			foreach (Collectible.CollectType type in new[] { Collectible.CollectType.Star, Collectible.CollectType.Hoop })
+			{
+				GameObject collector = Make(type + "Collector", go);
+				collector.layer = go.layer;
+				SphereCollider sphere = collector.AddComponent<SphereCollider>();
+				sphere.isTrigger = true;
+				sphere.radius = 1f;
+				collector.AddComponent<CollectPlayer>().CollectibleType = type;
+			}
+
+			ActorPlayer player = go.AddComponent<ActorPlayer>();
+			player.subType = Actor.SubTypes.Galmevia;
+			player.biteCollider = biteBox;
+			return player;
+		}
+
+		static void PlayerAudio(GameObject go)
+		{
+			PlayerAudio audio = go.AddComponent<PlayerAudio>();
+			audio.Burp = Clip("Burp");
+			audio.NormalBite = new[] { Clip("Bite") };
+			audio.LongBite = new[] { Clip("LongBite") };
+			audio.SplashIn = Clip("SplashIn");
+			audio.SplashOut = Clip("SplashOut");
+			audio.Turn = new[] { Clip("Turn") };
+			audio.TurnInAir = new[] { Clip("TurnInAir") };
+			audio.Swim = Clip("Swim");
+			audio.SwimFast = Clip("SwimFast");
+			audio.Hit = Clip("Hit");
+			audio.AboveWaterAmbience = Clip("AboveWater", 10f);
+			audio.UnderWaterAmbience = Clip("UnderWater", 10f);
+			audio.Death = Clip("Death");
+			audio.Wink = Clip("Wink");
+			audio.Hurt = Clip("Hurt");
+			audio.SpecialMove = Clip("SpecialMove");
+		}
+
+		// ---- Camera ----
+
+		static GameCamera Camera(ActorPlayer player)
+		{
+			GameObject holder = Make("CameraHolder");
+			GameObject go = Make("Main Camera", holder);
+			go.tag = "MainCamera";
+			go.transform.position = new Vector3(0f, 0f, -12f);
+			go.AddComponent<Camera>();
+			go.AddComponent<MotionBlur>();
+			WaterSurfaceTransition water = go.AddComponent<WaterSurfaceTransition>();
+			water.waterGrimeEmitter = Make("WaterGrime", holder);
+
+			GameObject spawner = Make("Spawner Trigger", go);
+			spawner.layer = LayerMask.NameToLayer("CameraTrigger");
+			spawner.AddComponent<Rigidbody>().isKinematic = true;
+			BoxCollider box = spawner.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(60f, 40f, 100f);
+
+			GameCamera camera = go.AddComponent<GameCamera>();
+			camera.shakeObject = go;
+			return camera;
+		}
+
+		// ---- Audio, manager, screens and HUD ----
+
+		static FTAudioManager AudioManager()
+		{
+			GameObject go = Make("AudioManager");
+			go.tag = "AudioManager";
+			FTAudioManager audio = go.AddComponent<FTAudioManager>();
+			return audio;
+		}
+
+		static GameManager Manager(Level level, GameObject audio)
+		{
+			GameObject go = Make("_GameManager");
+			FTScreen screen = go.AddComponent<FTScreen>();
+			screen.makeFallback = true;
+			FTTransition transition = go.AddComponent<FTTransition>();
+			transition.transitionIn = FTTransition.TransitionType.FadeBlueGradient;
+			transition.transitionOut = FTTransition.TransitionType.FadeBlueGradient;
+			transition.timeIn = 0.5f;
+			transition.timeOut = 0.5f;
+			transition.transitionCover = Make("TransitionCover", go);
+			transition.transitionCover.AddComponent<MeshRenderer>().material = Blank();
+
+			GameManager manager = go.AddComponent<GameManager>();
+			manager.prefabNormalHud = Hud("NormalHud", GameManager.LevelType.Normal);
+			manager.prefabSpeedHud = Hud("SpeedHud", GameManager.LevelType.Speed);
+			manager.prefabDisasterHud = Hud("DisasterHud", GameManager.LevelType.Disaster);
+			manager.prefabInGameMenu = InGameMenu();
+			manager.prefabTipScreen = TipScreen();
+			manager.prefabCompletedScreen = CompleteScreen();
+			manager.audioManager = audio;
+			manager.effects = Make("Effects");
+			manager.particleEffects = Make("ParticleEffects");
+			manager.soundBoards = Make<SoundBoardManager>("SoundBoards").gameObject;
+			manager.scoreBoards = Make<ScoreBoardManager>("ScoreBoards").gameObject;
+			manager.CustomCursor = new Texture2D(70, 70);
+			manager.activateOnRestart = new GameObject[0];
+			manager.deActivateOnRestart = new GameObject[0];
+			manager.rePositionOnRestart = new GameObject[0];
+			return manager;
+		}
+
+		/// <summary>A HUD prefab: the HudManager and HudListener with every field and the two health markers.</summary>
+		static HudManager Hud(string name, GameManager.LevelType type)
+		{
+			GameObject go = Engine.MarkPrefab(Make(name));
+			HudManager hud = go.AddComponent<HudManager>();
+			go.AddComponent<HudListener>();
+
+			hud.hudCanvas = UI<Canvas>("HudCanvas", go).gameObject;
+			GameObject canvas = hud.hudCanvas;
+			hud.bar = UI<Image>("HealthBar", canvas);
+			hud.bar.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 40f);
+			hud.barEffects = Make("BarEffects", canvas);
+			hud.numericObject = Make("Score", canvas);
+			hud.hudScore = hud.numericObject;
+			hud.numeric = UI<Text>("ScoreText", hud.numericObject);
+			hud.starsObject = UI<Image>("Stars", canvas).gameObject;
+			hud.numericStarsObject = hud.starsObject;
+			hud.numericStars = UI<Text>("StarsText", hud.starsObject);
+			hud.hoopObject = UI<Image>("Hoops", canvas).gameObject;
+			hud.numericHoops = UI<Text>("HoopsText", hud.hoopObject);
+			hud.medalObject = UI<Image>("Medal", canvas).gameObject;
+			hud.medalImages = new[] { Sprite(), Sprite(), Sprite(), Sprite() };
+			hud.medalColors = new[] { Color.black, new Color(0.8f, 0.5f, 0.2f), Color.grey, Color.yellow, Color.white };
+			hud.speedMedals = new GameObject[4];
+			for (int i = 0; i < hud.speedMedals.Length; i++)
+			{
+				hud.speedMedals[i] = UI<Image>("SpeedMedal" + i, canvas).gameObject;
+			}
+			hud.hudComboMsg = Make("ComboMsg", canvas);
+			hud.comboMessage = UI<Text>("ComboText", hud.hudComboMsg);
+			hud.hudAlertMsg = Make("AlertMsg", canvas);
+			hud.alertMessage = UI<Text>("AlertText", hud.hudAlertMsg);
+			hud.multiplierObject = Make("Multiplier", canvas);
+			hud.multiplierMessage = UI<Text>("MultiplierText", hud.multiplierObject);
+			UI<Image>("GainHealthAnim", canvas);
+			UI<Image>("LoseHealthAnim", canvas);
+
+			hud.numberCanvas = UI<Canvas>("NumberCanvas", go).gameObject;
+			hud.numberObject = UI<Image>("CountDown", hud.numberCanvas).gameObject;
+			hud.numberMats = new[] { Sprite(), Sprite(), Sprite(), Sprite(), Sprite(), Sprite() };
+
+			hud.AudioHealthLow = Clip("HealthLow");
+			hud.multiplierAudio = Clip("Multiplier");
+			hud.starsGotAudio = Clip("StarsGot");
+			hud.hoopsGotAudio = Clip("HoopsGot");
+			hud.medalGotAudio = Clip("MedalGot");
+			hud.lowColor = Color.yellow;
+			hud.criticalColor = Color.red;
+			hud.hoopColor = Color.cyan;
+			hud.starColor = Color.yellow;
+			return hud;
+		}
+
+		/// <summary>The pause menu prefab: a screen that does not push itself and freezes the game under it.</summary>
+		static GameObject InGameMenu()
+		{
+			GameObject go = Engine.MarkPrefab(Make("InGameMenu"));
+			FTScreen screen = go.AddComponent<FTScreen>();
+			screen.selfRegister = FTScreen.SelfRegister.Add;
+			screen.allowEnable = false;
+			InGameMenu menu = go.AddComponent<InGameMenu>();
+			menu.Background = Make("Background", go);
+			menu.BackgroundGameOver = Make("BackgroundGameOver", go);
+			menu.Instructions = Make("Instructions", go);
+			menu.ReturnAudio = Clip("Return");
+			StandardButton resume = Button("ResumeButton", go, Locale.L.BTN_RESUME, "Resume");
+			menu.ResumeButton = resume.gameObject;
+			StandardButton restart = Button("RestartButton", go, Locale.L.BTN_RESTART, "Restart");
+			StandardButton howTo = Button("HowToPlayButton", go, Locale.L.BTN_HOWTOPLAY, null);
+			StandardButton exit = Button("ExitButton", go, Locale.L.BTN_EXIT, "ExitGame");
+			menu.MenuButtons = new[] { resume, restart, howTo, exit };
+			menu.MenuButtonsGameOver = new[] { restart, howTo, exit };
+			return go;
+		}
+
+		/// <summary>The level 1 tip prefab: a panel with the tip text and the tick shown once the move is done.</summary>
+		static GameObject TipScreen()
+		{
+			GameObject go = Engine.MarkPrefab(Make("TipScreen"));
+			FTScreen screen = go.AddComponent<FTScreen>();
+			screen.selfRegister = FTScreen.SelfRegister.Add;
+			go.AddComponent<UIPanel>();
+			InGameTip tip = go.AddComponent<InGameTip>();
+			tip.TipText = UI<Text>("TipText", go);
+			tip.TipImage = UI<Image>("TipImage", go).gameObject;
+			tip.TipMaterials = new[] { Blank() };
+			tip.TipMaterialsPC1 = new[] { Blank(), Blank(), Blank(), Blank(), Blank(), Blank() };
+			tip.TipMaterialsPC2 = tip.TipMaterialsPC1;
+			tip.TipMaterialsPC3 = tip.TipMaterialsPC1;
+			tip.TickMaterial = Blank();
+			return go;
+		}
+
+		/// <summary>The level complete prefab: results, medal, collectibles, notices and the Continue and Restart buttons.</summary>
+		static GameObject CompleteScreen()
+		{
+			GameObject go = Engine.MarkPrefab(Make("CompleteScreen"));
+			FTScreen screen = go.AddComponent<FTScreen>();
+			screen.selfRegister = FTScreen.SelfRegister.Add;
+			screen.allowEnable = false;
+			go.AddComponent<UIPanel>();
+			LevelComplete complete = go.AddComponent<LevelComplete>();
+			GameObject canvas = UI<Canvas>("CanvasComplete", go).gameObject;
+			UI<Image>("HUD_Tyre", canvas);
+			UI<Image>("HUD_Diamond", canvas);
+			complete.scoreFieldLabel = UI<Text>("ScoreLabel", canvas);
+			complete.scoreField = UI<Text>("Score", canvas);
+			complete.collectiblesBg = Make("CollectiblesBg", canvas);
+			complete.starsObject = Make("Stars", canvas);
+			complete.starsField = UI<Text>("StarsCollected", complete.starsObject);
+			complete.hoopsObject = Make("Hoops", canvas);
+			complete.hoopsField = UI<Text>("HoopsCollected", complete.hoopsObject);
+			complete.medalSprite = UI<Image>("Medal", canvas);
+			complete.bronzeMedal = Sprite();
+			complete.silverMedal = Sprite();
+			complete.goldMedal = Sprite();
+			complete.highScoreBackground = Make("HighScore", canvas);
+			complete.highScoreMsgField = UI<Text>("HighScoreText", complete.highScoreBackground);
+			complete.zoneUnlockBackground = Make("ZoneUnlock", canvas);
+			complete.zoneUnlockMsgField = UI<Text>("ZoneUnlockText", complete.zoneUnlockBackground);
+			complete.zoneUnlockPadlock = Make("Padlock", canvas);
+			complete.perfectStarsBackground = Make("PerfectStars", canvas);
+			complete.perfectStarsMsgField = UI<Text>("PerfectStarsText", complete.perfectStarsBackground);
+			complete.perfectHoopsBackground = Make("PerfectHoops", canvas);
+			complete.perfectHoopsMsgField = UI<Text>("PerfectHoopsText", complete.perfectHoopsBackground);
+			complete.globalPostIt = Make("GlobalRank", canvas);
+			complete.globalFieldLabel = UI<Text>("GlobalRankLabel", complete.globalPostIt);
+			complete.globalField = UI<Text>("GlobalRankText", complete.globalPostIt);
+			complete.LogoSound = Clip("Logo");
+			complete.HighScoreSounds = new[] { Clip("HighScore1"), Clip("HighScore2"), Clip("HighScore3"), Clip("HighScore4") };
+			complete.ZoneUnlockSounds = new[] { Clip("ZoneUnlock1"), Clip("ZoneUnlock2"), Clip("ZoneUnlock3"), Clip("ZoneUnlock4") };
+			complete.MenuButtons = new[]
+			{
+				Button("ContinueButton", canvas, Locale.L.BTN_CONTINUE, "ContinueTap"),
+				Button("RetryButton", canvas, Locale.L.BTN_RESTART, "RestartTap")
+			};
+			return go;
+		}
+
+		// ---- The level's start: traffic lights ----
+
+		/// <summary>Three lights that puff 3-2-1 during the intro; each light's parent is the actor that flies in on its path.</summary>
+		static void TrafficLights()
+		{
+			GameObject holder = Make("TrafficLights");
+			for (int i = 1; i <= 3; i++)
+			{
+				Vector3 at = new Vector3(2f + i * 2f, 4f, 0f);
+				CRPath path = Path("TrafficLightPath" + i, holder, at + new Vector3(-4f, 4f, 0f), at);
+
+				GameObject actor = Make("TrafficLight" + i + "_Prefab", holder);
+				actor.transform.position = at;
+				AISimple ai = actor.AddComponent<AISimple>();
+				ai.subType = Actor.SubTypes.TrafficLightFish;
+				ai.path = path;
+				ai.acceleration = 20f;
+				actor.AddComponent<Target>();
+				SoundEffectMessage sound = actor.AddComponent<SoundEffectMessage>();
+				sound.idle = new[] { Clip("Puff" + i) };
+				sound.attack = new AudioClip[0];
+				sound.hit = new AudioClip[0];
+				sound.destroy = new AudioClip[0];
+
+				GameObject light = Make("TrafficLight" + i, actor);
+				light.AddComponent<Animation>();
+			}
+		}
+
+		// ---- Creatures ----
+
+		/// <summary>A few creatures to eat, among them one that hands on a special move.</summary>
+		static void Shoals()
+		{
+			GameObject shoals = Make("Shoals");
+			Creature("Cod", shoals, new Vector3(12f, 0f, 0f), 50, ActorPlayer.SpecialMoves.None);
+			Creature("Cod", shoals, new Vector3(30f, 3f, 0f), 50, ActorPlayer.SpecialMoves.None);
+			Creature("Tuna", shoals, new Vector3(45f, -3f, 0f), 80, ActorPlayer.SpecialMoves.None);
+			Creature("Pufferfish", shoals, new Vector3(160f, 0f, 0f), 100, ActorPlayer.SpecialMoves.DashDeath);
+		}
+
+		static AISimple Creature(string name, GameObject parent, Vector3 at, int points, ActorPlayer.SpecialMoves move)
+		{
+			GameObject go = Make(name, parent);
+			go.transform.position = at;
+			go.layer = LayerMask.NameToLayer("Minor Entities");
+			go.AddComponent<SphereCollider>().radius = 0.6f;
+			go.AddComponent<Target>();
+			StatsMessage stats = go.AddComponent<StatsMessage>();
+			stats.points = points;
+			if (move != ActorPlayer.SpecialMoves.None)
+			{
+				stats.pickup = StatsMessage.PickupType.SpecialMove;
+				stats.SpecialMove = move;
+			}
+			AISimple ai = go.AddComponent<AISimple>();
+			ai.subType = name == "Tuna" ? Actor.SubTypes.Tuna : name == "Cod" ? Actor.SubTypes.Cod : Actor.SubTypes.PufferFish;
+			ai.spawnFacing = AISimple.SpawnFacingOptions.FaceLeft;
+			return ai;
+		}
+
+		/// <summary>A sleeping crocodile below the route that the camera's spawner trigger wakes.</summary>
+		static void StaticCrocodiles()
+		{
+			GameObject root = Make("StaticCrocodiles");
+			GameObject spawner = Make("CrocSpawner", root);
+			spawner.transform.position = new Vector3(150f, -15f, 0f);
+			spawner.layer = LayerMask.NameToLayer("Spawner");
+			BoxCollider box = spawner.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(20f, 14f, 2f);
+			spawner.AddComponent<AISpawner>();
+
+			GameObject croc = Make("Crocodile", spawner);
+			croc.transform.position = new Vector3(150f, -18f, 0f);
+			croc.layer = LayerMask.NameToLayer("Major Entities");
+			croc.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 1f);
+			Target target = croc.AddComponent<Target>();
+			target.susceptibleTo = Attack.AttackTypes.Nothing;
+			target.stunsPlayer = true;
+			croc.AddComponent<Animation>();
+			GameObject bite = Make("CrocBite", croc);
+			bite.transform.localPosition = new Vector3(2f, 0f, 0f);
+			bite.layer = LayerMask.NameToLayer("PlayerTrigger");
+			bite.AddComponent<BoxCollider>().isTrigger = true;
+			bite.AddComponent<AttackEnemy>().damage = 100f;
+			ActorCrocodile actor = croc.AddComponent<ActorCrocodile>();
+			actor.subType = Actor.SubTypes.Crocodile;
+			actor.biteCollider = bite;
+			actor.biteSound = Clip("CrocBite");
+		}
+
+		// ---- Stars and hoops ----
+
+		static void Collectibles()
+		{
+			GameObject root = Make("Collectibles");
+			GameObject stars = Make("StarPath", root);
+			Path(stars, new Vector3(50f, 0f, 0f), new Vector3(60f, 0f, 0f), new Vector3(90f, 0f, 0f), new Vector3(100f, 0f, 0f));
+			CollectiblePath path = stars.AddComponent<CollectiblePath>();
+			path.Type = Collectible.CollectType.Star;
+			path.NumberOfCollectibles = 5;
+			path.CollectibleObj = CollectiblePrefab("Star", Collectible.CollectType.Star, Actor.SubTypes.StarFish);
+			path.CollectibleObjCollected = CollectiblePrefab("StarCollected", Collectible.CollectType.Star, Actor.SubTypes.StarFish);
+
+			GameObject hoopPrefab = CollectiblePrefab("Hoop", Collectible.CollectType.Hoop, Actor.SubTypes.Hoop);
+			GameObject hoopCollected = CollectiblePrefab("HoopCollected", Collectible.CollectType.Hoop, Actor.SubTypes.Hoop);
+			Vector3[] hoops = { new Vector3(110f, 0f, 0f), new Vector3(130f, 0f, 0f) };
+			for (int i = 0; i < hoops.Length; i++)
+			{
+				GameObject single = Make("Hoop" + (i + 1), root);
+				single.transform.position = hoops[i];
+				CollectibleSingle hoop = single.AddComponent<CollectibleSingle>();
+				hoop.Type = Collectible.CollectType.Hoop;
+				hoop.CollectibleId = i + 1;
+				hoop.CollectibleObj = hoopPrefab;
+				hoop.CollectibleObjCollected = hoopCollected;
+			}
+		}
+
+		static GameObject CollectiblePrefab(string name, Collectible.CollectType type, Actor.SubTypes subType)
+		{
+			GameObject go = Engine.MarkPrefab(Make(name));
+			go.AddComponent<SphereCollider>().isTrigger = true;
+			go.AddComponent<Actor>().subType = subType;
+			Collectible collectible = go.AddComponent<Collectible>();
+			collectible.CollectibleType = type;
+			collectible.ShouldRotate = true;
+			return go;
+		}
+
+		// ---- Special moves ----
+
+		/// <summary>The paths the special moves follow, by their names; only their shape counts.</summary>
+		static void SpecialMovePaths()
+		{
+			GameObject root = Make("SpecialMoves");
+			Path(Make("DashDeath", root), new Vector3(-10f, 0f, 0f), Vector3.zero, new Vector3(25f, 0f, 0f), new Vector3(35f, 0f, 0f));
+			Path(Make("SkyDive", root), new Vector3(-5f, -5f, 0f), Vector3.zero, new Vector3(8f, 10f, 0f), new Vector3(16f, 0f, 0f), new Vector3(20f, -15f, 0f), new Vector3(22f, -25f, 0f));
+			Path(Make("ZagZag", root), new Vector3(-5f, 0f, 0f), Vector3.zero, new Vector3(6f, 5f, 0f), new Vector3(12f, -5f, 0f), new Vector3(18f, 5f, 0f), new Vector3(24f, 0f, 0f), new Vector3(30f, 0f, 0f));
+			Path(Make("ViolenceVortex", root), new Vector3(-5f, 0f, 0f), Vector3.zero, new Vector3(8f, 6f, 0f), new Vector3(4f, 12f, 0f), new Vector3(-2f, 6f, 0f), new Vector3(6f, 0f, 0f), new Vector3(16f, 0f, 0f), new Vector3(22f, 0f, 0f));
+		}
+
+		// ---- The end of the level ----
+
+		static void EndHints()
+		{
+			GameObject pre = Hint("PreLevelComplete", PlayerHint.HintTypes.PreLevelComplete, PreLevelCompleteX);
+			PlayerHint preHint = pre.GetComponent<PlayerHint>();
+			preHint.endExplosions = Make("EndExplosions", pre);
+			preHint.endExplosions.SetActive(false);
+			preHint.endExplosionAudio = Clip("EndExplosion");
+			GameObject end = Hint("LevelComplete", PlayerHint.HintTypes.LevelComplete, LevelCompleteX);
+			end.GetComponent<PlayerHint>().endWhooshAudio = Clip("EndWhoosh");
+		}
+
+		static GameObject Hint(string name, PlayerHint.HintTypes type, float x)
+		{
+			GameObject go = Make(name);
+			go.transform.position = new Vector3(x, 0f, 0f);
+			go.layer = LayerMask.NameToLayer("PlayerTrigger");
+			BoxCollider box = go.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(4f, 80f, 10f);
+			go.AddComponent<PlayerHint>().hintType = type;
+			return go;
+		}
+
+		/// <summary>Something that keeps level with the fish along the surface, switched off when the level is complete.</summary>
+		static void PlayerTracker(ActorPlayer player)
+		{
+			GameObject go = Make("SurfaceTracker");
+			go.tag = "PlayerTracker";
+			go.transform.position = new Vector3(0f, WaterSurfaceY, 0f);
+			go.AddComponent<TrackRelativeTo>().target = player.gameObject;
+		}
+
+		/// <summary>The touch point and drag direction markers the input manager moves.</summary>
+		static void TouchIndicators()
+		{
+			GameObject canvas = UI<Canvas>("TouchCanvas", null).gameObject;
+			UI<Image>("TouchPoint", canvas);
+			UI<Image>("TouchDirPoint", canvas);
+		}
+
+		/// <summary>Level 1's tip triggers along the route; the first tip (swim) comes by time.</summary>
+		static void TipHints(GameManager manager)
+		{
+			List<GameObject> hints = new List<GameObject>();
+			InGameTip.TipType[] tips = { InGameTip.TipType.SwimFast, InGameTip.TipType.Attack, InGameTip.TipType.Pause };
+			for (int i = 0; i < tips.Length; i++)
+			{
+				GameObject go = Make("TipHint" + tips[i]);
+				go.transform.position = new Vector3(20f + i * 40f, 0f, 0f);
+				go.layer = LayerMask.NameToLayer("PlayerTrigger");
+				BoxCollider box = go.AddComponent<BoxCollider>();
+				box.isTrigger = true;
+				box.size = new Vector3(4f, 80f, 10f);
+				go.AddComponent<GameTipHint>().TipToShow = tips[i];
+				hints.Add(go);
+			}
+			manager.activateOnRestart = hints.ToArray();
+		}
+
+		// ---- Helpers ----
+
+		/// <summary>A CRPath on a new object through the given knots (the first and last only shape the ends).</summary>
+		static CRPath Path(string name, GameObject parent, Vector3 from, Vector3 to)
+		{
+			Vector3 step = to - from;
+			return Path(Make(name, parent), from - step, from, to, to + step);
+		}
+
+		static CRPath Path(GameObject go, params Vector3[] knots)
+		{
+			CRPath path = go.AddComponent<CRPath>();
+			path.knots = knots;
+			path.knotMetadata = new string[knots.Length];
+			return path;
+		}
+
+		static PFXController Particles(string name)
+		{
+			GameObject go = Engine.MarkPrefab(Make(name));
+			return go.AddComponent<PFXController>();
+		}
+
+		/// <summary>A menu button that calls a method of its screen when clicked, as the inspector wires it.</summary>
+		static StandardButton Button(string name, GameObject parent, Locale.L label, string method)
+		{
+			GameObject go = Make(name, parent);
+			go.AddComponent<RectTransform>();
+			go.AddComponent<Image>();
+			UI<Text>("ButtonText", go);
+			StandardButton button = go.AddComponent<StandardButton>();
+			button.ButtonVal = label;
+			button.AudioHighlight = Clip("Highlight");
+			button.AudioSelect = Clip("Select");
+			if (method != null)
+			{
+				ClickCall call = go.AddComponent<ClickCall>();
+				call.target = parent.transform.root.gameObject;
+				call.method = method;
+			}
+			return button;
+		}
+
+		static T UI<T>(string name, GameObject parent) where T : Component
+		{
+			GameObject go = Make(name, parent);
+			go.AddComponent<RectTransform>();
+			return go.AddComponent<T>();
+		}
+
+		static AudioClip Clip(string name, float seconds = 0.5f)
+		{
+			return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+		}
+
+		static Sprite Sprite()
+		{
+			return UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+		}
+	}
+
+	/// <summary>
+	/// The inspector's On Click entry of a button: a click sends the method to the target object.
+	/// </summary>
+	public class ClickCall : MonoBehaviour
+	{
+		public GameObject target;
+		public string method;
+
+		void Awake()
+		{
+			GetComponent<Button>().onClick.AddListener(() => target.SendMessage(method));
 		}
 	}
 }

@@ -46,10 +46,8 @@ public class AnimateLoader : MonoBehaviour
             return;
         }
 
-        // The float range is used so the cast below yields 0 to Length-1; Length itself is only
-        // reached at the exact upper bound, which Random.Range(float) can return.
-        float randomFish = UnityEngine.Random.Range(0f, (float)fishPrefabs.Length);
-        int fishInd = (int)randomFish;
+        // The int range excludes its upper bound, so this yields 0 to Length-1.
+        int fishInd = UnityEngine.Random.Range(0, fishPrefabs.Length);
 
         _wiseFish = (GameObject)Instantiate(fishPrefabs[fishInd]);
 

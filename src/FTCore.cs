@@ -233,7 +233,7 @@ public class FTCore : MonoBehaviour
             Debug.Log("SHOW LOADING");
             if (this._dataLoadingCount == 0)
             {
-                this.StartAniRender();
+                this.FadeInBg();
             }
             this._dataLoadingCount++;
         }

@@ -614,9 +614,9 @@ public class GlobeManager : MonoBehaviour
 			return;
 		}
 
+		// MedalMaterials is indexed by the saved medal (None, Bronze, Silver, Gold).
 		int medalIndex = (int)level.Medal;
-		// Always uses medal material 1. medalIndex is computed but is not used for this.
-		LevelMedal.GetComponent<Renderer>().material = MedalMaterials[1];
+		LevelMedal.GetComponent<Renderer>().material = MedalMaterials[medalIndex];
 
 		// if this is a speed run level, update that score
 		if (level.Type == LevelTypes.LevelKinds.Speed) {

@@ -119,6 +119,37 @@ public class HighScoresManager : MonoBehaviour
             _isShowing = true;
         }     
     }
+
+    void Update()
+    {
+        // PopulateScores starts the reveal: Initialise clears the rows built before, then one
+        // zone's rows are built every zoneDelay seconds, zone 1 first.
+        if (_scoreState == ScoreStates.Wait || FTCore.Instance.Time < displayTime + zoneDelay)
+        {
+            return;
+        }
+        displayTime = FTCore.Instance.Time;
+        ScoreStates state = _scoreState;
+        switch (state)
+        {
+            case ScoreStates.Initialise:
+                cleanUpLevelEntries();
+                break;
+            case ScoreStates.ShowZone1:
+                _zone1Scores = createLevelEntriesForZone(0, -330, 0, 0);
+                break;
+            case ScoreStates.ShowZone2:
+                _zone2Scores = createLevelEntriesForZone(1, -110, 0, 0);
+                break;
+            case ScoreStates.ShowZone3:
+                _zone3Scores = createLevelEntriesForZone(2, 110, 0, 0);
+                break;
+            case ScoreStates.ShowZone4:
+                _zone4Scores = createLevelEntriesForZone(3, 330, 0, 0);
+                break;
+        }
+        _scoreState = state == ScoreStates.ShowZone4 ? ScoreStates.Wait : state + 1;
+    }
     #endregion
 
     public void ShowNoUserAuthed(bool shouldShow)

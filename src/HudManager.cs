@@ -445,13 +445,11 @@ public class HudManager : MonoBehaviour {
 					_barLoseGO.gameObject.SetActive(false);
 				}
 				_barSettleCount++;
-			}
-
-			// The settle count is reset right after it is checked, so the lose effect is switched
-			// back on every frame the bar is still above target.
-			_barSettleCount = 0;
-			if (!_screenShotMode) {
-				_barLoseGO.gameObject.SetActive(true);
+			} else {
+				_barSettleCount = 0;
+				if (!_screenShotMode) {
+					_barLoseGO.gameObject.SetActive(true);
+				}
 			}
 			_barLoseGO.transform.position = loseBarPos;
 		}

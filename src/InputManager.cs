@@ -188,6 +188,12 @@ public class InputManager : MonoBehaviour
             result = false;
         }
 
+        // The device's back key comes as Unity's "Cancel" button.
+        if (control == InputManager.Controls.UICancel)
+        {
+            return Input.GetButtonDown("Cancel");
+        }
+
         // AutoEat is consumed here: it yields one Attack1 press and then clears itself.
         if (control == InputManager.Controls.Attack1 && _autoEat)
         {

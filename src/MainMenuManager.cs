@@ -557,14 +557,18 @@ public class MainMenuManager : MonoBehaviour
 					ZoomOutOfSection();
 					fadeInMenu();
 					buttonPrompts.SetPrompts(ButtonPrompts.PromptStates.Select);
-				}
 
-				// hide back button
-				ShowBackButton(false);
+					// hide back button
+					ShowBackButton(false);
+				}
 
 				_backButtonDown = false;
             }
-			
+			// cancel at the top of the menu asks to quit (the QUIT prompt of the Select prompts)
+			else if (_inputManager.GetButtonDown(InputManager.Controls.UICancel) && MenuState <= MenuStates.Credits)
+			{
+				ExitGameRequest();
+			}
 			
 			// CONFIRM PRESSED
 
@@ -603,6 +607,7 @@ public class MainMenuManager : MonoBehaviour
 				case MenuStates.ScoresIn: 
 					Debug.Log("scoresin");
 					ShowScores();
+					MenuState = MenuStates.ScoresInIn;
 					break;
 
 				case MenuStates.Settings: 

@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>
-/// Persists across scene loads and holds the mobile leaderboard ids, indexed by the level id passed
-/// to UploadLevelScore.
+/// Persists across scene loads and holds the mobile leaderboard ids, one for each non-disaster level,
+/// looked up from the level id passed to UploadLevelScore.
 /// </summary>
 public class MobileLeaderBoard : MonoBehaviour
 {
@@ -18,8 +18,7 @@ public class MobileLeaderBoard : MonoBehaviour
 	
 	void MakeLeaderBoardNames()
 	{
-		// Valid level ids are 0 to 27. Any other id makes UploadLevelScore throw
-		// IndexOutOfRangeException.
+		// One board for each of the 28 non-disaster levels, in level order.
 		levelLeaderBoardNames = new string[28];
 		levelLeaderBoardNames[0] = "CgkIsbGK56wGEAIQAA";
 		levelLeaderBoardNames[1] = "CgkIsbGK56wGEAIQEA";
@@ -193,7 +192,9 @@ public class MobileLeaderBoard : MonoBehaviour
 		// cleared.
 		_levelComplete = levelComplete;
 		_highScoresManager = null;
-		string boardName = levelLeaderBoardNames[levelId];
+		// levelId counts all 32 levels from 0, with a disaster at the fifth place of each zone
+		// (4, 12, 20, 28) and no board for it, so each disaster before it shifts the board down one.
+		string boardName = levelLeaderBoardNames[levelId - (levelId + 3) / 8];
 		UploadScore(boardName, score);
 		// The level type is recorded so the upload callback knows which total to post.
 		_uploadLevelType = GameManager.Instance.LevelSettings.levelType;

@@ -130,6 +130,7 @@ public class SettingsPage : MonoBehaviour
 		StatsManager statsManager = StatsManager.Instance;
 		sliderControls[0].value = statsManager.MusicLevel;
 		sliderControls[1].value = statsManager.SfxLevel;
+		_pcMouseControl = statsManager.PcMouseControl;
 		Debug.Log ("musiclevel = "+statsManager.MusicLevel);
 	}
 	

@@ -28,6 +28,9 @@ namespace DG.Tweening
 	/// </summary>
 	public class Tween
 	{
+		// Frame times add up with rounding errors; a tween this close to its end is at its end.
+		const float Epsilon = 1e-5f;
+
 		readonly object _target;
 		readonly float _duration;
 		readonly Func<Action<float>> _startup;
@@ -112,7 +115,7 @@ namespace DG.Tweening
 				_apply = _startup();
 			}
 			_elapsed += dt;
-			if (_loops > 0 && (_duration <= 0f || _elapsed >= _duration * _loops))
+			if (_loops > 0 && (_duration <= 0f || _elapsed >= _duration * _loops - Epsilon))
 			{
 				bool endsAtStart = _loopType == LoopType.Yoyo && _loops % 2 == 0;
 				_apply(endsAtStart ? 0f : 1f);

@@ -36,6 +36,9 @@ public class iTween : MonoBehaviour
 	const float DefaultTime = 1f;
 	const EaseType DefaultEase = EaseType.easeOutQuad;
 
+	// Frame times add up with rounding errors; a tween this close to its end is at its end.
+	const float Epsilon = 1e-5f;
+
 	static GameObject _cameraFade;
 
 	Kind _kind;
@@ -141,7 +144,7 @@ public class iTween : MonoBehaviour
 		}
 		foreach (iTween tween in target.GetComponents<iTween>())
 		{
-			tween.Halt();
+			tween.HaltTween();
 		}
 	}
 
@@ -310,7 +313,7 @@ public class iTween : MonoBehaviour
 		if (!_configured)
 		{
 			// A copy made by Instantiate, without its options.
-			Halt();
+			HaltTween();
 			return;
 		}
 		if (_finished)
@@ -326,15 +329,15 @@ public class iTween : MonoBehaviour
 				return;
 			}
 			dt = -_delay;
-			Begin();
+			BeginTween();
 			if (_finished)
 			{
 				return;
 			}
 		}
 		_elapsed += dt;
-		float progress = _time <= 0f ? 1f : Mathf.Clamp01(_elapsed / _time);
-		Apply(progress >= 1f ? 1f : Evaluate(_ease, progress));
+		float progress = _time <= 0f || _elapsed >= _time - Epsilon ? 1f : Mathf.Clamp01(_elapsed / _time);
+		ApplyTween(progress >= 1f ? 1f : Evaluate(_ease, progress));
 		if (_finished)
 		{
 			return;
@@ -342,11 +345,11 @@ public class iTween : MonoBehaviour
 		SendUpdate();
 		if (progress >= 1f)
 		{
-			Complete();
+			FinishTween();
 		}
 	}
 
-	void Begin()
+	void BeginTween()
 	{
 		_running = true;
 		if (_kind != Kind.Value)
@@ -355,7 +358,7 @@ public class iTween : MonoBehaviour
 			{
 				if (other != this && other._running && !other._finished && other._kind == _kind)
 				{
-					other.Halt();
+					other.HaltTween();
 				}
 			}
 		}
@@ -389,7 +392,7 @@ public class iTween : MonoBehaviour
 				}
 				if (_cover == null)
 				{
-					Halt();
+					HaltTween();
 					return;
 				}
 				_startAlphas = new[] { _startFixed ? _fixedStartAlpha : _cover.alpha };
@@ -472,7 +475,7 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	void Apply(float eased)
+	void ApplyTween(float eased)
 	{
 		switch (_kind)
 		{
@@ -568,19 +571,19 @@ public class iTween : MonoBehaviour
 			return;
 		}
 		object param = _kind == Kind.Value ? (object)_currentValue : _args["onupdateparams"];
-		Send("onupdate", "onupdatetarget", param);
+		SendCallback("onupdate", "onupdatetarget", param);
 	}
 
-	void Complete()
+	void FinishTween()
 	{
-		Halt();
+		HaltTween();
 		if (_args.ContainsKey("oncomplete"))
 		{
-			Send("oncomplete", "oncompletetarget", _args["oncompleteparams"]);
+			SendCallback("oncomplete", "oncompletetarget", _args["oncompleteparams"]);
 		}
 	}
 
-	void Send(string methodKey, string targetKey, object param)
+	void SendCallback(string methodKey, string targetKey, object param)
 	{
 		string method = _args[methodKey] as string;
 		if (string.IsNullOrEmpty(method))
@@ -602,7 +605,7 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	void Halt()
+	void HaltTween()
 	{
 		_finished = true;
 		Destroy(this);

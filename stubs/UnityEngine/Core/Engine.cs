@@ -161,7 +161,15 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines();
 			Broadcast("LateUpdate");
-			Broadcast("OnWillRenderObject", b => b.GetComponent<Renderer>() != null);
+			foreach (Camera cam in Object.FindObjectsOfType<Camera>())
+			{
+				if (cam.enabled)
+				{
+					Camera.current = cam;
+					Broadcast("OnWillRenderObject", b => b.GetComponent<Renderer>() != null && b.GetComponent<Renderer>().enabled);
+				}
+			}
+			Camera.current = null;
 			Broadcast("OnPostRender", b => b.GetComponent<Camera>() != null);
 			Broadcast("OnGUI");
 			Input.EndFrame();
@@ -211,6 +219,12 @@ namespace UnityEngine
 		/// <summary>Forgets every object, scene, input and time, as a new start of the player.</summary>
 		public static void Reset()
 		{
+			// The scene is unloaded as a load does; objects kept across loads only end with the old start, so the
+			// statics their OnDestroy sets (e.g. "destroyed, never recreate") do not leak into the new start.
+			foreach (GameObject go in _objects.Where(g => g.transform.parent == null && !g._dontDestroy).ToList())
+			{
+				DestroyNow(go);
+			}
 			foreach (GameObject go in _objects.ToList())
 			{
 				go._destroyed = true;
@@ -566,7 +580,27 @@ namespace UnityEngine
 				if (ready)
 				{
 					Advance(co);
+					ResumeWaiting(co);
 				}
+			}
+		}
+
+		/// <summary>As in Unity, a coroutine that waits on another goes on in the frame the other ends.</summary>
+		static void ResumeWaiting(Coroutine ended)
+		{
+			if (!ended.Done)
+			{
+				return;
+			}
+			foreach (Coroutine co in _coroutines.Where(c => !c.Done && c.Waiting == ended).ToList())
+			{
+				if (co.Owner._destroyed || !co.Owner.gameObject.activeInHierarchy)
+				{
+					co.Done = true;
+					continue;
+				}
+				Advance(co);
+				ResumeWaiting(co);
 			}
 		}
 

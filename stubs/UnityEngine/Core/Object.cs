@@ -133,7 +133,10 @@ namespace UnityEngine
 					}
 				}
 			}
-			return list.ToArray();
+			// As in Unity, the array is of the type asked for, so "as FTObject[]" works on it.
+			Object[] found = (Object[])Array.CreateInstance(type, list.Count);
+			list.CopyTo(found);
+			return found;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -266,8 +269,8 @@ namespace UnityEngine
 				}
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false)
-						|| t.Assembly == typeof(Object).Assembly;
+					bool serialized = !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)
+						|| t.Assembly == typeof(Object).Assembly);
 					if (!serialized || f.IsInitOnly || f.IsLiteral || !IsSerializable(f.FieldType))
 					{
 						continue;
