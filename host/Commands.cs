@@ -82,6 +82,12 @@ namespace Host
 				case "pause":
 					Pause();
 					return true;
+				case "back":
+					Input.SetButton("Cancel", true);
+					Engine.Step();
+					Input.SetButton("Cancel", false);
+					Engine.Step();
+					return true;
 				case "press":
 					if (words.Length < 2)
 					{

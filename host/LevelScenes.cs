@@ -176,7 +176,7 @@ namespace Host
 			go.AddComponent<AudioSource>();
 			PlayerAudio(go);
 			WaterEffectMessage effects = go.AddComponent<WaterEffectMessage>();
-			effects.moveTrail = new[] { Particles("MoveTrail") };
+			effects.moveTrail = new[] { Particles("MoveTrail", true) };
 			effects.burp = new[] { Particles("BurpBubbles") };
 			effects.enterWater = new[] { Particles("Splash") };
 			effects.leaveWater = new[] { Particles("Spray") };
@@ -667,10 +667,17 @@ namespace Host
 			return path;
 		}
 
-		static PFXController Particles(string name)
+		/// <summary>A particle effect prefab: one emitter and animator that the controller scales, recolours and keeps emitting.</summary>
+		static PFXController Particles(string name, bool followPlayer = false)
 		{
 			GameObject go = Engine.MarkPrefab(Make(name));
-			return go.AddComponent<PFXController>();
+			GameObject fx = Make("Particles", go);
+			PFXController pfx = go.AddComponent<PFXController>();
+			pfx._fxToScale = new[] { fx.transform };
+			pfx._constantEmitters = new[] { fx.AddComponent<ParticleEmitter>() };
+			pfx._fxToRecolour = new[] { fx.AddComponent<ParticleAnimator>() };
+			pfx.followPlayer = followPlayer;
+			return pfx;
 		}
 
 		/// <summary>A menu button that calls a method of its screen when clicked, as the inspector wires it.</summary>

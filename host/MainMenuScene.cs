@@ -212,6 +212,7 @@ namespace Host
 			scores.globalBg = Make("GlobalBg", page);
 			scores.globalPosition = Make("GlobalPosition", page);
 			scores.PleaseLogin = Make("PleaseLogin", page);
+			Make<SpriteText>("PleaseLoginText", scores.PleaseLogin).Text = "PLEASE SIGN IN";
 			scores.PleaseLogin.SetActive(false);
 
 			GameObject normal = Engine.MarkPrefab(Make("LevelScoreNormal"));

@@ -80,6 +80,13 @@ namespace UnityEngine
 			return new Vector3(x, y, local.z);
 		}
 
+		/// <summary>Whether a world point lies inside the view: in front of the near plane and on the screen.</summary>
+		internal bool Sees(Vector3 position)
+		{
+			Vector3 screen = WorldToScreenPoint(position);
+			return screen.z > NearClipPlane && screen.x >= 0f && screen.x <= Screen.width && screen.y >= 0f && screen.y <= Screen.height;
+		}
+
 		private static float Aspect()
 		{
 			return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;

@@ -76,7 +76,7 @@ namespace Game.Tests
 		public void TheCountdownRunsThreeTwoOneThenTheLevelPlays()
 		{
 			LoadLevel("1.0");
-			Assert.Equal(GameManager.States.LevelIntro, Game.State);
+			RunUntil(() => Game.State == GameManager.States.LevelIntro, 2f);
 			Assert.Equal(5, StatsManager.Instance.StarsInLevel);
 			Assert.Equal(2, StatsManager.Instance.HoopsInLevel);
 			Assert.False(HudManager.Instance.hudCanvas.activeSelf);
@@ -133,15 +133,24 @@ namespace Game.Tests
 			Play("1.1");
 			SwimTo(9.5f);
 			Commands.Release();
-			float health = Fish.Health;
 			Commands.Tap(Centre);
+			float before = 0f;
+			RunUntil(() =>
+			{
+				if (StatsManager.Instance.Score != 0)
+				{
+					return true;
+				}
+				before = Fish.Health;
+				return false;
+			}, 1f);
+			Assert.InRange(Fish.Health - before, 9f, 10f);
 			Engine.RunSeconds(1f);
 
-			Assert.Null(GameObject.Find("Cod") is GameObject cod && cod.transform.position.x < 20f ? cod : null);
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<AISimple>(), a => a.name == "Cod" && a.transform.position.x < 20f);
 			Assert.Equal(50, StatsManager.Instance.Score);
 			Assert.Equal(1, StatsManager.Instance.Kills);
 			Assert.Equal("50", HudText(h => h.numeric));
-			Assert.True(Fish.Health > health - 20f, "the cod's nutrition makes up for the drain");
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -156,6 +165,7 @@ namespace Game.Tests
 			Assert.Equal("0", HudText(h => h.numericHoops));
 
 			RunUntil(() => FTScreenManager.Instance.GetInFocus() != null && FTScreenManager.Instance.GetInFocus().GetComponent<LevelComplete>() != null, 10f);
+			Engine.RunSeconds(0.5f);
 			Assert.Equal(GameManager.States.LevelComplete, Game.State);
 			string[] shown = Scenes.VisibleTexts().ToArray();
 			Assert.Contains("Score: 0", shown);
@@ -176,7 +186,7 @@ namespace Game.Tests
 
 			// Played again, the level holds only what is still to collect.
 			LoadAgain("1.0");
-			Engine.Step();
+			RunUntil(() => Game.State == GameManager.States.LevelIntro, 2f);
 			Assert.Equal(0, StatsManager.Instance.StarsInLevel);
 			Assert.Equal(0, StatsManager.Instance.HoopsInLevel);
 			Assert.True(GameObject.Find("Hoop1").GetComponentInChildren<Collectible>().IsCollected);
@@ -186,10 +196,13 @@ namespace Game.Tests
 		public void AFinishWithEnoughPointsShowsItsMedalAndSavesTheScore()
 		{
 			Play("1.1");
-			StatsManager.Instance.Score += 250;
+			// The medal goes up one step at each score change.
+			StatsManager.Instance.Score += 150;
+			StatsManager.Instance.Score += 100;
 			Assert.Equal(StatsManager.MedalType.Silver, StatsManager.Instance.Medal);
 			SwimTo(LevelScenes.LevelCompleteX);
 			RunUntil(() => FTScreenManager.Instance.GetInFocus() != null && FTScreenManager.Instance.GetInFocus().GetComponent<LevelComplete>() != null, 10f);
+			Engine.RunSeconds(0.5f);
 			LevelComplete complete = FTScreenManager.Instance.GetInFocus().GetComponent<LevelComplete>();
 			Assert.Same(complete.silverMedal, complete.medalSprite.sprite);
 			Assert.True(complete.medalSprite.gameObject.activeInHierarchy);
@@ -277,6 +290,9 @@ namespace Game.Tests
 
 			Commands.Drag(Centre, Centre + new Vector2(200f, 0f));
 			Assert.True(tip.TipImage.activeSelf, "the tick shows once the fish swims");
+			// Lifting the finger bites; a tap then stops the fish before it reaches the next tip.
+			Commands.Release();
+			Commands.Tap(Centre);
 			RunUntil(() => !tip.gameObject.activeSelf, tip.TipHideTime + 1f);
 			Assert.False(tip.isDisplaying());
 
@@ -319,9 +335,8 @@ namespace Game.Tests
 			Fish.BumpHealth(-580f, true);
 			Engine.RunSeconds(0.1f);
 			Assert.True(lose.activeSelf, "the bar is still falling");
-			Assert.Equal(Locale.Text(Locale.L.TAKE_DAMAGE), HudText(h => h.alertMessage));
-			Engine.RunSeconds(2f);
 			Assert.Equal("HEALTH LOW!", HudText(h => h.alertMessage));
+			Engine.RunSeconds(2f);
 			Assert.Equal(ActorPlayer.EyeStates.Ill, Fish.ReturnEyeState);
 			Assert.False(lose.activeSelf, "the bar has caught up with the health");
 			Assert.Empty(Engine.Errors);

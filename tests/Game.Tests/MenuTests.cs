@@ -13,6 +13,7 @@ namespace Game.Tests
 	public class MenuTests : IDisposable
 	{
 		readonly string _prefs = Path.Combine(Path.GetTempPath(), "menu-tests-" + Guid.NewGuid() + ".json");
+		readonly string _oldPrefs = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
 
 		public MenuTests()
 		{
@@ -21,6 +22,7 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
+			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _oldPrefs);
 			File.Delete(_prefs);
 		}
 
@@ -364,6 +366,7 @@ namespace Game.Tests
 	public class ScoresAndTrophiesTests : IDisposable
 	{
 		readonly string _prefs = Path.Combine(Path.GetTempPath(), "trophy-tests-" + Guid.NewGuid() + ".json");
+		readonly string _oldPrefs = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
 
 		public ScoresAndTrophiesTests()
 		{
@@ -372,6 +375,7 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
+			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _oldPrefs);
 			File.Delete(_prefs);
 		}
 

@@ -166,7 +166,7 @@ namespace UnityEngine
 				if (cam.enabled)
 				{
 					Camera.current = cam;
-					Broadcast("OnWillRenderObject", b => b.GetComponent<Renderer>() != null && b.GetComponent<Renderer>().enabled);
+					Broadcast("OnWillRenderObject", b => b.GetComponent<Renderer>() != null && b.GetComponent<Renderer>().enabled && cam.Sees(b.transform.position));
 				}
 			}
 			Camera.current = null;
