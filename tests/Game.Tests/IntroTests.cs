@@ -232,7 +232,8 @@ namespace Game.Tests
 			Assert.False(tip.enabled);
 
 			FTCore.Instance.LoadScene("1.3", null);
-			Engine.RunFrames(1);
+			// The loader's background fades in for 0.4 s before the tip and the wise fish show.
+			Engine.RunSeconds(0.5f);
 			Assert.Contains("SHOW LOADING", Engine.Log);
 			Assert.True(tip.enabled && tip.gameObject.activeInHierarchy);
 			Assert.Contains(tip.text, Locale.Locale_English.Take(21));

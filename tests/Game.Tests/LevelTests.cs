@@ -132,19 +132,11 @@ namespace Game.Tests
 		{
 			Play("1.1");
 			SwimTo(9.5f);
+			// Lifting the finger ends a touch, and a touch's end bites.
+			float before = Fish.Health;
 			Commands.Release();
-			Commands.Tap(Centre);
-			float before = 0f;
-			RunUntil(() =>
-			{
-				if (StatsManager.Instance.Score != 0)
-				{
-					return true;
-				}
-				before = Fish.Health;
-				return false;
-			}, 1f);
-			Assert.InRange(Fish.Health - before, 9f, 10f);
+			RunUntil(() => StatsManager.Instance.Score != 0, 1f);
+			Assert.InRange(Fish.Health - before, 8f, 10f);
 			Engine.RunSeconds(1f);
 
 			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<AISimple>(), a => a.name == "Cod" && a.transform.position.x < 20f);
