@@ -1,5 +1,6 @@
 // The level scenes W.L and the scenes they lead to.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.Scenes;
@@ -26,7 +27,22 @@ namespace Host
 					Engine.RegisterScene(spec.Name, () => BuildLevel(spec));
 				}
 			}
+			Locale.L[] subtitles = { Locale.L.SUB_AMERICA, Locale.L.SUB_ASIA, Locale.L.SUB_AFRICA, Locale.L.SUB_ARCTIC };
+			for (int zone = 1; zone <= 4; zone++)
+			{
+				// Each disaster's movie leads back to the globe at the level after the disaster.
+				string scene = DisasterScenes[zone - 1];
+				Locale.L subtitle = subtitles[zone - 1];
+				string next = zone + ".5";
+				Engine.RegisterScene(scene, () => CutScene(scene.ToLowerInvariant() + ".mp4", new[] { subtitle }, DisasterMovieTime, next));
+			}
+			Locale.L[] ending = Enumerable.Range((int)Locale.L.SUB_END_1, 11).Select(i => (Locale.L)i).ToArray();
+			Engine.RegisterScene("End", () => CutScene("end.mp4", ending, EndMovieTime, "Credits"));
 		}
+
+		/// <summary>Seconds the disaster and ending movies last before the scene moves on.</summary>
+		public const float DisasterMovieTime = 8f;
+		public const float EndMovieTime = 55f;
 
 		/// <summary>What tells one level from another: its zone, number, kind, id and the scene after it.</summary>
 		public sealed class Level
@@ -86,6 +102,17 @@ namespace Host
 				}
 			}
 
+			/// <summary>The stars and hoops LevelCollectibles counts for this level (none on speed and disaster levels).</summary>
+			public int Stars
+			{
+				get { return new[] { LevelCollectibles.Zone1Stars, LevelCollectibles.Zone2Stars, LevelCollectibles.Zone3Stars, LevelCollectibles.Zone4Stars }[Zone - 1][Number]; }
+			}
+
+			public int Hoops
+			{
+				get { return new[] { LevelCollectibles.Zone1Hoops, LevelCollectibles.Zone2Hoops, LevelCollectibles.Zone3Hoops, LevelCollectibles.Zone4Hoops }[Zone - 1][Number]; }
+			}
+
 			static LevelTypes.LevelKinds[] Kinds(int zone)
 			{
 				switch (zone)
@@ -114,7 +141,7 @@ namespace Host
 			TrafficLights();
 			Shoals();
 			StaticCrocodiles();
-			Collectibles();
+			Collectibles(level);
 			SpecialMovePaths();
 			EndHints();
 			PlayerTracker(player);
@@ -123,6 +150,11 @@ namespace Host
 			{
 				TipHints(manager);
 			}
+			if (level.Kind == LevelTypes.LevelKinds.Disaster)
+			{
+				DisasterSetPiece(level);
+			}
+			LevelContent.Add(level, player, manager);
 		}
 
 		// ---- Level settings and water ----
@@ -540,24 +572,27 @@ namespace Host
 
 		// ---- Stars and hoops ----
 
-		static void Collectibles()
+		/// <summary>The level's stars along one path and its hoops after it, as many as LevelCollectibles counts for it.</summary>
+		static void Collectibles(Level level)
 		{
 			GameObject root = Make("Collectibles");
-			GameObject stars = Make("StarPath", root);
-			Path(stars, new Vector3(50f, 0f, 0f), new Vector3(60f, 0f, 0f), new Vector3(90f, 0f, 0f), new Vector3(100f, 0f, 0f));
-			CollectiblePath path = stars.AddComponent<CollectiblePath>();
-			path.Type = Collectible.CollectType.Star;
-			path.NumberOfCollectibles = 5;
-			path.CollectibleObj = CollectiblePrefab("Star", Collectible.CollectType.Star, Actor.SubTypes.StarFish);
-			path.CollectibleObjCollected = CollectiblePrefab("StarCollected", Collectible.CollectType.Star, Actor.SubTypes.StarFish);
+			if (level.Stars > 0)
+			{
+				GameObject stars = Make("StarPath", root);
+				Path(stars, new Vector3(50f, 0f, 0f), new Vector3(60f, 0f, 0f), new Vector3(100f, 0f, 0f), new Vector3(110f, 0f, 0f));
+				CollectiblePath path = stars.AddComponent<CollectiblePath>();
+				path.Type = Collectible.CollectType.Star;
+				path.NumberOfCollectibles = level.Stars;
+				path.CollectibleObj = CollectiblePrefab("Star", Collectible.CollectType.Star, Actor.SubTypes.StarFish);
+				path.CollectibleObjCollected = CollectiblePrefab("StarCollected", Collectible.CollectType.Star, Actor.SubTypes.StarFish);
+			}
 
 			GameObject hoopPrefab = CollectiblePrefab("Hoop", Collectible.CollectType.Hoop, Actor.SubTypes.Hoop);
 			GameObject hoopCollected = CollectiblePrefab("HoopCollected", Collectible.CollectType.Hoop, Actor.SubTypes.Hoop);
-			Vector3[] hoops = { new Vector3(110f, 0f, 0f), new Vector3(130f, 0f, 0f) };
-			for (int i = 0; i < hoops.Length; i++)
+			for (int i = 0; i < level.Hoops; i++)
 			{
 				GameObject single = Make("Hoop" + (i + 1), root);
-				single.transform.position = hoops[i];
+				single.transform.position = new Vector3(110f + i * 40f / level.Hoops, 0f, 0f);
 				CollectibleSingle hoop = single.AddComponent<CollectibleSingle>();
 				hoop.Type = Collectible.CollectType.Hoop;
 				hoop.CollectibleId = i + 1;
@@ -648,6 +683,68 @@ namespace Host
 				hints.Add(go);
 			}
 			manager.activateOnRestart = hints.ToArray();
+		}
+
+		// ---- Disaster levels ----
+
+		/// <summary>
+		/// The fifth level of each zone ends in its set piece (1: OilRig, 2: NuclearComplex, 3: ContainerDisaster,
+		/// 4: SprayCanNozzle). Only the oil rig's anchor is laid out so far: the player's ambience plays from the
+		/// object named "OilRig" on level 5.
+		/// </summary>
+		static void DisasterSetPiece(Level level)
+		{
+			if (level.Zone == 1)
+			{
+				Make("OilRig").transform.position = new Vector3(30f, WaterSurfaceY, 0f);
+			}
+		}
+
+		// ---- The cut-scenes: a disaster's movie, or the ending ----
+
+		/// <summary>
+		/// A scene that plays one movie splash with its subtitles, then goes back to the menu: to the globe at
+		/// the level it links to, or to the credits.
+		/// </summary>
+		static void CutScene(string movie, Locale.L[] subtitles, float seconds, string menuDeepLink)
+		{
+			GameObject camera = Make("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			AudioManager();
+
+			GameObject screen = Make("CutSceneScreen");
+			screen.AddComponent<FTScreen>();
+			FTTransition transition = screen.AddComponent<FTTransition>();
+			transition.transitionIn = FTTransition.TransitionType.None;
+			transition.transitionOut = FTTransition.TransitionType.Fade;
+			transition.timeOut = 0.5f;
+
+			GameObject darkBg = Make("DarkBg", screen);
+			darkBg.AddComponent<MeshRenderer>().material = Blank();
+			MovieFade fade = Make<MovieFade>("MovieFade", screen);
+			fade.gameObject.AddComponent<MeshRenderer>().material = Blank();
+
+			GameObject splash = Make("Movie", screen);
+			GalmeviaAni ani = splash.AddComponent<GalmeviaAni>();
+			ani.MoviePath = movie;
+			ani.DarkBg = darkBg;
+			SubtitleManager subs = splash.AddComponent<SubtitleManager>();
+			subs.SubTitles = subtitles;
+			subs.SubText = Make<SpriteText>("SubText", splash);
+			if (subtitles.Length == 1)
+			{
+				subs.TimingsIn = new[] { 1f };
+				subs.TimingsOut = new[] { seconds - 1f };
+			}
+
+			SplashScreens splashes = Make<SplashScreens>("SplashScreens", screen);
+			splashes.splashes = new[] { splash };
+			splashes.splashTimes = new[] { seconds };
+			splashes.nextScene = "MainMenu";
+			splashes.menuDeepLink = menuDeepLink;
+			splashes.movieFade = fade;
+			splashes.DarkBg = darkBg;
 		}
 
 		// ---- Helpers ----

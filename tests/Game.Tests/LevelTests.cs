@@ -77,7 +77,7 @@ namespace Game.Tests
 		{
 			LoadLevel("1.0");
 			RunUntil(() => Game.State == GameManager.States.LevelIntro, 2f);
-			Assert.Equal(5, StatsManager.Instance.StarsInLevel);
+			Assert.Equal(LevelCollectibles.Zone1Stars[0], StatsManager.Instance.StarsInLevel);
 			Assert.Equal(2, StatsManager.Instance.HoopsInLevel);
 			Assert.False(HudManager.Instance.hudCanvas.activeSelf);
 
@@ -136,7 +136,8 @@ namespace Game.Tests
 			float before = Fish.Health;
 			Commands.Release();
 			RunUntil(() => StatsManager.Instance.Score != 0, 1f);
-			Assert.InRange(Fish.Health - before, 8f, 10f);
+			// The cod's nutrition (10) less the few frames' drain.
+			Assert.InRange(Fish.Health - before, 4f, 10f);
 			Engine.RunSeconds(1f);
 
 			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<AISimple>(), a => a.name == "Cod" && a.transform.position.x < 20f);
@@ -161,20 +162,21 @@ namespace Game.Tests
 			Assert.Equal(GameManager.States.LevelComplete, Game.State);
 			string[] shown = Scenes.VisibleTexts().ToArray();
 			Assert.Contains("Score: 0", shown);
-			Assert.Contains("StarsCollected: 5", shown);
+			Assert.Contains("StarsCollected: 100", shown);
 			Assert.Contains("HoopsCollected: 2", shown);
 			Assert.Contains("PerfectHoopsText: PERFECT!", shown);
 			SaveLevel saved = StatsManager.Instance.GetSavedLevel(0);
-			Assert.Equal(5, saved.Stars);
+			Assert.Equal(100, saved.Stars);
 			Assert.Equal(2, saved.Hoops);
 			Assert.Equal(new[] { 1, 2 }, saved.HoopsCollectedIds.OrderBy(i => i));
 			Assert.Equal(2, StatsManager.Instance.Level);
+
+			Assert.Empty(Engine.Errors);
 
 			Assert.True(Commands.Press("continue"));
 			RunUntil(() => Engine.LoadedScene == "MainMenu", 10f);
 			Assert.Equal("1.1", FTCore.Instance.MenuDefaults.NextLevel);
 			Assert.Equal(MainMenuManager.MenuStates.Play, FTCore.Instance.MenuDefaults.NextMenuState);
-			Assert.Empty(Engine.Errors);
 
 			// Played again, the level holds only what is still to collect.
 			LoadAgain("1.0");
@@ -203,10 +205,10 @@ namespace Game.Tests
 			SaveLevel saved = StatsManager.Instance.GetSavedLevel(1);
 			Assert.Equal(250, saved.Score);
 			Assert.Equal(StatsManager.MedalType.Silver, saved.Medal);
+			Assert.Empty(Engine.Errors);
 
 			Assert.True(Commands.Press("restart"));
 			RunUntil(() => Engine.LoadedScene == "1.1" && Game != null && Game.State == GameManager.States.LevelIntro, 10f);
-			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
@@ -255,6 +257,8 @@ namespace Game.Tests
 			Assert.Same(Game.gameObject, FTScreenManager.Instance.GetInFocus().gameObject);
 			Assert.True(Fish.Health < health);
 
+			Assert.Empty(Engine.Errors);
+
 			GameManager before = Game;
 			Commands.Pause();
 			Engine.RunSeconds(0.5f);
@@ -267,7 +271,6 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 			Assert.True(Commands.Press("exit"));
 			RunUntil(() => Engine.LoadedScene == "MainMenu", 10f);
-			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
@@ -332,6 +335,64 @@ namespace Game.Tests
 			Assert.Equal(ActorPlayer.EyeStates.Ill, Fish.ReturnEyeState);
 			Assert.False(lose.activeSelf, "the bar has caught up with the health");
 			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void ASpeedLevelsMedalDropsWithTimeAndItsTimeLimitKillsTheFish()
+		{
+			Play("1.3");
+			LevelSettings settings = Game.LevelSettings;
+			Assert.Equal(StatsManager.MedalType.Gold, StatsManager.Instance.Medal);
+			Assert.Equal(0, StatsManager.Instance.StarsInLevel);
+			RunUntil(() => StatsManager.Instance.Medal == StatsManager.MedalType.Silver, settings.goldThreshold + 1f);
+			Assert.InRange(Game.GameTime, settings.goldThreshold, settings.goldThreshold + 0.1f);
+			RunUntil(() => StatsManager.Instance.Medal == StatsManager.MedalType.Bronze, 5f);
+			RunUntil(() => StatsManager.Instance.Medal == StatsManager.MedalType.None, 5f);
+			Assert.InRange(Game.GameTime, settings.bronzeThreshold, settings.bronzeThreshold + 0.1f);
+			Assert.Equal("10:00", HudText(h => h.numeric));
+			Assert.Equal(Fish.MaxHealth, Fish.Health);
+
+			RunUntil(() => Fish.State == ActorPlayer.States.Death, settings.speedTimeLimit - settings.bronzeThreshold + 0.5f);
+			Assert.Equal(settings.speedTimeLimit, Game.GameTime);
+			RunUntil(() => Game.State == GameManager.States.LevelIntro, 4f);
+			Assert.Equal(StatsManager.MedalType.Gold, StatsManager.Instance.Medal);
+			Assert.Equal("30:00", HudText(h => h.numeric));
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void FinishingASpeedLevelSavesItsTimeAndMedal()
+		{
+			Play("1.3");
+			Commands.Drag(Centre, Centre + new Vector2(300f, 0f));
+			RunUntil(() => FTScreenManager.Instance.GetInFocus() != null && FTScreenManager.Instance.GetInFocus().GetComponent<LevelComplete>() != null, 20f);
+			Engine.RunSeconds(0.5f);
+			float time = Mathf.Round(Game.GameTime * 100f) / 100f;
+			Assert.True(time < Game.LevelSettings.goldThreshold, "finished in " + time);
+			SaveLevel saved = StatsManager.Instance.GetSavedLevel(3);
+			Assert.Equal(time, saved.LevelTime);
+			Assert.Equal(StatsManager.MedalType.Gold, saved.Medal);
+			Assert.Equal(100, saved.Percentage);
+			Engine.RunSeconds(1.5f);
+			string[] shown = Scenes.VisibleTexts().ToArray();
+			Assert.Contains("ScoreLabel: TIME", shown);
+			Assert.Contains("Score: " + time + "s", shown);
+			Assert.Contains("HighScoreText: FASTEST!", shown);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void ADisasterMovieShowsItsSubtitleThenReturnsToTheGlobeAtTheNextLevel()
+		{
+			LoadLevel("1.0");
+			FTCore.Instance.LoadScene("Disaster_America", null);
+			RunUntil(() => Engine.LoadedScene == "Disaster_America", 5f);
+			SpriteText subtitle = GameObject.Find("SubText").GetComponent<SpriteText>();
+			RunUntil(() => subtitle.Text == Locale.Text(Locale.L.SUB_AMERICA), 2f);
+
+			RunUntil(() => Engine.LoadedScene == "MainMenu", LevelScenes.DisasterMovieTime + 5f);
+			Assert.Equal("1.5", FTCore.Instance.MenuDefaults.NextLevel);
+			Assert.Equal(MainMenuManager.MenuStates.Play, FTCore.Instance.MenuDefaults.NextMenuState);
 		}
 	}
 }

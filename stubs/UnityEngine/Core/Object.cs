@@ -335,7 +335,10 @@ namespace UnityEngine
 			{
 				return value;
 			}
-			object copy = Activator.CreateInstance(type, true);
+			// The serializer fills a class that has no parameterless constructor without running one.
+			object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true)
+				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 			CopyFields(value, copy, map);
 			return copy;
 		}

@@ -362,16 +362,17 @@ namespace UnityEngine
 			var now = new HashSet<(Collider, Collider)>();
 			List<Collider> live = Colliders.Where(c => c.Live).ToList();
 			var boxes = live.Select(c => c.bounds).ToList();
+			var bodies = live.Select(c => c.attachedRigidbody).ToList();
 			for (int i = 0; i < live.Count; i++)
 			{
 				for (int j = i + 1; j < live.Count; j++)
 				{
 					Collider a = live[i], b = live[j];
-					if (a.attachedRigidbody == null && b.attachedRigidbody == null)
+					if (bodies[i] == null && bodies[j] == null)
 					{
 						continue;
 					}
-					if (boxes[i].Intersects(boxes[j]) && a.attachedRigidbody != b.attachedRigidbody)
+					if (boxes[i].Intersects(boxes[j]) && bodies[i] != bodies[j])
 					{
 						now.Add((a, b));
 					}
