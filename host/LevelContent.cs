@@ -469,6 +469,7 @@ namespace Host
 			wake.ActiveState = AISimple.States.LeftRight;
 
 			GameObject ray = Place("Ray");
+			ray.transform.position = RayPatrolAt;
 			ray.layer = LayerMask.NameToLayer("Minor Entities");
 			ray.AddComponent<SphereCollider>().radius = 1f;
 			ray.AddComponent<Animation>();

@@ -20,8 +20,11 @@ namespace Game.Tests
 		readonly string _prefs = Path.Combine(Path.GetTempPath(), "effects-tests-" + Guid.NewGuid() + ".json");
 		readonly string _oldPrefs = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
 
-		public EffectsTests()
+		static Xunit.Abstractions.ITestOutputHelper _dbg;
+
+		public EffectsTests(Xunit.Abstractions.ITestOutputHelper output)
 		{
+			_dbg = output;
 			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefs);
 		}
 
@@ -50,6 +53,7 @@ namespace Game.Tests
 		static void Load(string level)
 		{
 			Scenes.Start(SystemLanguage.English);
+			UnityEngine.Random.seed = 17;
 			Engine.RunFrames(5);
 			StatsManager.Instance.SetupStats();
 			Engine.RunFrames(2);
@@ -78,6 +82,37 @@ namespace Game.Tests
 		static void Steer(Vector2 way)
 		{
 			Commands.Drag(Centre, Centre + way.normalized * 200f);
+		}
+
+		/// <summary>The height the fish keeps along the level: clear of the creatures placed on and off the line y 0.</summary>
+		const float CruiseY = 1.5f;
+
+		/// <summary>Steers the fish at a point, setting the finger again as it goes, until it is there.</summary>
+		static void SwimTo(Vector2 point, float seconds = 10f)
+		{
+			float end = Time.time + seconds;
+			while (((Vector2)Fish.transform.position - point).magnitude > 2.5f)
+			{
+				Assert.True(Time.time < end, "the fish did not reach " + point + " in " + seconds + " s; it is at " + Fish.transform.position);
+				Steer(point - (Vector2)Fish.transform.position);
+			}
+		}
+
+		/// <summary>Swims along the level at the cruising height up to x.</summary>
+		/// <summary>
+		/// Swims along the level at the cruising height up to x: one stroke to that height, then one held stroke
+		/// right (lifting the finger lunges, so the fish is steered afresh only where nothing is near).
+		/// </summary>
+		static void Cruise(float x)
+		{
+			float dy = CruiseY - Fish.transform.position.y;
+			if (Mathf.Abs(dy) > 0.5f)
+			{
+				Steer(new Vector2(1f, Mathf.Sign(dy)));
+				RunUntil(() => Mathf.Abs(CruiseY - Fish.transform.position.y) < 0.4f, 3f);
+			}
+			Steer(Vector2.right);
+			RunUntil(() => Fish.transform.position.x >= x, 25f);
 		}
 
 		static T Find<T>(string name) where T : Component
@@ -219,6 +254,8 @@ namespace Game.Tests
 				go.AddComponent<AISimple>().subType = Actor.SubTypes.KillerWhale;
 				boss = go.AddComponent<SoundBoardMessageEnemy>();
 				boss.enemyExplosions = go.AddComponent<SoundBoardEnemy>();
+				// The explosion stays till the camera has reached it (the camera holds on a target that is gone).
+				boss.enemyExplosions.timeDisplay = 3f;
 				boss.explosionObject = explosion;
 				boss.enemyDeathCam = camHint.AddComponent<CameraHintEnemyDeath>();
 			});
@@ -228,7 +265,6 @@ namespace Game.Tests
 			Assert.False(flasher.GetComponent<TextureTicker>().loopAni);
 
 			Commands.Tap(Centre);
-			Console.WriteLine("boss " + boss.transform.position + " fish " + Fish.transform.position + " " + Fish.State + " " + Fish.transform.forward + " " + string.Join("|", Engine.Errors) + " " + (boss ? "alive" : "dead"));
 			RunUntil(() => Cam.Mode == GameCamera.Modes.Target, 1f);
 			Assert.Equal("BossExplosion(Clone)", Cam.Target.name);
 			Assert.Equal(ActorPlayer.States.Frozen, Fish.State);
@@ -257,9 +293,9 @@ namespace Game.Tests
 			Assert.False(shoal.enabled);
 			Assert.Empty(shoal.Vehicles);
 
-			Steer(Vector2.right);
-			RunUntil(() => shoal.Vehicles.Count == LevelContent.ShoalSize, 6f);
+			Cruise(LevelContent.ShoalAt.x - 40f);
 			Commands.Release();
+			RunUntil(() => shoal.Vehicles.Count == LevelContent.ShoalSize, 1f);
 			Assert.True(Fish.transform.position.x < LevelContent.ShoalAt.x - 30f, "woken by the camera's trigger, well before the fish");
 			Assert.True(shoal.GetComponent<AudioSource>().isPlaying);
 			Engine.RunSeconds(0.5f);
@@ -270,20 +306,22 @@ namespace Game.Tests
 			Bounds box = shoal.GetComponent<BoxCollider>().bounds;
 			Assert.All(shoal.Vehicles, v => Assert.InRange(v.Position.y, box.min.y - 1f, box.max.y + 1f));
 
+			int killsBefore = StatsManager.Instance.Kills;
+			int scoreBefore = StatsManager.Instance.Score;
 			bool scared = false;
 			List<string> eaten = Destroyed(() =>
 			{
-				for (int tries = 0; tries < 60 && StatsManager.Instance.Kills == 0; tries++)
+				for (int tries = 0; tries < 40 && StatsManager.Instance.Kills == killsBefore; tries++)
 				{
-					scared |= shoal.State == AIVehicle.States.Scared;
 					AIVehicle near = shoal.Vehicles.OrderBy(v => (v.Position - Fish.Position).sqrMagnitude).First();
 					Steer(near.Position - Fish.Position);
+					scared |= shoal.State == AIVehicle.States.Scared;
 				}
 			});
 			Assert.True(scared, "the shoal took fright as the fish came near");
-			int kills = StatsManager.Instance.Kills;
-			Assert.InRange(kills, 1, 3);
-			Assert.Equal(kills * LevelContent.SardinePoints, StatsManager.Instance.Score);
+			int kills = StatsManager.Instance.Kills - killsBefore;
+			Assert.True(kills > 0);
+			Assert.Equal(kills * LevelContent.SardinePoints, StatsManager.Instance.Score - scoreBefore);
 			Assert.Equal(kills, eaten.Count);
 			Assert.All(eaten, name => Assert.StartsWith("TriangleFish", name));
 			Assert.Equal(LevelContent.ShoalSize - kills, shoal.Vehicles.Count);

@@ -162,6 +162,16 @@ namespace UnityEngine
 			transform.rotation = rot;
 		}
 
+		/// <summary>Moves the body and changes its velocity, except along the axes its constraints freeze.</summary>
+		internal void Shift(Vector3 move, Vector3 dv)
+		{
+			Vector3 free = new Vector3((constraints & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : 1f,
+				(constraints & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : 1f,
+				(constraints & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : 1f);
+			transform.position += Vector3.Scale(move, free);
+			velocity += Vector3.Scale(dv, free);
+		}
+
 		internal void Step(float dt)
 		{
 			if (isKinematic)
@@ -380,6 +390,10 @@ namespace UnityEngine
 			}
 			foreach (var pair in now)
 			{
+				if (!pair.Item1.isTrigger && !pair.Item2.isTrigger)
+				{
+					Push(pair.Item1, pair.Item2);
+				}
 				Report(pair.Item1, pair.Item2, _touching.Contains(pair) ? "Stay" : "Enter");
 			}
 			foreach (var pair in _touching.Where(p => !now.Contains(p)).ToList())
@@ -390,6 +404,38 @@ namespace UnityEngine
 				}
 			}
 			_touching = now;
+		}
+
+		/// <summary>
+		/// Two bodies whose solid colliders overlap are pushed apart along the axis of least overlap, the lighter the
+		/// further; they then share one speed along that axis, as an inelastic contact does. Colliders with no body
+		/// (scenery) block nothing.
+		/// </summary>
+		static void Push(Collider a, Collider b)
+		{
+			Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+			bool da = ra != null && !ra.isKinematic, db = rb != null && !rb.isKinematic;
+			if (ra == null || rb == null || (!da && !db))
+			{
+				return;
+			}
+			Bounds ba = a.bounds, bb = b.bounds;
+			Vector3 depth = Vector3.Min(ba.max, bb.max) - Vector3.Max(ba.min, bb.min);
+			int axis = depth.x <= depth.y && depth.x <= depth.z ? 0 : depth.y <= depth.z ? 1 : 2;
+			Vector3 n = Vector3.zero;
+			n[axis] = ba.center[axis] < bb.center[axis] ? -1f : 1f;
+			float wa = da ? (db ? rb.mass / (ra.mass + rb.mass) : 1f) : 0f;
+			Vector3 va = ra == null ? Vector3.zero : ra.velocity, vb = rb == null ? Vector3.zero : rb.velocity;
+			float an = Vector3.Dot(va, n), bn = Vector3.Dot(vb, n);
+			float common = da && db ? (ra.mass * an + rb.mass * bn) / (ra.mass + rb.mass) : da ? bn : an;
+			if (da)
+			{
+				ra.Shift(n * depth[axis] * wa, an < bn ? n * (common - an) : Vector3.zero);
+			}
+			if (db)
+			{
+				rb.Shift(-n * depth[axis] * (1f - wa), an < bn ? n * (common - bn) : Vector3.zero);
+			}
 		}
 
 		static void Report(Collider a, Collider b, string phase)
