@@ -21,12 +21,13 @@ namespace Host
 		public static readonly Vector3 ShoalBox = new Vector3(24f, 6f, 2f);
 		public static readonly Vector3 JellyShoalAt = new Vector3(105f, -10f, 0f);
 		public static readonly Vector3 CrabBedAt = new Vector3(30f, -17f, 0f);
-		public static readonly Vector3 CurrentAt = new Vector3(125f, -11f, 0f);
+		public static readonly Vector3 CurrentAt = new Vector3(50f, -10f, 0f);
 		public static readonly Vector3 TurtleAt = new Vector3(178f, -7f, 0f);
 		public const float TurtleHintX = 170f;
 		public static readonly Vector3 GooseAt = new Vector3(60f, LevelScenes.WaterSurfaceY, 0f);
 		public static readonly Vector3 BuoyAt = new Vector3(40f, LevelScenes.WaterSurfaceY, 2f);
 		public static readonly Vector3 RayPatrolAt = new Vector3(140f, 8f, 0f);
+		public static readonly Vector3 OctopusAt = new Vector3(62f, -16f, 0f);
 		public const int ShoalSize = 8;
 		public const int SardinePoints = 20;
 
@@ -43,7 +44,6 @@ namespace Host
 			_screen = manager.gameObject;
 			Listeners();
 			Water();
-			CompleteEffects(player.GetComponent<WaterEffectMessage>());
 			CreatureFeedback();
 			if (level.Kind == LevelTypes.LevelKinds.Disaster)
 			{
@@ -149,24 +149,6 @@ namespace Host
 			return go.GetComponent<PFXController>();
 		}
 
-		/// <summary>The player's water effects as the inspector leaves lists nobody filled: empty.</summary>
-		static void CompleteEffects(WaterEffectMessage effects)
-		{
-			if (effects == null)
-			{
-				return;
-			}
-			foreach (PFXController[] list in new[] { effects.enterWater, effects.leaveWater, effects.moveTrail, effects.burp })
-			{
-				foreach (PFXController pfx in list ?? new PFXController[0])
-				{
-					pfx._fxToRecolour = pfx._fxToRecolour ?? new ParticleAnimator[0];
-					pfx._fxToScale = pfx._fxToScale ?? new Transform[0];
-					pfx._constantEmitters = pfx._constantEmitters ?? new ParticleEmitter[0];
-				}
-			}
-		}
-
 		/// <summary>The level's own creatures to eat get the feedback of a kill.</summary>
 		static void CreatureFeedback()
 		{
@@ -179,7 +161,7 @@ namespace Host
 			{
 				if (stats.GetComponent<ScoreBoardMessage>() == null)
 				{
-					Feedback(stats.gameObject, stats.points, Color.white);
+					Feedback(stats.gameObject, stats.points, new Color(1f, 0.6f, 0.4f));
 				}
 			}
 		}
@@ -437,7 +419,7 @@ namespace Host
 
 		/// <summary>
 		/// A turtle that swims to and fro while the fish is near (ActorHint), a ray patrolling its loop, a goose
-		/// bobbing at the surface, a water current with its bubbles, and a guard that keeps still by the wreck.
+		/// bobbing at the surface, a water current with its bubbles, and an octopus that keeps still.
 		/// </summary>
 		static void Creatures(CameraHintFollow follow)
 		{
@@ -498,7 +480,7 @@ namespace Host
 			current.layer = LayerMask.NameToLayer("PlayerTrigger");
 			BoxCollider flow = current.AddComponent<BoxCollider>();
 			flow.isTrigger = true;
-			flow.size = new Vector3(20f, 8f, 10f);
+			flow.size = new Vector3(20f, 12f, 10f);
 			PlayerHint push = current.AddComponent<PlayerHint>();
 			push.hintType = PlayerHint.HintTypes.WaterCurrent;
 			push.waterCurrent = new Vector2(12f, 0f);
@@ -509,21 +491,24 @@ namespace Host
 			push.bubbleColor = new Color(0.6f, 0.9f, 1f);
 			bubbles.AddComponent<ParticleEmitterPreWarm>().cookTime = 2f;
 
-			GameObject guardSpawner = Place("WreckSpawner");
-			guardSpawner.transform.position = WreckAt;
-			guardSpawner.layer = LayerMask.NameToLayer("Spawner");
-			BoxCollider guardBox = guardSpawner.AddComponent<BoxCollider>();
-			guardBox.isTrigger = true;
-			guardBox.size = new Vector3(10f, 8f, 2f);
-			guardSpawner.AddComponent<AISpawner>();
-			GameObject guard = Make("WreckGuard", guardSpawner);
-			guard.transform.position = WreckAt + new Vector3(1f, -2f, 0f);
+			// The octopus's own spawner (AIStop needs one) puts it to sleep when it starts; the spawner round it,
+			// made after it so that it starts after it, wakes it whenever the camera comes.
+			GameObject guard = Place("Octopus");
+			guard.transform.position = OctopusAt;
 			guard.layer = LayerMask.NameToLayer("Major Entities");
 			guard.AddComponent<BoxCollider>().isTrigger = true;
 			guard.AddComponent<Rigidbody>().useGravity = false;
 			guard.AddComponent<Animation>();
 			guard.AddComponent<Target>().susceptibleTo = Attack.AttackTypes.Nothing;
 			guard.AddComponent<AIStop>().subType = Actor.SubTypes.Octopus;
+			GameObject guardSpawner = Place("OctopusSpawner");
+			guardSpawner.transform.position = OctopusAt;
+			guardSpawner.layer = LayerMask.NameToLayer("Spawner");
+			BoxCollider guardBox = guardSpawner.AddComponent<BoxCollider>();
+			guardBox.isTrigger = true;
+			guardBox.size = new Vector3(10f, 8f, 2f);
+			guard.transform.SetParent(guardSpawner.transform, true);
+			guardSpawner.AddComponent<AISpawner>();
 		}
 
 		/// <summary>A closed Catmull-Rom loop round a centre (its knots wrap so the curve closes).</summary>

@@ -139,20 +139,24 @@ namespace Host
 			GameManager manager = Manager(level, audio.gameObject);
 			Make<StatsListener>("StatsListener");
 			TrafficLights();
-			Shoals();
-			StaticCrocodiles();
 			Collectibles(level);
 			SpecialMovePaths();
-			EndHints();
 			PlayerTracker(player);
 			TouchIndicators();
 			if (level.LevelId == 1)
 			{
 				TipHints(manager);
 			}
+			// A disaster level ends by its set piece alone: no end hints, nor the route's creatures.
 			if (level.Kind == LevelTypes.LevelKinds.Disaster)
 			{
-				DisasterSetPiece(level);
+				DisasterSetPiece(level, player);
+			}
+			else
+			{
+				Shoals();
+				StaticCrocodiles();
+				EndHints();
 			}
 			LevelContent.Add(level, player, manager);
 		}
@@ -201,6 +205,8 @@ namespace Host
 			Rigidbody body = go.AddComponent<Rigidbody>();
 			body.useGravity = false;
 			body.drag = 2f;
+			// The fish swims in the plane of the level: bodies it bumps do not shift its depth.
+			body.constraints = RigidbodyConstraints.FreezePositionZ;
 			// The model faces along its local z: at yaw 90 the fish looks right.
 			go.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 2f);
 			Target target = go.AddComponent<Target>();
@@ -687,17 +693,332 @@ namespace Host
 
 		// ---- Disaster levels ----
 
+		// Where the set pieces lie. The fish starts at x 0, y 0; the scripts judge the mine fish by fixed x (and y)
+		// windows: the oil rig's drill over x 26-32, the nuclear domes over x 35-42, 49-59, 67-81, the container
+		// ship's hold over x 35-65, y 16-36; the spray can's nozzle presses below y 1.9.
+		public static readonly Vector3 OilRigMineAt = new Vector3(14f, 0f, 0f);
+		public static readonly Vector3 OilRigButtonAt = new Vector3(40f, -5f, 0f);
+		public const float DrillX = 29f;
+		public static readonly Vector3 NuclearMineAt = new Vector3(12f, 0f, 0f);
+		public static readonly float[] NuclearStationX = { 38.5f, 54f, 74f };
+		public static readonly Vector3 ContainerMineAt = new Vector3(12f, 17f, 0f);
+		public const float ContainerShipX = 50f;
+		public static readonly Vector3 NozzleAt = new Vector3(15f, 2.6f, 0f);
+
+		/// <summary>Seconds a mine fish counts down once the fish comes near it.</summary>
+		public const float MineFishTimer = 10f;
+
 		/// <summary>
-		/// The fifth level of each zone ends in its set piece (1: OilRig, 2: NuclearComplex, 3: ContainerDisaster,
-		/// 4: SprayCanNozzle). Only the oil rig's anchor is laid out so far: the player's ambience plays from the
-		/// object named "OilRig" on level 5.
+		/// The fifth level of each zone is its set piece, as the disaster cut-scene after it tells (1: OilRig, 2:
+		/// NuclearComplex, 3: ContainerDisaster, 4: SprayCanNozzle); the player's ambience plays from the object named
+		/// "OilRig" on level 5. A disaster level starts playing when its intro camera spline ends.
 		/// </summary>
-		static void DisasterSetPiece(Level level)
+		static void DisasterSetPiece(Level level, ActorPlayer player)
 		{
-			if (level.Zone == 1)
+			switch (level.Zone)
 			{
-				Make("OilRig").transform.position = new Vector3(30f, WaterSurfaceY, 0f);
+				case 1:
+					OilRig();
+					IntroCamera(new Vector3(DrillX, WaterSurfaceY, 0f), player.transform.position);
+					break;
+				case 2:
+					NuclearComplex();
+					IntroCamera(new Vector3(NuclearStationX[1], -10f, 0f), player.transform.position);
+					break;
+				case 3:
+					// The fish starts level with the mine fish, just below the surface.
+					player.transform.position = new Vector3(0f, ContainerMineAt.y, 0f);
+					ContainerDisaster();
+					IntroCamera(new Vector3(ContainerShipX, WaterSurfaceY, 0f), player.transform.position);
+					break;
+				default:
+					SprayCan();
+					IntroCamera(NozzleAt, player.transform.position);
+					break;
 			}
+		}
+
+		/// <summary>The intro shot: a spline from the set piece back to the fish, whose end starts the level.</summary>
+		static void IntroCamera(Vector3 setPiece, Vector3 start)
+		{
+			CameraHint intro = SplineHint("CameraHintIntro", "DisasterIntro", setPiece + new Vector3(0f, 4f, -30f), (setPiece + start) * 0.5f + new Vector3(0f, 2f, -20f), start + new Vector3(0f, 0f, -12f));
+			intro.transform.position = start;
+			intro.gameObject.SetActive(true);
+			intro.ignoreTrigger = false;
+			intro.IsIntroSpline = true;
+			intro.motionTime = 3f;
+			intro.pauseTime = 0.5f;
+			// The fish starts inside it.
+			intro.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 10f);
+		}
+
+		/// <summary>
+		/// The oil rig at the surface over x 26-32: a drill that spins and lowers, its parts on kinematic bodies that
+		/// the blast lets fall; a mine below the route to push under the drill and a button on the seabed beyond it.
+		/// </summary>
+		static void OilRig()
+		{
+			GameObject go = Make("OilRig");
+			go.transform.position = new Vector3(DrillX + 1f, WaterSurfaceY, 0f);
+			OilRig rig = go.AddComponent<OilRig>();
+			foreach (string part in new[] { "Deck", "Leg1", "Leg2" })
+			{
+				GameObject piece = Make(part, go);
+				piece.AddComponent<Rigidbody>().isKinematic = true;
+			}
+			rig.Drill = Make("Drill", go);
+			rig.Drill.transform.position = new Vector3(DrillX, 6f, 0f);
+			rig.Drill.AddComponent<Rigidbody>().isKinematic = true;
+			GameObject bit = Make("DrillBit", rig.Drill);
+			rig.DrillBitCollider = bit.AddComponent<MeshCollider>();
+			rig.DrillBitCollider.isTrigger = true;
+
+			// The mine drifts where the fish pushes it; the drill blows it up when the button is pressed over it.
+			rig.MineFish = Make("MineFish");
+			rig.MineFish.transform.position = OilRigMineAt;
+			Rigidbody mine = rig.MineFish.AddComponent<Rigidbody>();
+			mine.useGravity = false;
+			mine.drag = 2f;
+			mine.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
+			rig.MineFish.AddComponent<SphereCollider>().radius = 0.6f;
+			rig.MineFishExplosion = Explosion("MineFishExplosion", go);
+			rig.MineFishExplosion.transform.position = new Vector3(DrillX, 0f, 0f);
+			rig.MineFishExplosion.SetActive(false);
+			rig.MinefishCourse = Make("MinefishCourse");
+			Make("Rail", rig.MinefishCourse).AddComponent<Rigidbody>().isKinematic = true;
+			rig.MinefishCourse.transform.position = new Vector3(20f, -1.5f, 0f);
+
+			rig.DrillCamera = SplineHint("DrillCamera", "DrillShot", new Vector3(DrillX - 6f, 2f, -14f), new Vector3(DrillX, 3f, -12f)).gameObject;
+			rig.DrillExplosionCamera = SplineHint("DrillExplosionCamera", "DrillExplosionShot", new Vector3(DrillX - 6f, 2f, -16f), new Vector3(DrillX, 2f, -14f)).gameObject;
+			rig.ExplosionCamera = SplineHint("ExplosionCamera", "RigExplosionShot", new Vector3(DrillX, 10f, -20f), new Vector3(DrillX + 4f, WaterSurfaceY, -30f)).gameObject;
+			rig.OilRigExplosions = Make("OilRigExplosions", go);
+			rig.OilRigExplosions.SetActive(false);
+			rig.OilPollutions = Make("OilPollutions", go);
+			rig.OilPollutions.SetActive(false);
+
+			// Seconds after the blow-up starts: the drill lowers, the mine goes, the boards, the rig, its fall, the spill, the exit.
+			rig.ExplosionCamDelay = 1f;
+			rig.MineDelay = 2f;
+			rig.ExplosionBoardDelay = 2.5f;
+			rig.ExplosionDelay = 3f;
+			rig.CollapsingDelay = 4f;
+			rig.SpillDelay = 5f;
+			rig.AnimationDelay = 7f;
+			rig.DrillLoop = Clip("DrillLoop", 2f);
+			rig.ExplosionSounds = Clip("RigExplosion", 2f);
+
+			GameObject button = Make("OilRigButton");
+			button.transform.position = OilRigButtonAt;
+			Rigidbody body = button.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			body.drag = 10f;
+			body.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
+			button.AddComponent<BoxCollider>().size = new Vector3(1f, 6f, 2f);
+			OilRigButton press = button.AddComponent<OilRigButton>();
+			press.OilRig = go;
+			press.buttonPress = Clip("ButtonPress");
+			press.buttonRelease = Clip("ButtonRelease");
+		}
+
+		/// <summary>
+		/// Three stations on the seabed under the dome windows, the last the reactor; a mine fish to push over the
+		/// next standing dome before it blows, and its respawn prefab.
+		/// </summary>
+		static void NuclearComplex()
+		{
+			GameObject go = Make("NuclearComplex");
+			go.transform.position = new Vector3(NuclearStationX[1], -14f, 0f);
+			NuclearComplex complex = go.AddComponent<NuclearComplex>();
+			MineFishParts(go, out complex.mfCounterObject, out complex.mfCounterText, out complex.mfMinefishFollower, out complex.mfFollowHint);
+			complex.Pollutions = Make("Pollutions", go);
+			complex.Pollutions.SetActive(false);
+			complex.ExplosionSounds = Clip("ReactorExplosion", 2f);
+
+			SoundBoardEnemy boards = Make<SoundBoardEnemy>("StationExplosions", go);
+			GameObject kaboom = Engine.MarkPrefab(Make("KaboomBoard"));
+			kaboom.AddComponent<MeshRenderer>().material = Blank();
+			kaboom.AddComponent<SpriteText>().Text = "KABOOM!";
+			GameObject spark = Engine.MarkPrefab(Make("Spark"));
+			GameObject plume = Engine.MarkPrefab(Make("Plume"));
+			NuclearStation[] stations = new NuclearStation[3];
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject station = Make("NuclearStation" + (i + 1), go);
+				station.transform.position = new Vector3(NuclearStationX[i], -14f, 0f);
+				NuclearStation nuke = station.AddComponent<NuclearStation>();
+				nuke.StationId = i + 1;
+				nuke.nukeComplex = complex;
+				nuke.isReactor = i == 2;
+				nuke.hitsToDestroy = 1;
+				nuke.HitEffect = spark;
+				nuke.EmitterObject = plume;
+				nuke.HitSound = Clip("DomeHit");
+				nuke.ExplodeSound = Clip("StationExplode");
+				nuke.Dome = Make("Dome", station);
+				nuke.Dome.AddComponent<NuclearDome>().ParentStation = nuke;
+				SoundBoardMessageEnemy message = station.AddComponent<SoundBoardMessageEnemy>();
+				message.enemyExplosions = boards;
+				message.explosionObject = kaboom;
+				CameraHint look = Hint("StationCamera" + (i + 1), station, GameCamera.Modes.Target);
+				look.motionTime = 0.3f;
+				look.pauseTime = 0.5f;
+				message.enemyDeathCam = look.gameObject.AddComponent<CameraHintEnemyDeath>();
+				stations[i] = nuke;
+			}
+			complex.DomeOne = stations[0];
+			complex.DomeTwo = stations[1];
+			complex.DomeThree = stations[2];
+
+			ActorMineFish mine = MineFish("MineFish", null, complex.mfCounterObject, complex.mfCounterText, complex.mfMinefishFollower, complex.mfFollowHint);
+			mine.transform.position = NuclearMineAt;
+			mine.nuclearComplex = complex;
+			complex.OriginalMineFish = mine.gameObject;
+			complex.MinefishRespawn = Engine.MarkPrefab(MineFish("MinefishRespawn", mine.explosion, null, null, null, null).gameObject);
+		}
+
+		/// <summary>
+		/// The container ship at the surface whose hold (x 35-65, y 16-36) the mine fish must be in when it blows, a
+		/// boat held until the pollution spreads, the end shot; the mine fish just below the surface and its respawn.
+		/// </summary>
+		static void ContainerDisaster()
+		{
+			GameObject go = Make("ContainerDisaster");
+			go.transform.position = new Vector3(ContainerShipX, WaterSurfaceY, 0f);
+			ContainerDisaster disaster = go.AddComponent<ContainerDisaster>();
+			MineFishParts(go, out disaster.mfCounterObject, out disaster.mfCounterText, out disaster.mfMinefishFollower, out disaster.mfFollowHint);
+			disaster.PollutionBoards = Make("PollutionBoards", go);
+			disaster.PollutionBoards.SetActive(false);
+			disaster.ExplosionSounds = Clip("ContainerExplosion", 2f);
+			GameObject boat = Make("Boat", go);
+			boat.transform.position = new Vector3(ContainerShipX + 20f, WaterSurfaceY, 0f);
+			disaster.BoatRB = boat.AddComponent<Rigidbody>();
+			disaster.BoatRB.constraints = RigidbodyConstraints.FreezeAll;
+			// Started as it is, while the oil rig's and the spray can's shots are switched on first.
+			disaster.EndCameraHint = SplineHint("EndCamera", "ContainerEndShot", new Vector3(ContainerShipX - 10f, WaterSurfaceY, -20f), new Vector3(ContainerShipX, WaterSurfaceY + 5f, -35f));
+			disaster.EndCameraHint.gameObject.SetActive(true);
+			disaster.EndCameraHint.splineEndPointIsTarget = false;
+
+			ActorMineFish mine = MineFish("MineFish", null, disaster.mfCounterObject, disaster.mfCounterText, disaster.mfMinefishFollower, disaster.mfFollowHint);
+			mine.transform.position = ContainerMineAt;
+			mine.containerDisaster = disaster;
+			disaster.OriginalMineFish = mine.gameObject;
+			disaster.MinefishRespawn = Engine.MarkPrefab(MineFish("MinefishRespawn", mine.explosion, null, null, null, null).gameObject);
+		}
+
+		/// <summary>What a mine fish shows while it counts, and the camera hint that follows it.</summary>
+		static void MineFishParts(GameObject parent, out GameObject counter, out SpriteText text, out GameObject follower, out GameObject followHint)
+		{
+			text = Make<SpriteText>("MineFishCounter", parent);
+			counter = text.gameObject;
+			follower = Make("MinefishFollower", parent);
+			CameraHint follow = Hint("MineFishFollowHint", parent, GameCamera.Modes.Target);
+			follow.motionTime = 0.3f;
+			follow.pauseTime = 1f;
+			followHint = follow.gameObject;
+		}
+
+		/// <summary>
+		/// A mine fish: a body the fish pushes, that starts its countdown when the fish comes within range and blows
+		/// up in an ActorExplosion; a bite does not hurt it.
+		/// </summary>
+		static ActorMineFish MineFish(string name, ActorExplosion explosion, GameObject counter, SpriteText text, GameObject follower, GameObject followHint)
+		{
+			GameObject go = Make(name);
+			go.layer = LayerMask.NameToLayer("Minor Entities");
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			body.drag = 2f;
+			body.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
+			go.AddComponent<SphereCollider>().radius = 0.6f;
+			go.AddComponent<Target>().susceptibleTo = Attack.AttackTypes.Nothing;
+			go.AddComponent<StatsMessage>();
+			ActorMineFish mine = go.AddComponent<ActorMineFish>();
+			mine.subType = Actor.SubTypes.Minefish;
+			mine.timer = MineFishTimer;
+			mine.tickAudio = Clip("Tick", 0.2f);
+			mine.explosion = explosion ?? Engine.MarkPrefab(Explosion("MineExplosion", null)).GetComponent<ActorExplosion>();
+			mine.counterObject = counter;
+			mine.counterText = text;
+			mine.minefishFollower = follower;
+			mine.followHint = followHint;
+			if (followHint != null)
+			{
+				followHint.GetComponent<CameraHint>().target = go.transform;
+			}
+			return mine;
+		}
+
+		/// <summary>A blast: its sphere's radius is the reach within which it throws bodies.</summary>
+		static GameObject Explosion(string name, GameObject parent)
+		{
+			GameObject go = Make(name, parent);
+			SphereCollider sphere = go.AddComponent<SphereCollider>();
+			sphere.isTrigger = true;
+			sphere.radius = 4f;
+			go.AddComponent<ActorExplosion>().subType = Actor.SubTypes.Explosion;
+			return go;
+		}
+
+		/// <summary>
+		/// The spray can: its nozzle, pressed down by the fish, sprays and warms the sun; enough spraying turns the
+		/// sun and ends the level with the warming shot.
+		/// </summary>
+		static void SprayCan()
+		{
+			GameObject can = Make("SprayCan");
+			can.transform.position = NozzleAt + new Vector3(0f, -4f, 0f);
+			GameObject go = Make("Nozzle", can);
+			go.transform.position = NozzleAt;
+			// A wide light cap that moves only up and down: the fish diving onto it presses it, below it passes by.
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			body.mass = 0.02f;
+			body.drag = 10f;
+			body.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
+			go.AddComponent<BoxCollider>().size = new Vector3(6f, 1f, 2f);
+			SprayCanNozzle nozzle = go.AddComponent<SprayCanNozzle>();
+			nozzle.Sun = Make("WarmingSun");
+			nozzle.Sun.transform.position = new Vector3(NozzleAt.x, WaterSurfaceY + 12f, 30f);
+			nozzle.Sun.AddComponent<MeshRenderer>().material = Blank();
+			nozzle.SunStates = new[] { Blank(), Blank() };
+			nozzle.SprayEffect = Make("Spray", go);
+			nozzle.SprayEffect.AddComponent<ParticleEmitter>().emit = false;
+			nozzle.WarmingCam = SplineHint("WarmingCam", "WarmingShot", NozzleAt + new Vector3(0f, 2f, -12f), nozzle.Sun.transform.position + new Vector3(0f, 0f, -40f)).gameObject;
+			nozzle.WarmingCam.GetComponent<CameraHint>().splineEndPointIsTarget = false;
+			nozzle.NozzlePress = Clip("NozzlePress");
+			nozzle.NozzleSpray = Clip("NozzleSpray", 2f);
+			nozzle.NozzleRelease = Clip("NozzleRelease");
+			nozzle.OffScreenExplosion = Clip("OffScreenExplosion", 2f);
+		}
+
+		/// <summary>A camera hint that only code starts (its trigger ignored), left in place when it has run.</summary>
+		static CameraHint Hint(string name, GameObject parent, GameCamera.Modes mode)
+		{
+			GameObject go = Make(name, parent);
+			go.layer = LayerMask.NameToLayer("PlayerTrigger");
+			go.AddComponent<BoxCollider>().isTrigger = true;
+			CameraHint hint = go.AddComponent<CameraHint>();
+			hint.mode = mode;
+			hint.ignoreTrigger = true;
+			hint.deactivateNoDestroy = true;
+			hint.chainHintsDone = new GameObject[0];
+			hint.hintsToDestroy = new GameObject[0];
+			hint.hintsToDeactivate = new GameObject[0];
+			return hint;
+		}
+
+		/// <summary>An inactive spline camera hint along the given nodes; its script switches it on and starts it.</summary>
+		static CameraHint SplineHint(string name, string path, params Vector3[] nodes)
+		{
+			CameraHint hint = Hint(name, null, GameCamera.Modes.Spline);
+			iTweenPath spline = hint.gameObject.AddComponent<iTweenPath>();
+			spline.pathName = path;
+			spline.nodes = new List<Vector3>(nodes);
+			hint.motionTime = 1.5f;
+			hint.pauseTime = 1f;
+			hint.orientationEaseTime = 0.5f;
+			hint.gameObject.SetActive(false);
+			return hint;
 		}
 
 		// ---- The cut-scenes: a disaster's movie, or the ending ----

@@ -20,11 +20,8 @@ namespace Game.Tests
 		readonly string _prefs = Path.Combine(Path.GetTempPath(), "effects-tests-" + Guid.NewGuid() + ".json");
 		readonly string _oldPrefs = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
 
-		static Xunit.Abstractions.ITestOutputHelper _dbg;
-
-		public EffectsTests(Xunit.Abstractions.ITestOutputHelper output)
+		public EffectsTests()
 		{
-			_dbg = output;
 			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefs);
 		}
 
@@ -79,9 +76,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>Holds a finger dragged from the middle of the screen that way, as the player steers the fish.</summary>
-		static void Steer(Vector2 way)
+		static void Steer(Vector2 way, float pixels = 200f)
 		{
-			Commands.Drag(Centre, Centre + way.normalized * 200f);
+			Commands.Drag(Centre, Centre + way.normalized * pixels);
 		}
 
 		/// <summary>The height the fish keeps along the level: clear of the creatures placed on and off the line y 0.</summary>
@@ -94,11 +91,11 @@ namespace Game.Tests
 			while (((Vector2)Fish.transform.position - point).magnitude > 2.5f)
 			{
 				Assert.True(Time.time < end, "the fish did not reach " + point + " in " + seconds + " s; it is at " + Fish.transform.position);
-				Steer(point - (Vector2)Fish.transform.position);
+				Vector2 way = point - (Vector2)Fish.transform.position;
+				Steer(way, Mathf.Clamp(way.magnitude * 15f, 60f, 200f));
 			}
 		}
 
-		/// <summary>Swims along the level at the cruising height up to x.</summary>
 		/// <summary>
 		/// Swims along the level at the cruising height up to x: one stroke to that height, then one held stroke
 		/// right (lifting the finger lunges, so the fish is steered afresh only where nothing is near).
@@ -106,7 +103,7 @@ namespace Game.Tests
 		static void Cruise(float x)
 		{
 			float dy = CruiseY - Fish.transform.position.y;
-			if (Mathf.Abs(dy) > 0.5f)
+			if (Mathf.Abs(dy) > 0.5f && x - Fish.transform.position.x > 15f)
 			{
 				Steer(new Vector2(1f, Mathf.Sign(dy)));
 				RunUntil(() => Mathf.Abs(CruiseY - Fish.transform.position.y) < 0.4f, 3f);
@@ -326,6 +323,427 @@ namespace Game.Tests
 			Assert.All(eaten, name => Assert.StartsWith("TriangleFish", name));
 			Assert.Equal(LevelContent.ShoalSize - kills, shoal.Vehicles.Count);
 			Assert.Equal(LevelContent.ShoalSize - kills, shoal.shoalSize);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void ACrocodileWokenByTheCameraOpensItsJawsWhenTheFishLingersAndSnapsThemShut()
+		{
+			Play();
+			Transform croc = GameObject.Find("CrocSpawner").transform.Find("Crocodile");
+			GameObject bite = croc.Find("CrocBite").gameObject;
+			Assert.False(croc.gameObject.activeSelf, "asleep till the camera comes");
+			Cruise(croc.position.x - 6f);
+			Assert.True(croc.gameObject.activeSelf);
+			SwimTo(new Vector2(croc.position.x, croc.position.y + 4.5f));
+			Commands.Release();
+			Animation jaws = croc.GetComponent<Animation>();
+			Assert.True(bite.activeSelf);
+			RunUntil(() => !bite.activeSelf, 3f);
+			Assert.True(jaws["MouthOpen"].enabled);
+			Assert.DoesNotContain("CrocBite", Playing());
+			RunUntil(() => bite.activeSelf, 1.5f);
+			Assert.True(jaws["MouthClose"].enabled);
+			Assert.False(jaws["MouthOpen"].enabled);
+			AudioSource snap = Game.AudioManager.GetComponentsInChildren<AudioSource>().Single(a => a.isPlaying && a.clip.name == "CrocBite");
+			Assert.Equal(0.4f, snap.pitch);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void AlongTheLevelTheGroupsComeAndGoTheTurtleSwimsWhileTheFishPassesAndTheCameraTurnsAfterIt()
+		{
+			Play();
+			// The goose bobs at the surface; the ray keeps to its loop.
+			AISimple goose = Find<AISimple>("Goose");
+			AISimple ray = Find<AISimple>("Ray");
+			Assert.Equal(AISimple.States.Path, ray.State);
+			List<float> bob = new List<float>();
+			List<Vector3> patrol = new List<Vector3>();
+			for (int i = 0; i < 30; i++)
+			{
+				Engine.RunFrames(5);
+				bob.Add(goose.Position.y);
+				patrol.Add(ray.Position);
+			}
+			Assert.InRange(bob.Max() - bob.Min(), 0.05f, 1.5f);
+			Assert.All(bob, y => Assert.InRange(y, LevelScenes.WaterSurfaceY - 1.5f, LevelScenes.WaterSurfaceY + 1f));
+			CRPath loop = ray.path;
+			Assert.All(patrol, at => Assert.True(Enumerable.Range(0, 50).Min(k => (loop.GetPoint(k / 50f) - at).magnitude) < ray.pathDisplacementRange + 0.5f, "off the loop at " + at));
+			Assert.True((patrol.Last() - patrol.First()).magnitude > 1f);
+
+			ActorGroup crabs = Find<ActorGroup>("CrabBed");
+			AISimpleGroup jellies = Find<AISimpleGroup>("JellyShoal");
+			AIGroup shoal = Find<AIGroup>("TriangleShoal");
+			Assert.Equal(3, crabs.Vehicles.Count);
+			Cruise(50f);
+
+			// The octopus (AIStop) stops dead whatever pushes it.
+			Rigidbody octopus = GameObject.Find("Octopus").GetComponent<Rigidbody>();
+			octopus.velocity = new Vector3(4f, 0f, 0f);
+			Engine.Step();
+			Vector3 kept = octopus.position;
+			Engine.RunFrames(10);
+			Assert.Equal(Vector3.zero, octopus.velocity);
+			Assert.Equal(kept, octopus.position);
+
+			Cruise(100f);
+			Assert.Equal(4, jellies.Vehicles.Count);
+			Assert.All(jellies.Vehicles, j => Assert.Equal(AISimple.States.LeftRight, j.State));
+			Assert.Empty(crabs.Vehicles);
+			Assert.DoesNotContain(Object.FindObjectsOfType<Actor>(), a => a.subType == Actor.SubTypes.Crab);
+			Assert.Equal(LevelContent.ShoalSize, shoal.Vehicles.Count);
+			Cruise(125f);
+			Assert.Empty(shoal.Vehicles);
+			Assert.DoesNotContain(Object.FindObjectsOfType<AIVehicle>(), v => v.AIGroup == shoal);
+
+			AISimple turtle = Find<AISimple>("Turtle");
+			Assert.Equal(AISimple.States.Static, turtle.State);
+			Cruise(LevelContent.TurtleHintX);
+			Assert.Equal(AISimple.States.LeftRight, turtle.State);
+			float x = turtle.Position.x;
+			Cruise(LevelContent.TurtleHintX + 1.5f);
+			Assert.Contains("TurtleSong", Playing());
+			Cruise(LevelContent.TurtleAt.x + 5f);
+			Assert.NotEqual(x, turtle.Position.x);
+			Assert.Equal(AISimple.States.Static, turtle.State);
+			Assert.Equal(turtle.Position.x < Fish.Position.x ? -10f : 10f, Cam.Angle);
+			Cruise(LevelContent.TurtleAt.x + 10f);
+			Assert.Equal(Cam.defaultAngle, Cam.Angle);
+			Assert.Empty(Engine.Errors);
+		}
+
+		// ---- 37. Feedback effects ----
+
+		[Fact]
+		public void EatingACodPlaysItsSoundThrowsItsBitsAndShowsItsWordThenItsPoints()
+		{
+			Play();
+			GameObject cod = GameObject.Find("Cod");
+			Color colour = cod.GetComponent<ParticleEffectMessage>().damageColour;
+			Steer(Vector2.right);
+			RunUntil(() => Fish.transform.position.x >= cod.transform.position.x - 2.5f, 3f);
+			List<string> eaten = Destroyed(() =>
+			{
+				Commands.Tap(Centre);
+				RunUntil(() => StatsManager.Instance.Kills == 1, 1f);
+			});
+			Assert.Equal(new[] { "Cod" }, eaten);
+			Assert.Contains(Playing(), clip => clip == "Crunch" || clip == "Chomp");
+			Assert.Contains("ChompBoardWord(Clone): CHOMP!", Scenes.VisibleTexts());
+			PFXController bits = Game.ParticleEffects.GetComponentInChildren<PFXController>();
+			Assert.StartsWith("Burst", bits.name);
+			Assert.All(bits._fxToRecolour[0].colorAnimation, c => Assert.Equal(new Color(colour.r, colour.g, colour.b, c.a), c));
+			Assert.Equal(Fish.transform.position, bits.transform.position);
+
+			RunUntil(() => Scenes.VisibleTexts().Contains("Points50(Clone): +50"), 1.5f);
+			Transform points = Game.ScoreBoards.GetComponentsInChildren<SpriteText>().Single().transform;
+			float y = points.position.y;
+			Engine.RunSeconds(0.5f);
+			Assert.True(points.position.y > y, "the points float up");
+			Assert.False(bits, "the bits went once their time was up");
+			Assert.DoesNotContain("ChompBoardWord(Clone): CHOMP!", Scenes.VisibleTexts());
+			RunUntil(() => Game.ScoreBoards.transform.childCount == 0 && Game.SoundBoards.transform.childCount == 0, 3f);
+			Assert.Empty(Engine.Errors);
+		}
+
+		// ---- 38. Music and ambience ----
+
+		[Fact]
+		public void TheAmbienceChangesAsTheFishLeavesAndReentersTheWaterAndTheSunWinks()
+		{
+			Play();
+			Assert.Contains("UnderWater", Playing());
+			Assert.DoesNotContain("AboveWater", Playing());
+			GameObject sun = GameObject.Find("Sun");
+			TextureTicker wink = sun.GetComponent<TextureTicker>();
+			Assert.DoesNotContain("Sun", sun.GetComponent<Renderer>().sharedMaterial.name);
+
+			Steer(Vector2.up);
+			RunUntil(() => !Fish.IsUnderwater, 4f);
+			Engine.Step();
+			Assert.Contains("AboveWater", Playing());
+			Assert.DoesNotContain("UnderWater", Playing());
+			// The sun winks: its frames take turns (RenderQueue gives each its own copy).
+			Assert.Contains(sun.GetComponent<Renderer>().sharedMaterial.name.Replace(" (Instance)", ""), wink.materials.Select(m => m.name));
+			Assert.Equal(Fish.transform.position.x + 8f, sun.transform.position.x, 0);
+
+			Commands.Release();
+			RunUntil(() => Fish.IsUnderwater, 10f);
+			Engine.Step();
+			Assert.Contains("UnderWater", Playing());
+			Assert.DoesNotContain("AboveWater", Playing());
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void TheLevelMusicFadesOutAtTheEnd()
+		{
+			Play();
+			AudioSource music = Fish.GetComponent<AudioSource>();
+			Assert.True(music.isPlaying);
+			float full = music.volume;
+			Cruise(LevelScenes.PreLevelCompleteX - 2.5f);
+			RunUntil(() => music.volume < full, 1f);
+			Assert.True(music.isPlaying);
+			RunUntil(() => Game.MusicFadedOut, 1.5f);
+			Assert.False(music.isPlaying);
+			Assert.Equal(0f, music.volume);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void TheMenuMusicPlaysAtSixTenthsOfTheSavedLevelAndFadesOutWhenALevelIsChosen()
+		{
+			Scenes.Start(SystemLanguage.English);
+			Engine.RunFrames(5);
+			StatsManager.Instance.SetupStats();
+			Engine.RunFrames(2);
+			Engine.RegisterScene("Empty", () => { });
+			Engine.LoadScene("Empty");
+			FTCore.Instance.LoadScene("MainMenu", null);
+			Engine.RunSeconds(4.5f);
+			AudioSource music = MainMenuManager.Instance.MusicSource;
+			Assert.True(music.isPlaying);
+			float full = StatsManager.Instance.MusicLevel * 0.6f;
+			Assert.Equal(full, music.volume, 3);
+
+			for (int tap = 0; tap < 2; tap++)
+			{
+				Commands.Tap(Centre);
+				Engine.RunSeconds(1f);
+			}
+			Assert.Equal(MainMenuManager.MenuPlayStates.LevelSelect, MainMenuManager.Instance.MenuPlayState);
+			Assert.Equal(full, music.volume, 3);
+			Commands.Tap(Centre);
+			Engine.RunSeconds(0.1f);
+			Assert.InRange(music.volume, 0.01f, full - 0.01f);
+			Assert.True(music.isPlaying);
+			// The menu screen goes once the level's info has faded in, at the moment the music's fade ends; the music
+			// is silent by then and goes with the menu when the level loads.
+			RunUntil(() => music.volume < 0.01f, 1f);
+			RunUntil(() => Engine.LoadedScene == "1.0", 5f);
+			Assert.False(music);
+			Assert.Empty(Engine.Errors);
+		}
+
+		// ---- 39. Water ----
+
+		[Fact]
+		public void TheWaterSurfaceBuildsItsMovingWaveStripsAndACreatureThrownOutOfItGoesInAirTillItFallsBack()
+		{
+			Play();
+			WaterSurface water = GameObject.FindWithTag("WaterSurface").GetComponent<WaterSurface>();
+			Transform[] strips = Enumerable.Range(0, water.layerCount).Select(i => water.transform.Find("Water Plane " + i)).ToArray();
+			Assert.All(strips, strip => Assert.Equal(LayerMask.NameToLayer("Water"), strip.gameObject.layer));
+			Assert.All(strips.Skip(1), strip => Assert.Equal("FadeInAtSurface", strip.tag));
+			int tiles = Mathf.CeilToInt(water.GetComponent<BoxCollider>().size.x / water.waveWidth);
+			Assert.Equal(3 + 3 * tiles, strips[0].GetComponent<MeshFilter>().sharedMesh.vertices.Length);
+			Assert.Equal(12 * tiles, strips[0].GetComponent<MeshFilter>().sharedMesh.triangles.Length);
+			Assert.Equal(2000 - 3, strips[3].GetComponent<Renderer>().material.renderQueue);
+			Assert.Same(water.surfaceMaterial, water.transform.Find("Water Surface Distant").GetComponent<Renderer>().sharedMaterial);
+			Vector3 wave = strips[2].localPosition;
+			Engine.RunSeconds(0.3f);
+			Assert.NotEqual(wave, strips[2].localPosition);
+			Assert.InRange(strips[2].localPosition.y, -water.motionAmplitude.y, water.motionAmplitude.y);
+
+			// The surface height everyone crosses, and the camera's grime kept below it.
+			WaterSurfaceTransition transition = Cam.GetComponent<WaterSurfaceTransition>();
+			Assert.Equal(LevelScenes.WaterSurfaceY, transition.WaterSurface);
+			Assert.Equal(LevelScenes.WaterSurfaceY, Game.WaterSurface);
+			Assert.Equal(LevelScenes.WaterSurfaceY - transition.waterGrimeEmitterEllipsoidSize, transition.waterGrimeEmitter.transform.position.y, 3);
+
+			AIGroup shoal = Find<AIGroup>("TriangleShoal");
+			Cruise(LevelContent.ShoalAt.x - 40f);
+			RunUntil(() => shoal.Vehicles.Count == LevelContent.ShoalSize, 1f);
+			Engine.Step();
+			AIVehicle flier = shoal.Vehicles[0];
+			flier.Position = new Vector3(flier.Position.x, LevelScenes.WaterSurfaceY + 1f, 0f);
+			Engine.Step();
+			Assert.Equal(AIVehicle.States.InAir, flier.State);
+			Assert.True(flier.IsInAir);
+			Assert.True(flier.Rigidbody.useGravity);
+			RunUntil(() => flier.State == AIVehicle.States.Swim, 2f);
+			Assert.True(flier.IsUnderwater);
+			Assert.False(flier.Rigidbody.useGravity);
+			Assert.True(flier.IsAlive);
+
+			// The fish is in a current below (which pushes it along) while it is inside; its bubbles drift with it.
+			PlayerHint current = Find<PlayerHint>("WaterCurrent");
+			Assert.Equal(current.waterCurrent.x / 10f + current.bubbleEmitter.rndVelocity.x, current.bubbleEmitter.worldVelocity.x, 3);
+			Assert.All(current.bubbleAnimator.colorAnimation, c => Assert.Equal(new Color(current.bubbleColor.r, current.bubbleColor.g, current.bubbleColor.b, c.a), c));
+			SwimTo(LevelContent.CurrentAt);
+			Assert.Same(current, Fish.WaterCurrentHint);
+			Steer(Vector2.up);
+			RunUntil(() => Fish.WaterCurrentHint == null, 2f);
+			Assert.True(Fish.Position.y > LevelContent.CurrentAt.y + 5f);
+			Assert.Empty(Engine.Errors);
+		}
+
+		// ---- 40. Level authoring helpers ----
+
+		[Fact]
+		public void TheQuadsTheCameraLineTheBuoyRopeAndThePatrolPathAreLaidOut()
+		{
+			Play();
+			GameObject seabed = GameObject.Find("Seabed");
+			Assert.Null(seabed.GetComponent<QuadCreator>());
+			Vector3[] ground = seabed.GetComponent<MeshFilter>().sharedMesh.vertices;
+			Assert.Equal(2 + 2 * 3, ground.Length);
+			Assert.All(ground, v => Assert.Equal(0f, v.y));
+			Assert.Equal(new[] { -130f, 130f }, new[] { ground.Min(v => v.x), ground.Max(v => v.x) });
+			Assert.Equal(new[] { -20f, 20f }, new[] { ground.Min(v => v.z), ground.Max(v => v.z) });
+			Assert.NotNull(seabed.GetComponent<BoxCollider>());
+			Transform line = seabed.transform.Find("Camera Collider Seabed");
+			Assert.NotNull(line.GetComponent<CameraCollider>());
+			Assert.Equal(LayerMask.NameToLayer("CameraCollider"), line.gameObject.layer);
+			Assert.Equal(new Vector3(seabed.transform.position.x, LevelContent.SeabedY + 1f, Game.ChannelZ), line.position);
+			Assert.Equal(new Vector3(260f, 1f, 2f), line.GetComponent<BoxCollider>().size);
+
+			GameObject back = GameObject.Find("Underwater Background");
+			Assert.Null(back.GetComponent<BoxCollider>());
+			Vector3[] wall = back.GetComponent<MeshFilter>().sharedMesh.vertices;
+			Assert.All(wall, v => Assert.Equal(0f, v.z));
+			Assert.Equal(new[] { -25f, 25f }, new[] { wall.Min(v => v.y), wall.Max(v => v.y) });
+
+			GameObject buoy = GameObject.Find("Buoy");
+			Transform rope = buoy.transform.Find("Rope");
+			Assert.Equal(new Vector3(1f, 12f, 1f), rope.localScale);
+			Assert.Equal(LevelScenes.WaterSurfaceY - 2f - 6f, rope.position.y);
+			Transform[] squares = Enumerable.Range(0, buoy.transform.childCount).Select(buoy.transform.GetChild).Where(t => t.name.StartsWith("RopeSquare")).ToArray();
+			Assert.Equal(6, squares.Length);
+			Assert.Equal(new[] { "Red", "White", "Red", "White", "Red", "White" }, squares.Select(t => t.name.Substring(10, t.name.Length - 17)));
+			Assert.Equal(Enumerable.Range(0, 6).Select(c => LevelScenes.WaterSurfaceY - 4f - 2f * c), squares.Select(t => t.position.y));
+
+			CRPath loop = CRPath.GetPath("RayPatrol");
+			Assert.Same(Find<AISimple>("Ray").path, loop);
+			Vector3 left = LevelContent.RayPatrolAt + new Vector3(-6f, 0f, 0f);
+			Vector3 right = LevelContent.RayPatrolAt + new Vector3(6f, 0f, 0f);
+			Assert.Equal(left, loop.GetPoint(0f));
+			Assert.Equal(left, loop.GetPoint(1f));
+			Assert.True((loop.GetPointD(0.5f) - right).magnitude < 0.3f, "halfway round is the far side: " + loop.GetPointD(0.5f));
+			Assert.True(loop.GetVelocity(0f).y > 0f, "the loop sets off upwards");
+			Assert.InRange(loop.pathLength, 26f, 34f);
+			Assert.Empty(Engine.Errors);
+		}
+
+		// ---- 41. Visual effect components ----
+
+		static Material Named(string name)
+		{
+			return new Material(Shader.Find("Unlit/Transparent")) { name = name };
+		}
+
+		static Sprite Picture()
+		{
+			return Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+		}
+
+		[Fact]
+		public void EachVisualEffectComponentChangesWhatItSetsOutTo()
+		{
+			Play();
+			var made = new Dictionary<string, GameObject>();
+			Material[] frames = { Named("A"), Named("B"), null };
+			Sprite[] pictures = { Picture(), Picture() };
+			Material action = Named("Action"), back = Named("Back");
+			Texture2D actionIcon = new Texture2D(1, 1), backIcon = new Texture2D(1, 1);
+			Engine.Layout(() =>
+			{
+				GameObject Make(string name)
+				{
+					made[name] = new GameObject(name);
+					return made[name];
+				}
+				Make("Rotator").AddComponent<Rotator>();
+				Make("Spinner").AddComponent<Spinner>().RotationSpeed = 90f;
+				Make("TextureTicker").AddComponent<MeshRenderer>();
+				made["TextureTicker"].AddComponent<TextureTicker>().materials = frames;
+				made["TextureTicker"].GetComponent<TextureTicker>().changeInterval = 0.1f;
+				Make("TextureTickerUI").AddComponent<MeshRenderer>();
+				made["TextureTickerUI"].AddComponent<TextureTickerUI>().materials = new[] { frames[0], frames[1] };
+				made["TextureTickerUI"].GetComponent<TextureTickerUI>().changeInterval = 0.1f;
+				Make("TextureTickerImage").AddComponent<RectTransform>();
+				made["TextureTickerImage"].AddComponent<Image>();
+				made["TextureTickerImage"].AddComponent<TextureTickerImage>().images = pictures;
+				made["TextureTickerImage"].GetComponent<TextureTickerImage>().changeInterval = 0.1f;
+				Make("RenderQueue").AddComponent<MeshRenderer>().sharedMaterial = Named("Queued");
+				made["RenderQueue"].AddComponent<RenderQueue>().renderQueueModifier = 5;
+				Make("CustomMaterial").AddComponent<CustomMaterial>().color = Color.red;
+				GameObject tinted = new GameObject("Skin");
+				tinted.transform.SetParent(made["CustomMaterial"].transform, false);
+				tinted.AddComponent<MeshRenderer>().sharedMaterial = Named("Skin");
+				Make("PreWarm").AddComponent<ParticleEmitter>();
+				made["PreWarm"].AddComponent<ParticleEmitterPreWarm>();
+				Make("TrackRotation").AddComponent<TrackRotation>().RotationToTrack = Fish.transform;
+				PromptMatAssign prompts = Make("Prompts").AddComponent<PromptMatAssign>();
+				prompts.ActionMaterial = action;
+				prompts.BackMaterial = back;
+				prompts.GoTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
+				prompts.BackTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
+				action.mainTexture = actionIcon;
+				back.mainTexture = backIcon;
+				Make("MovieFade").AddComponent<MeshRenderer>().sharedMaterial = Named("Movie");
+				made["MovieFade"].AddComponent<MovieFade>();
+				Make("SizeToScreen").AddComponent<RectTransform>().sizeDelta = new Vector2(300f, 200f);
+				made["SizeToScreen"].AddComponent<SizeToScreen>();
+				Make("CanvasScale").AddComponent<Canvas>();
+				made["CanvasScale"].AddComponent<UnityEngine.UI.CanvasScaler>();
+				made["CanvasScale"].AddComponent<CanvasScaleToScreen>();
+				PS3SystemListener system = Make("SystemListener").AddComponent<PS3SystemListener>();
+				system.SystemTip = new GameObject("SystemTip");
+				Make("PostRender").AddComponent<UnityEngine.Camera>();
+				made["PostRender"].AddComponent<PostRenderTest>();
+			});
+			Assert.False(GameObject.Find("SystemTip"), "the system tip is hidden from the start");
+
+			var tickerFrames = new HashSet<string>();
+			var uiFrames = new HashSet<string>();
+			var images = new HashSet<Sprite>();
+			bool hidden = false;
+			for (int i = 0; i < 25; i++)
+			{
+				Engine.Step();
+				Renderer ticker = made["TextureTicker"].GetComponent<Renderer>();
+				hidden |= !ticker.enabled;
+				tickerFrames.Add(ticker.sharedMaterial == null ? "none" : ticker.sharedMaterial.name);
+				uiFrames.Add(made["TextureTickerUI"].GetComponent<Renderer>().sharedMaterial.name);
+				images.Add(made["TextureTickerImage"].GetComponent<Image>().sprite);
+			}
+			Assert.Null(made["PreWarm"].GetComponent<ParticleEmitterPreWarm>());
+			Assert.Equal(new[] { "A", "B", "none" }, tickerFrames.OrderBy(n => n));
+			Assert.True(hidden, "an empty frame hides the renderer");
+			Assert.Equal(new[] { "A", "B" }, uiFrames.OrderBy(n => n));
+			Assert.Equal(pictures, images.OrderBy(p => Array.IndexOf(pictures, p)));
+
+			// 25 frames of 0.02 s: Rotator turns 200 degrees a second about y, Spinner 90 about z.
+			Assert.Equal(100f, made["Rotator"].transform.eulerAngles.y, 0);
+			Assert.Equal(45f, made["Spinner"].transform.eulerAngles.z, 0);
+			Assert.Equal(2005, made["RenderQueue"].GetComponent<Renderer>().material.renderQueue);
+			Assert.Equal(Color.red, made["CustomMaterial"].GetComponentInChildren<Renderer>().sharedMaterial.color);
+			Assert.Equal(Fish.transform.position, made["TrackRotation"].transform.position);
+			Assert.Equal(Fish.transform.rotation, made["TrackRotation"].transform.rotation);
+			Assert.Same(actionIcon, action.mainTexture);
+			Assert.Same(backIcon, back.mainTexture);
+			Assert.Equal(new Vector2(Screen.width, Screen.height), made["SizeToScreen"].GetComponent<RectTransform>().rect.size);
+			Assert.Equal(FTCore.Instance.AspectRatio == FTCore.Aspect.sixteennine ? 1.4f : 1f, made["CanvasScale"].GetComponent<UnityEngine.UI.CanvasScaler>().scaleFactor);
+
+			// After each render the camera's alpha pass has its shader material (it draws nothing here).
+			object pass = typeof(PostRenderTest).GetField("mat", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(made["PostRender"].GetComponent<PostRenderTest>());
+			Assert.NotNull(pass);
+
+			MovieFade movie = made["MovieFade"].GetComponent<MovieFade>();
+			Renderer screen = made["MovieFade"].GetComponent<Renderer>();
+			movie.HideFade();
+			Assert.Equal(0f, screen.material.color.a);
+			movie.FadeUp();
+			Engine.RunSeconds(0.3f);
+			Assert.Equal(1f, screen.material.color.a);
+			movie.FadeDown();
+			Engine.RunSeconds(0.9f);
+			Assert.Equal(1f, screen.material.color.a);
+			Engine.RunSeconds(0.4f);
+			Assert.Equal(0f, screen.material.color.a);
 			Assert.Empty(Engine.Errors);
 		}
 	}

@@ -363,6 +363,7 @@ namespace UnityEngine
 					}
 				}
 			}
+			Physics.Forget(go);
 		}
 
 		internal static void EnabledChanged(Behaviour b)
@@ -411,12 +412,15 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Sends a message to every running behaviour on one object (physics callbacks).</summary>
+		/// <summary>
+		/// Sends a message to the behaviours on one object (physics callbacks); as in Unity, disabled ones get it too,
+		/// so they can enable themselves in response.
+		/// </summary>
 		internal static void SendToObject(GameObject go, string message, object arg)
 		{
 			foreach (Component c in go.Components.ToList())
 			{
-				if (c is Behaviour b && Runs(b))
+				if (c is Behaviour b && !b._destroyed && b._awoken && b.gameObject.activeInHierarchy)
 				{
 					Call(b, message, arg, true);
 				}

@@ -398,12 +398,22 @@ namespace UnityEngine
 			}
 			foreach (var pair in _touching.Where(p => !now.Contains(p)).ToList())
 			{
-				if (!pair.Item1._destroyed && !pair.Item2._destroyed)
+				// As in Unity 5, a collider destroyed, disabled or deactivated leaves without an exit message.
+				if (pair.Item1.Live && pair.Item2.Live)
 				{
 					Report(pair.Item1, pair.Item2, "Exit");
 				}
 			}
 			_touching = now;
+		}
+
+		/// <summary>
+		/// Forgets what the deactivated colliders of an object's hierarchy were touching, so that when they come back
+		/// (even within the same frame) their overlaps start afresh with an enter message, as Unity's do.
+		/// </summary>
+		internal static void Forget(GameObject go)
+		{
+			_touching.RemoveWhere(p => (!p.Item1.Live && p.Item1.transform.IsChildOf(go.transform)) || (!p.Item2.Live && p.Item2.transform.IsChildOf(go.transform)));
 		}
 
 		/// <summary>
