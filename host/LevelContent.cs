@@ -11,8 +11,10 @@ namespace Host
 	public static class LevelContent
 	{
 		// Where things lie. The fish starts at x 0, y 0 and swims right along y 0; the water surface is at
-		// LevelScenes.WaterSurfaceY. Left of the start, behind the fish, are the camera hints; below the route the
-		// shoals; the seabed lies under the whole level.
+		// LevelScenes.WaterSurfaceY. Behind the start: the wreck's camera hints and the camera's left edge. Below the
+		// route: the crabs, a current, an octopus, the shoal, the jellies and the turtle (whose hints span all heights);
+		// above it the ray's patrol; at the surface the buoy and a goose; the seabed lies under the whole level. All of
+		// it stays clear of the route's own creatures, and of y 0 to 1.5 where the fish cruises.
 		public const float LeftEdgeX = -20f;
 		public const float SeabedY = -20f;
 		public const float CameraHintX = -8f;

@@ -966,7 +966,7 @@ namespace Host
 		static void SprayCan()
 		{
 			GameObject can = Make("SprayCan");
-			can.transform.position = NozzleAt + new Vector3(0f, -4f, 0f);
+			can.transform.position = NozzleAt;
 			GameObject go = Make("Nozzle", can);
 			go.transform.position = NozzleAt;
 			// A wide light cap that moves only up and down: the fish diving onto it presses it, below it passes by.
@@ -975,7 +975,18 @@ namespace Host
 			body.mass = 0.02f;
 			body.drag = 10f;
 			body.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-			go.AddComponent<BoxCollider>().size = new Vector3(6f, 1f, 2f);
+			go.AddComponent<BoxCollider>().size = new Vector3(12f, 1f, 2f);
+			// Its stem runs in the can's guide behind the fish's plane, between stops that hold the cap from 1.2 below
+			// its rest (pressed) to its rest.
+			BoxCollider stem = Make("Stem", go).AddComponent<BoxCollider>();
+			stem.center = new Vector3(0f, 0f, 4f);
+			foreach (float stop in new[] { 1f, -2.2f })
+			{
+				GameObject guide = Make(stop > 0f ? "GuideTop" : "GuideBottom", can);
+				guide.transform.localPosition = new Vector3(0f, stop, 4f);
+				guide.AddComponent<Rigidbody>().isKinematic = true;
+				guide.AddComponent<BoxCollider>();
+			}
 			SprayCanNozzle nozzle = go.AddComponent<SprayCanNozzle>();
 			nozzle.Sun = Make("WarmingSun");
 			nozzle.Sun.transform.position = new Vector3(NozzleAt.x, WaterSurfaceY + 12f, 30f);

@@ -1,184 +1,245 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
+	/// <summary>The four disaster levels played through their set pieces with the host's touch commands.</summary>
 	public class DisasterTests
 	{
-		readonly ITestOutputHelper _out;
-		public DisasterTests(ITestOutputHelper output)
+		// The middle of the screen, where a finger starts a drag.
+		static readonly Vector2 Centre = new Vector2(640f, 360f);
+
+		public DisasterTests()
 		{
-			_out = output;
 			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "disaster-tests-" + Guid.NewGuid() + ".json"));
 		}
 
-		static readonly Vector2 Centre = new Vector2(640f, 360f);
-
-		static ActorPlayer Fish { get { return GameManager.Instance.Player; } }
-
-		void Log(string what)
+		static ActorPlayer Fish
 		{
-			_out.WriteLine($"{Time.time:F2} {what} fish {Fish.transform.position} {Fish.State} cam {GameManager.Instance.GameCamera.Mode} game {GameManager.Instance.State}");
+			get { return GameManager.Instance.Player; }
 		}
 
-		[Fact]
-		public void ProbeOil()
+		static Vector3 At
 		{
-			LevelTests.LoadLevel("1.4");
-			LevelTests.RunUntil(() => GameManager.Instance.State == GameManager.States.Playing, 10f);
-			var mine = GameObject.Find("MineFish");
-			var button = GameObject.Find("OilRigButton");
-			Commands.Drag(Centre, Centre + new Vector2(80f, 0f));
-			LevelTests.RunUntil(() => mine.transform.position.x >= 20f, 10f);
+			get { return Fish.transform.position; }
+		}
+
+		static int SavedPercentage(int levelId)
+		{
+			return StatsManager.Instance.GetSavedLevel(levelId - 1).Percentage;
+		}
+
+		/// <summary>Lifts the finger and taps once: the fish bites and stops swimming.</summary>
+		static void Stop()
+		{
 			Commands.Release();
 			Commands.Tap(Centre);
-			Engine.RunSeconds(1f);
-			Log("placed mine " + mine.transform.position);
-			Commands.Drag(Centre, Centre + new Vector2(-200f, 0f));
-			LevelTests.RunUntil(() => Fish.transform.position.x <= 22f, 10f);
-			Log("back mine " + mine.transform.position);
-			Commands.Drag(Centre, Centre + new Vector2(200f, -200f));
-			LevelTests.RunUntil(() => Fish.transform.position.y <= -3f, 10f);
-			Log("down mine " + mine.transform.position);
-			Commands.Drag(Centre, Centre + new Vector2(200f, 0f));
-			for (int i = 0; i < 50; i++)
-			{
-				Engine.RunSeconds(0.25f);
-				if (GameManager.Instance == null || Engine.LoadedScene != "1.4") { _out.WriteLine("scene " + Engine.LoadedScene); break; }
-				Log("mine " + (mine ? mine.transform.position.ToString() : "gone") + " button " + button.transform.position + " scene " + Engine.LoadedScene);
-			}
-			for (int k = 0; k < 10; k++) { Engine.RunSeconds(1f); _out.WriteLine("scene " + Engine.LoadedScene + " " + string.Join(",", Scenes.VisibleTexts())); }
-			_out.WriteLine("scene " + Engine.LoadedScene + " pct " + StatsManager.Instance.GetSavedLevel(4).Percentage);
-			foreach (var e in Engine.Errors) _out.WriteLine("ERR " + e);
 		}
 
-		/// <summary>Swims that way (+1 right, -1 left) holding a drag whose slant keeps the fish at that height, until done.</summary>
-		void SwimAlong(float y, float dir, Func<bool> done, float length = 110f, float seconds = 20f)
+		/// <summary>
+		/// Swims that way (+1 right, -1 left) with a held drag, slanted up or down to keep the fish near that
+		/// height, touching again when the drag is slanted another way or the game has ended the touch.
+		/// </summary>
+		static void SwimAlong(float y, float dir, Func<bool> done, float length = 110f)
 		{
-			int current = int.MinValue;
+			int slant = int.MinValue;
 			int still = 0;
-			for (int frames = (int)(seconds / Engine.FrameTime); frames > 0 && !done(); frames--)
+			LevelTests.RunUntil(() =>
 			{
-				int slant = Mathf.Clamp(Mathf.RoundToInt((y - Fish.transform.position.y) / 1.5f), -4, 4);
-				// A respawned mine fish ends the touch: touch again.
+				int want = Mathf.Clamp(Mathf.RoundToInt((y - At.y) / 1.5f), -4, 4);
 				still = Fish.State == ActorPlayer.States.Swim && Fish.Velocity.magnitude < 0.5f ? still + 1 : 0;
-				if (slant != current || still > 15)
+				if (want != slant || still > 15)
 				{
+					Commands.Drag(Centre, Centre + new Vector2(dir * length, want * 30f));
+					slant = want;
 					still = 0;
-					Commands.Drag(Centre, Centre + new Vector2(dir * length, slant * 30f));
-					current = slant;
 				}
-				if (frames % 25 == 0) Log("along " + slant + " v " + Fish.Velocity);
-				Engine.Step();
-			}
-			Assert.True(done(), "not reached in " + seconds + " s");
+				return done();
+			}, 20f);
 		}
 
-		void GetBehind(GameObject mine)
+		/// <summary>Passes over the mine fish and comes back from behind it at the height of a respawned one.</summary>
+		static void GoBehind(Vector3 mine)
 		{
-			Vector3 m = mine.transform.position;
-			if (Fish.transform.position.x > m.x - 3f)
-			{
-				SwimAlong(m.y + 7f, -1f, () => Fish.transform.position.x <= m.x - 10f);
-				SwimAlong(1.5f, -1f, () => Fish.transform.position.x <= m.x - 28f);
-				Log("behind");
-			}
+			SwimAlong(mine.y + 7f, -1f, () => At.x <= mine.x - 10f);
+			SwimAlong(1.5f, -1f, () => At.x <= mine.x - 28f);
 		}
 
-		[Fact]
-		public void ProbeNuke()
+		static ActorMineFish MineFish()
 		{
-			LevelTests.LoadLevel("2.4");
-			LevelTests.RunUntil(() => GameManager.Instance.State == GameManager.States.Playing, 10f);
-			var complex = UnityEngine.Object.FindObjectOfType<NuclearComplex>();
-			float[] stopAt = { 30f, 46f, 60f };
-			for (int round = 0; round < 3; round++)
-			{
-				var mine = UnityEngine.Object.FindObjectsOfType<ActorMineFish>().First();
-				Log("round " + round + " mine " + mine.transform.position + " dome " + complex.DomeDestructionState);
-				GetBehind(mine.gameObject);
-				SwimAlong(round == 0 ? 0f : 1.5f, 1f, () => mine.transform.position.x >= stopAt[round], round == 2 ? 250f : 110f);
-				Log("stop mine " + mine.transform.position + " " + mine.counterText.Text);
-				Commands.Release();
-				Commands.Tap(Centre);
-				for (int k = 0; k < 60 && mine; k++) { Engine.RunSeconds(0.25f); if (mine) Log("mine " + mine.transform.position + " " + mine.counterText.Text); }
-				for (int k = 0; k < 40 && UnityEngine.Object.FindObjectsOfType<ActorMineFish>().Length == 0 && GameManager.Instance.State == GameManager.States.Playing; k++) { Engine.RunSeconds(0.25f); Log("wait " + complex.DomeDestructionState); }
-				if (GameManager.Instance.State != GameManager.States.Playing) break;
-			}
-			for (int k = 0; k < 12; k++) { Engine.RunSeconds(1f); _out.WriteLine("scene " + Engine.LoadedScene + " " + (GameManager.Instance ? GameManager.Instance.State.ToString() : "-")); }
-			_out.WriteLine("pct " + StatsManager.Instance.GetSavedLevel(12).Percentage);
-			foreach (var e in Engine.Errors) _out.WriteLine("ERR " + e);
-		}
-
-		[Fact]
-		public void ProbeBox()
-		{
-			LevelTests.LoadLevel("3.4");
-			LevelTests.RunUntil(() => GameManager.Instance.State == GameManager.States.Playing, 10f);
-			var disaster = UnityEngine.Object.FindObjectOfType<ContainerDisaster>();
-			for (int round = 0; round < 2; round++)
-			{
-				var mine = UnityEngine.Object.FindObjectsOfType<ActorMineFish>().First();
-				Log("round " + round + " mine " + mine.transform.position);
-				GetBehind(mine.gameObject);
-				SwimAlong(17f, 1f, () => mine.transform.position.x >= 30f);
-				Log("stop mine " + mine.transform.position + " " + mine.counterText.Text);
-				Commands.Release();
-				Commands.Tap(Centre);
-				for (int k = 0; k < 60 && mine; k++) { Engine.RunSeconds(0.25f); if (mine) Log("mine " + mine.transform.position + " " + mine.counterText.Text); }
-				for (int k = 0; k < 40 && UnityEngine.Object.FindObjectsOfType<ActorMineFish>().Length == 0 && GameManager.Instance.State == GameManager.States.Playing; k++) { Engine.RunSeconds(0.25f); Log("wait"); }
-				if (GameManager.Instance.State != GameManager.States.Playing) break;
-			}
-			for (int k = 0; k < 12; k++) { Engine.RunSeconds(1f); _out.WriteLine("scene " + Engine.LoadedScene + " " + (GameManager.Instance ? GameManager.Instance.State.ToString() : "-")); }
-			_out.WriteLine("pct " + StatsManager.Instance.GetSavedLevel(20).Percentage);
-			foreach (var e in Engine.Errors) _out.WriteLine("ERR " + e);
-		}
-
-		[Fact]
-		public void ProbeSpray()
-		{
-			LevelTests.LoadLevel("4.4");
-			LevelTests.RunUntil(() => GameManager.Instance.State == GameManager.States.Playing, 10f);
-			var nozzle = UnityEngine.Object.FindObjectOfType<SprayCanNozzle>();
-			for (int pass = 0; pass < 6 && GameManager.Instance.State == GameManager.States.Playing; pass++)
-			{
-				float dir = pass % 2 == 0 ? 1f : -1f;
-				SwimAlong(6.5f, dir, () => dir * (Fish.transform.position.x - nozzle.transform.position.x) >= -2.5f);
-				Log("over " + pass + " nozzle " + nozzle.transform.position);
-				Commands.Drag(Centre, Centre + new Vector2(dir * 40f, -200f));
-				for (int k = 0; k < 100 && nozzle.transform.position.y >= nozzle.TriggerY && Fish.transform.position.y > 0f; k++) Engine.Step();
-				Log("dive " + pass + " nozzle " + nozzle.transform.position + " sun " + nozzle.Sun.transform.localScale);
-				SwimAlong(6.5f, dir, () => dir * (Fish.transform.position.x - nozzle.transform.position.x) >= 6f);
-				Log("out " + pass + " nozzle " + nozzle.transform.position + " sun " + nozzle.Sun.transform.localScale);
-			}
-			for (int k = 0; k < 12; k++) { Engine.RunSeconds(1f); _out.WriteLine("scene " + Engine.LoadedScene + " " + (GameManager.Instance ? GameManager.Instance.State.ToString() : "-")); }
-			_out.WriteLine("pct " + StatsManager.Instance.GetSavedLevel(28).Percentage);
-			foreach (var e in Engine.Errors) _out.WriteLine("ERR " + e);
+			return Object.FindObjectOfType<ActorMineFish>();
 		}
 
 		[Theory]
-		[InlineData("1.4")]
-		[InlineData("2.4")]
-		[InlineData("3.4")]
-		[InlineData("4.4")]
-		public void Probe(string level)
+		[InlineData("1.4", "Disaster_America")]
+		[InlineData("2.4", "Disaster_Asia")]
+		[InlineData("3.4", "Disaster_Africa")]
+		[InlineData("4.4", "Disaster_Arctic")]
+		public void ADisasterSetPieceEndsInItsCutSceneWithTheLevelSavedAtFullMarks(string level, string cutScene)
 		{
-			var sw = System.Diagnostics.Stopwatch.StartNew();
-			LevelTests.LoadLevel(level);
-			_out.WriteLine("loaded " + sw.ElapsedMilliseconds);
-			for (int i = 0; i < 12; i++)
+			LevelTests.Play(level);
+			int levelId = GameManager.Instance.LevelSettings.levelId;
+			Assert.Equal(0, SavedPercentage(levelId));
+			switch (level)
 			{
-				Engine.RunSeconds(0.5f);
-				var cam = GameManager.Instance.GameCamera;
-				_out.WriteLine($"{Time.time:F2} state {GameManager.Instance.State} player {GameManager.Instance.Player.State} cam {cam.Mode} {cam.transform.position}");
+				case "1.4":
+					BlowUpTheOilRig();
+					break;
+				case "2.4":
+					BlowUpTheNuclearComplex();
+					break;
+				case "3.4":
+					BlowUpTheContainers();
+					break;
+				default:
+					SprayTheSun();
+					break;
 			}
-			_out.WriteLine("ran " + sw.ElapsedMilliseconds);
-			foreach (var e in Engine.Errors) _out.WriteLine("ERR " + e);
+			LevelTests.RunUntil(() => Engine.LoadedScene == cutScene, 20f);
+			Assert.Equal(100, SavedPercentage(levelId));
+			Assert.Empty(Engine.Errors);
+		}
+
+		/// <summary>The mine under the drill, then the button: the drill blows the mine and the rig, the oil spills.</summary>
+		static void BlowUpTheOilRig()
+		{
+			OilRig rig = Object.FindObjectOfType<OilRig>();
+			GameObject mine = rig.MineFish;
+			SwimAlong(0f, 1f, () => mine.transform.position.x >= 20f);
+			Stop();
+			Engine.RunSeconds(2f);
+			Assert.InRange(mine.transform.position.x, 26f, 32f);
+
+			Commands.Drag(Centre, Centre + new Vector2(-200f, 0f));
+			LevelTests.RunUntil(() => At.x <= LevelScenes.DrillX - 7f, 5f);
+			Commands.Drag(Centre, Centre + new Vector2(200f, -200f));
+			LevelTests.RunUntil(() => At.y <= -3f, 5f);
+			Commands.Drag(Centre, Centre + new Vector2(200f, 0f));
+			LevelTests.RunUntil(() => Fish.State == ActorPlayer.States.Frozen, 5f);
+			bool blast = false;
+			LevelTests.RunUntil(() =>
+			{
+				blast |= rig.MineFishExplosion && rig.MineFishExplosion.activeSelf;
+				return rig.OilPollutions.activeSelf;
+			}, 10f);
+			Assert.True(blast);
+			Assert.False(mine);
+			Assert.False(rig.Drill.GetComponent<Rigidbody>().isKinematic);
+		}
+
+		/// <summary>One mine fish blown over each dome in turn; the third station is the reactor.</summary>
+		static void BlowUpTheNuclearComplex()
+		{
+			NuclearComplex complex = Object.FindObjectOfType<NuclearComplex>();
+			NuclearStation[] stations = { complex.DomeOne, complex.DomeTwo, complex.DomeThree };
+			float[] pushTo = { 30f, 46f, 60f };
+			for (int dome = 0; dome < 3; dome++)
+			{
+				ActorMineFish mine = MineFish();
+				if (dome > 0)
+				{
+					GoBehind(mine.transform.position);
+				}
+				SwimAlong(dome == 0 ? 0f : 1.5f, 1f, () => mine.transform.position.x >= pushTo[dome], dome == 2 ? 250f : 110f);
+				Stop();
+				LevelTests.RunUntil(() => !stations[dome], 12f);
+				Assert.Equal((NuclearComplex.DomeDestruction)(dome + 1), complex.DomeDestructionState);
+				if (dome < 2)
+				{
+					LevelTests.RunUntil(() => MineFish() != null, complex.BombRetryTime + 1f);
+				}
+			}
+			Assert.True(complex.Pollutions.activeSelf);
+		}
+
+		/// <summary>The mine fish pushed along below the surface into the hold: it counts down and blows the ship.</summary>
+		static void BlowUpTheContainers()
+		{
+			ContainerDisaster disaster = Object.FindObjectOfType<ContainerDisaster>();
+			ActorMineFish mine = MineFish();
+			var counts = new List<string> { disaster.mfCounterText.Text };
+			bool blast = false;
+			Func<bool> watch = () =>
+			{
+				if (counts.Last() != disaster.mfCounterText.Text)
+				{
+					counts.Add(disaster.mfCounterText.Text);
+				}
+				blast |= Object.FindObjectOfType<ActorExplosion>() != null;
+				return false;
+			};
+			SwimAlong(LevelScenes.ContainerMineAt.y, 1f, () => watch() || mine.transform.position.x >= 30f);
+			Stop();
+			LevelTests.RunUntil(() => watch() || disaster.PollutionBoards.activeSelf, 15f);
+			Assert.Equal(new[] { "", "10", "9", "8", "7", "6", "5", "4", "3", "2", "1", "" }, counts);
+			Assert.True(blast);
+			Assert.False(mine);
+			Assert.Equal(RigidbodyConstraints.None, disaster.BoatRB.constraints);
+		}
+
+		/// <summary>Three dives onto the nozzle: each sprays a second and warms the sun, the third ends it.</summary>
+		static void SprayTheSun()
+		{
+			SprayCanNozzle nozzle = Object.FindObjectOfType<SprayCanNozzle>();
+			Vector3 sun = nozzle.Sun.transform.localScale;
+			for (int dive = 0; dive < 3; dive++)
+			{
+				if (dive > 0)
+				{
+					// Out beyond the cap, then back over it.
+					SwimAlong(6.5f, 1f, () => At.x >= nozzle.transform.position.x + 7f);
+					Console.WriteLine("out at " + At + " nozzle " + nozzle.transform.position);
+					SwimAlong(6.5f, -1f, () => At.x <= 0f);
+					Console.WriteLine("back at " + At + " nozzle " + nozzle.transform.position);
+				}
+				SwimAlong(6.5f, 1f, () => At.x >= nozzle.transform.position.x - 6f);
+				Console.WriteLine("dive " + dive + " at " + At + " nozzle " + nozzle.transform.position);
+				Commands.Drag(Centre, Centre + new Vector2(40f, -200f));
+				LevelTests.RunUntil(() => nozzle.transform.position.y < nozzle.TriggerY, 2f);
+			}
+			Assert.True(nozzle.Sun.transform.localScale.x > sun.x + 0.5f);
+			Assert.Same(nozzle.SunStates[0], nozzle.Sun.GetComponent<Renderer>().sharedMaterial);
+			LevelTests.RunUntil(() => nozzle.Sun.GetComponent<Renderer>().sharedMaterial == nozzle.SunStates[1], 6f);
+		}
+
+		[Fact]
+		public void AMineFishThatBlowsOutsideTheHoldIsReplacedByANewOne()
+		{
+			LevelTests.Play("3.4");
+			ContainerDisaster disaster = Object.FindObjectOfType<ContainerDisaster>();
+			ActorMineFish first = MineFish();
+			SwimAlong(LevelScenes.ContainerMineAt.y, 1f, () => first.counterText.Text == "10");
+			Stop();
+			Vector3 missed = Vector3.zero;
+			LevelTests.RunUntil(() =>
+			{
+				if (first)
+				{
+					missed = first.transform.position;
+				}
+				return !first;
+			}, 12f);
+			Assert.True(missed.x < 35f, "blown at " + missed);
+			Assert.Equal("", disaster.mfCounterText.Text);
+			Assert.Null(Object.FindObjectOfType<ActorExplosion>());
+
+			LevelTests.RunUntil(() => MineFish() != null, disaster.RetryTime + 0.5f);
+			ActorMineFish second = MineFish();
+			Assert.Equal(LevelScenes.ContainerMineAt, second.transform.position);
+			Assert.Same(disaster, second.containerDisaster);
+			Assert.Same(disaster.mfCounterText, second.counterText);
+			Assert.Same(second.transform, disaster.mfFollowHint.GetComponent<CameraHint>().target);
+			Assert.Equal(GameCamera.Modes.Player, GameManager.Instance.GameCamera.Mode);
+			Assert.Equal(ActorPlayer.States.Swim, Fish.State);
+			Assert.Equal(0, SavedPercentage(GameManager.Instance.LevelSettings.levelId));
+			Assert.Equal(GameManager.States.Playing, GameManager.Instance.State);
+			Assert.Empty(Engine.Errors);
 		}
 	}
 }

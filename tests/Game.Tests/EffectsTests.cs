@@ -209,7 +209,7 @@ namespace Game.Tests
 			RunUntil(() => Fish.transform.position.y < LevelContent.SeabedY + 1.5f, 5f);
 			Commands.Release();
 			Engine.RunSeconds(1f);
-			// The line lies 1 above the seabed; the camera keeps its target 2.5 (verticalColliderRange) above that.
+			// The camera line tops out 1.5 above the seabed; the camera keeps its target verticalColliderRange above it.
 			float barrier = LevelContent.SeabedY + 1.5f + Cam.verticalColliderRange;
 			Assert.Equal(barrier + offset, Cam.transform.position.y, 0);
 			Assert.True(Cam.transform.position.y - Fish.transform.position.y > offset + 1.5f);
