@@ -693,9 +693,9 @@ namespace Host
 
 		// ---- Disaster levels ----
 
-		// Where the set pieces lie. The fish starts at x 0, y 0; the scripts judge the mine fish by fixed x (and y)
-		// windows: the oil rig's drill over x 26-32, the nuclear domes over x 35-42, 49-59, 67-81, the container
-		// ship's hold over x 35-65, y 16-36; the spray can's nozzle presses below y 1.9.
+		// Where the set pieces lie. The fish starts at x 0, y 0 (by the container ship at the mine fish's height); the
+		// scripts judge the mine fish by fixed windows: the oil rig's drill over x 26-32, the nuclear domes over x 35-42,
+		// 49-59, 67-81, the container ship's hold over x 35-65, y 16-36; the spray can's nozzle presses below y 1.9.
 		public static readonly Vector3 OilRigMineAt = new Vector3(14f, 0f, 0f);
 		public static readonly Vector3 OilRigButtonAt = new Vector3(40f, -5f, 0f);
 		public const float DrillX = 29f;
@@ -709,9 +709,9 @@ namespace Host
 		public const float MineFishTimer = 10f;
 
 		/// <summary>
-		/// The fifth level of each zone is its set piece, as the disaster cut-scene after it tells (1: OilRig, 2:
-		/// NuclearComplex, 3: ContainerDisaster, 4: SprayCanNozzle); the player's ambience plays from the object named
-		/// "OilRig" on level 5. A disaster level starts playing when its intro camera spline ends.
+		/// The fifth level of each zone is its set piece (1: OilRig, which the player looks up by name on level 5 for
+		/// its ambience; 2: NuclearComplex, 3: ContainerDisaster, 4: SprayCanNozzle, as the cut-scenes after them
+		/// tell). A disaster level starts playing when its intro camera spline ends.
 		/// </summary>
 		static void DisasterSetPiece(Level level, ActorPlayer player)
 		{
@@ -754,7 +754,8 @@ namespace Host
 
 		/// <summary>
 		/// The oil rig at the surface over x 26-32: a drill that spins and lowers, its parts on kinematic bodies that
-		/// the blast lets fall; a mine below the route to push under the drill and a button on the seabed beyond it.
+		/// the blast lets fall; a mine on the fish's line to push under the drill, and beyond and below it the button.
+		/// OilRig has no respawn, so its mine is a body with no countdown of its own: the drill sets off its blast.
 		/// </summary>
 		static void OilRig()
 		{

@@ -194,17 +194,15 @@ namespace Game.Tests
 				{
 					// Out beyond the cap, then back over it.
 					SwimAlong(6.5f, 1f, () => At.x >= nozzle.transform.position.x + 7f);
-					Console.WriteLine("out at " + At + " nozzle " + nozzle.transform.position);
 					SwimAlong(6.5f, -1f, () => At.x <= 0f);
-					Console.WriteLine("back at " + At + " nozzle " + nozzle.transform.position);
 				}
 				SwimAlong(6.5f, 1f, () => At.x >= nozzle.transform.position.x - 6f);
-				Console.WriteLine("dive " + dive + " at " + At + " nozzle " + nozzle.transform.position);
 				Commands.Drag(Centre, Centre + new Vector2(40f, -200f));
 				LevelTests.RunUntil(() => nozzle.transform.position.y < nozzle.TriggerY, 2f);
 			}
+			// The third press turns the sun at once, and it turns again as the level ends.
+			LevelTests.RunUntil(() => nozzle.Sun.GetComponent<Renderer>().sharedMaterial == nozzle.SunStates[0], 0.1f);
 			Assert.True(nozzle.Sun.transform.localScale.x > sun.x + 0.5f);
-			Assert.Same(nozzle.SunStates[0], nozzle.Sun.GetComponent<Renderer>().sharedMaterial);
 			LevelTests.RunUntil(() => nozzle.Sun.GetComponent<Renderer>().sharedMaterial == nozzle.SunStates[1], 6f);
 		}
 
@@ -237,6 +235,35 @@ namespace Game.Tests
 			Assert.Same(second.transform, disaster.mfFollowHint.GetComponent<CameraHint>().target);
 			Assert.Equal(GameCamera.Modes.Player, GameManager.Instance.GameCamera.Mode);
 			Assert.Equal(ActorPlayer.States.Swim, Fish.State);
+			Assert.Equal(0, SavedPercentage(GameManager.Instance.LevelSettings.levelId));
+			Assert.Equal(GameManager.States.Playing, GameManager.Instance.State);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void TheOilRigButtonWithNoMineUnderTheDrillOnlyShowsTheDrill()
+		{
+			LevelTests.Play("1.4");
+			OilRig rig = Object.FindObjectOfType<OilRig>();
+			float drillY = rig.Drill.transform.position.y;
+			// Below the mine to the button.
+			SwimAlong(LevelScenes.OilRigButtonAt.y, 1f, () => Fish.State == ActorPlayer.States.Frozen);
+			LevelTests.RunUntil(() => GameManager.Instance.GameCamera.Mode == GameCamera.Modes.Spline, 1f);
+
+			float lowest = drillY;
+			LevelTests.RunUntil(() =>
+			{
+				lowest = Mathf.Min(lowest, rig.Drill.transform.position.y);
+				return Fish.State == ActorPlayer.States.Swim;
+			}, 5f);
+			Stop();
+			LevelTests.RunUntil(() =>
+			{
+				lowest = Mathf.Min(lowest, rig.Drill.transform.position.y);
+				return lowest < drillY - 1.9f && rig.Drill.transform.position.y == drillY;
+			}, 6f);
+			Assert.Equal(LevelScenes.OilRigMineAt, rig.MineFish.transform.position);
+			Assert.False(rig.OilPollutions.activeSelf);
 			Assert.Equal(0, SavedPercentage(GameManager.Instance.LevelSettings.levelId));
 			Assert.Equal(GameManager.States.Playing, GameManager.Instance.State);
 			Assert.Empty(Engine.Errors);
