@@ -10,11 +10,6 @@ namespace UnityEngine
 			get { return Engine.LoadedScene; }
 		}
 
-		public static int loadedLevel
-		{
-			get { return Engine.LoadedSceneIndex; }
-		}
-
 		public static bool isEditor
 		{
 			get { return false; }
@@ -31,11 +26,6 @@ namespace UnityEngine
 		public static string unityVersion
 		{
 			get { return "5.6.0f3"; }
-		}
-
-		public static void LoadLevel(string name)
-		{
-			Engine.RequestScene(name, null);
 		}
 
 		public static AsyncOperation LoadLevelAsync(string levelName)
@@ -63,25 +53,13 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-
-		public int buildIndex { get; internal set; }
 	}
 
 	public static class SceneManager
 	{
 		public static Scene GetActiveScene()
 		{
-			return new Scene { name = Engine.LoadedScene, buildIndex = Engine.LoadedSceneIndex };
-		}
-
-		public static void LoadScene(string sceneName)
-		{
-			Engine.RequestScene(sceneName, null);
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			return Application.LoadLevelAsync(sceneName);
+			return new Scene { name = Engine.LoadedScene };
 		}
 	}
 }

@@ -29,7 +29,6 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<float, Object>> _timedDestroy = new List<KeyValuePair<float, Object>>();
 		static readonly List<GameObject> _pendingAwake = new List<GameObject>();
 		static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
-		static readonly List<string> _sceneOrder = new List<string>();
 		static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 		static int _suspended;
 		static string _pendingScene;
@@ -63,28 +62,9 @@ namespace UnityEngine
 
 		public static string LoadedScene { get; private set; } = "";
 
-		internal static int LoadedSceneIndex
-		{
-			get { return _sceneOrder.IndexOf(LoadedScene); }
-		}
-
-		internal static bool HasScene(string name)
-		{
-			return _scenes.ContainsKey(name);
-		}
-
-		internal static string SceneName(int index)
-		{
-			return index >= 0 && index < _sceneOrder.Count ? _sceneOrder[index] : null;
-		}
-
 		/// <summary>Registers what a scene holds: the builder makes its objects when the scene loads.</summary>
 		public static void RegisterScene(string name, Action builder)
 		{
-			if (!_scenes.ContainsKey(name))
-			{
-				_sceneOrder.Add(name);
-			}
 			_scenes[name] = builder;
 		}
 
@@ -241,7 +221,6 @@ namespace UnityEngine
 			_timedDestroy.Clear();
 			_pendingAwake.Clear();
 			_scenes.Clear();
-			_sceneOrder.Clear();
 			_suspended = 0;
 			_pendingScene = null;
 			_pendingOperation = null;
@@ -333,12 +312,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static List<Behaviour> ActiveBehaviours(GameObject go)
-		{
-			return null;
-		}
-
-		internal static void ActivityChanged(GameObject go, List<Behaviour> before)
+		internal static void ActivityChanged(GameObject go)
 		{
 			if (go.IsPrefab)
 			{
@@ -640,11 +614,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			_invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return _invokes.Any(i => i.Owner == owner && i.Method == method);
 		}
 
 		static void RunInvokes()

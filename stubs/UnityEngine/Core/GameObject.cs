@@ -108,19 +108,17 @@ namespace UnityEngine
 			{
 				return;
 			}
-			List<Behaviour> before = Engine.ActiveBehaviours(this);
 			_activeSelf = value;
-			Engine.ActivityChanged(this, before);
+			Engine.ActivityChanged(this);
 		}
 
 		public void SetActiveRecursively(bool state)
 		{
-			List<Behaviour> before = Engine.ActiveBehaviours(this);
 			foreach (Transform t in _transform.GetComponentsInChildren<Transform>(true))
 			{
 				t.gameObject._activeSelf = state;
 			}
-			Engine.ActivityChanged(this, before);
+			Engine.ActivityChanged(this);
 		}
 
 		public bool CompareTag(string tag)

@@ -168,10 +168,5 @@ namespace UnityEngine
 			}
 			return i;
 		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < _names.Count ? _names[layer] : "";
-		}
 	}
 }

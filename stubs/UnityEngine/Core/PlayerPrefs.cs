@@ -50,16 +50,6 @@ namespace UnityEngine
 			Values[key] = value;
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-		}
-
 		public static void Save()
 		{
 			string dir = System.IO.Path.GetDirectoryName(PathName);

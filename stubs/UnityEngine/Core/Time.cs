@@ -23,11 +23,6 @@ namespace UnityEngine
 
 		public static float timeSinceLevelLoad { get; internal set; }
 
-		public static float smoothDeltaTime
-		{
-			get { return deltaTime; }
-		}
-
 		internal static void Reset()
 		{
 			time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;

@@ -62,7 +62,6 @@ namespace UnityEngine
 			Vector3 pos = position;
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
-			List<Behaviour> before = Engine.ActiveBehaviours(gameObject);
 			if (_parent != null)
 			{
 				_parent.Children.Remove(this);
@@ -79,7 +78,7 @@ namespace UnityEngine
 				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
 				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
-			Engine.ActivityChanged(gameObject, before);
+			Engine.ActivityChanged(gameObject);
 		}
 
 		static float Div(float a, float b)
@@ -129,11 +128,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string name)
-		{
-			return Find(name);
-		}
-
 		public bool IsChildOf(Transform p)
 		{
 			for (Transform t = this; t != null; t = t._parent)
@@ -144,39 +138,6 @@ namespace UnityEngine
 				}
 			}
 			return false;
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in Children.ToList())
-			{
-				c.parent = null;
-			}
-		}
-
-		public int GetSiblingIndex()
-		{
-			return _parent == null ? 0 : _parent.Children.IndexOf(this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (_parent == null)
-			{
-				return;
-			}
-			_parent.Children.Remove(this);
-			_parent.Children.Insert(Math.Max(0, Math.Min(index, _parent.Children.Count)), this);
 		}
 
 		Vector3 ToParent(Vector3 p)
@@ -209,21 +170,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d)
 		{
 			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public Vector3 TransformVector(Vector3 v)
-		{
-			return TransformPoint(v) - TransformPoint(Vector3.zero);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 v)
-		{
-			return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
 		}
 
 		public Vector3 position
@@ -273,36 +219,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		}
 
-		public Matrix4x4 localToWorldMatrix
-		{
-			get { return Matrix4x4.TRS(position, rotation, lossyScale); }
-		}
-
-		public Matrix4x4 worldToLocalMatrix
-		{
-			get { return localToWorldMatrix.inverse; }
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
 		public void Rotate(Vector3 eulerAngles)
 		{
 			Rotate(eulerAngles, Space.Self);
@@ -349,30 +265,6 @@ namespace UnityEngine
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			LookAt(worldPosition, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 d = worldPosition - position;
-			if (d.sqrMagnitude > 0f)
-			{
-				rotation = Quaternion.LookRotation(d, worldUp);
-			}
 		}
 
 		internal T GetComponentInChildrenInternal<T>(bool includeInactive)
@@ -461,14 +353,6 @@ namespace UnityEngine
 			Vertical
 		}
 
-		public enum Edge
-		{
-			Left,
-			Right,
-			Top,
-			Bottom
-		}
-
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
@@ -481,22 +365,6 @@ namespace UnityEngine
 		{
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		}
-
-		public Vector3 anchoredPosition3D
-		{
-			get { return localPosition; }
-			set { localPosition = value; }
-		}
-
-		public Vector2 offsetMin
-		{
-			get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
-		}
-
-		public Vector2 offsetMax
-		{
-			get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
 		}
 
 		public Rect rect
