@@ -25,26 +25,13 @@ namespace Host
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
 
-			GameObject audio = Make("AudioManager");
-			audio.tag = "AudioManager";
-			audio.AddComponent<FTAudioManager>();
+			AudioManager();
 
 			GameObject mobile = Make("MobileManager");
 			mobile.tag = "MobileManager";
 			mobile.AddComponent<MobileLeaderBoard>();
 
-			GameObject screen = Make("IntroScreen");
-			screen.AddComponent<FTScreen>();
-			FTTransition transition = screen.AddComponent<FTTransition>();
-			transition.transitionIn = FTTransition.TransitionType.None;
-			transition.transitionOut = FTTransition.TransitionType.Fade;
-			transition.timeOut = 0.5f;
-
-			GameObject darkBg = Make("DarkBg", screen);
-			darkBg.AddComponent<MeshRenderer>().material = Blank();
-
-			MovieFade movieFade = Make<MovieFade>("MovieFade", screen);
-			movieFade.gameObject.AddComponent<MeshRenderer>().material = Blank();
+			GameObject screen = SplashScreen("IntroScreen", out GameObject darkBg, out MovieFade movieFade);
 
 			GameObject logoMovie = Make("LogoMovie", screen);
 			logoMovie.AddComponent<GalmeviaAni>().MoviePath = "logo.mp4";

@@ -305,14 +305,6 @@ namespace Host
 
 		// ---- Audio, manager, screens and HUD ----
 
-		static FTAudioManager AudioManager()
-		{
-			GameObject go = Make("AudioManager");
-			go.tag = "AudioManager";
-			FTAudioManager audio = go.AddComponent<FTAudioManager>();
-			return audio;
-		}
-
 		static GameManager Manager(Level level, GameObject audio)
 		{
 			GameObject go = Make("_GameManager");
@@ -1046,17 +1038,7 @@ namespace Host
 			camera.AddComponent<Camera>();
 			AudioManager();
 
-			GameObject screen = Make("CutSceneScreen");
-			screen.AddComponent<FTScreen>();
-			FTTransition transition = screen.AddComponent<FTTransition>();
-			transition.transitionIn = FTTransition.TransitionType.None;
-			transition.transitionOut = FTTransition.TransitionType.Fade;
-			transition.timeOut = 0.5f;
-
-			GameObject darkBg = Make("DarkBg", screen);
-			darkBg.AddComponent<MeshRenderer>().material = Blank();
-			MovieFade fade = Make<MovieFade>("MovieFade", screen);
-			fade.gameObject.AddComponent<MeshRenderer>().material = Blank();
+			GameObject screen = SplashScreen("CutSceneScreen", out GameObject darkBg, out MovieFade fade);
 
 			GameObject splash = Make("Movie", screen);
 			GalmeviaAni ani = splash.AddComponent<GalmeviaAni>();

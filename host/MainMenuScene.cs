@@ -29,8 +29,7 @@ namespace Host
 			cameraGo.tag = "MainCamera";
 			cameraGo.AddComponent<Camera>();
 
-			FTAudioManager audioManager = Make<FTAudioManager>("AudioManager");
-			audioManager.gameObject.tag = "AudioManager";
+			FTAudioManager audioManager = AudioManager();
 			AudioSource effects = Make<AudioSource>("AudioEffects");
 			effects.playOnAwake = false;
 			AudioSource music = Make<AudioSource>("MenuMusic");

@@ -77,6 +77,33 @@ namespace Host
 			return Make(name, parent).AddComponent<T>();
 		}
 
+		/// <summary>The audio channel pool, tagged as the scripts find it.</summary>
+		internal static FTAudioManager AudioManager()
+		{
+			FTAudioManager audio = Make<FTAudioManager>("AudioManager");
+			audio.gameObject.tag = "AudioManager";
+			return audio;
+		}
+
+		/// <summary>
+		/// The screen SplashScreens runs on: an FTScreen that fades out, with the dark background and the movie fade
+		/// its splashes use.
+		/// </summary>
+		internal static GameObject SplashScreen(string name, out GameObject darkBg, out MovieFade movieFade)
+		{
+			GameObject screen = Make(name);
+			screen.AddComponent<FTScreen>();
+			FTTransition transition = screen.AddComponent<FTTransition>();
+			transition.transitionIn = FTTransition.TransitionType.None;
+			transition.transitionOut = FTTransition.TransitionType.Fade;
+			transition.timeOut = 0.5f;
+			darkBg = Make("DarkBg", screen);
+			darkBg.AddComponent<MeshRenderer>().material = Blank();
+			movieFade = Make<MovieFade>("MovieFade", screen);
+			movieFade.gameObject.AddComponent<MeshRenderer>().material = Blank();
+			return screen;
+		}
+
 		/// <summary>A blank placeholder material.</summary>
 		internal static Material Blank()
 		{

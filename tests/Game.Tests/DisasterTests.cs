@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -10,15 +9,10 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>The four disaster levels played through their set pieces with the host's touch commands.</summary>
-	public class DisasterTests
+	public class DisasterTests : FreshPrefs
 	{
 		// The middle of the screen, where a finger starts a drag.
 		static readonly Vector2 Centre = new Vector2(640f, 360f);
-
-		public DisasterTests()
-		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "disaster-tests-" + Guid.NewGuid() + ".json"));
-		}
 
 		static ActorPlayer Fish
 		{

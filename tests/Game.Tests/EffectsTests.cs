@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -14,22 +13,9 @@ namespace Game.Tests
 	/// Camera, creature AI, feedback effects, music and ambience, water, authoring helpers and the visual effect
 	/// components, in the levels as the host lays them out (host/LevelContent.cs) and played with its touch commands.
 	/// </summary>
-	public class EffectsTests : IDisposable
+	public class EffectsTests : FreshPrefs
 	{
 		static readonly Vector2 Centre = new Vector2(640f, 360f);
-		readonly string _prefs = Path.Combine(Path.GetTempPath(), "effects-tests-" + Guid.NewGuid() + ".json");
-		readonly string _oldPrefs = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
-
-		public EffectsTests()
-		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefs);
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _oldPrefs);
-			File.Delete(_prefs);
-		}
 
 		static GameManager Game
 		{
@@ -54,25 +40,15 @@ namespace Game.Tests
 			Engine.RunFrames(5);
 			StatsManager.Instance.SetupStats();
 			Engine.RunFrames(2);
-			FTCore.Instance.LoadScene(level, null);
-			RunUntil(() => Engine.LoadedScene == level && Game != null, 5f);
+			LevelTests.LoadAgain(level);
 		}
 
 		/// <summary>Loads the level and waits through its countdown.</summary>
 		static void Play(string level = "1.1")
 		{
 			Load(level);
-			RunUntil(() => Game.State == GameManager.States.Playing, 10f);
+			LevelTests.RunUntil(() => Game.State == GameManager.States.Playing, 10f);
 			Engine.Step();
-		}
-
-		static void RunUntil(Func<bool> done, float seconds)
-		{
-			for (int frames = (int)(seconds / Engine.FrameTime); frames > 0 && !done(); frames--)
-			{
-				Engine.Step();
-			}
-			Assert.True(done(), "not reached in " + seconds + " s");
 		}
 
 		/// <summary>Holds a finger dragged from the middle of the screen that way, as the player steers the fish.</summary>
@@ -106,10 +82,10 @@ namespace Game.Tests
 			if (Mathf.Abs(dy) > 0.5f && x - Fish.transform.position.x > 15f)
 			{
 				Steer(new Vector2(1f, Mathf.Sign(dy)));
-				RunUntil(() => Mathf.Abs(CruiseY - Fish.transform.position.y) < 0.4f, 3f);
+				LevelTests.RunUntil(() => Mathf.Abs(CruiseY - Fish.transform.position.y) < 0.4f, 3f);
 			}
 			Steer(Vector2.right);
-			RunUntil(() => Fish.transform.position.x >= x, 25f);
+			LevelTests.RunUntil(() => Fish.transform.position.x >= x, 25f);
 		}
 
 		static T Find<T>(string name) where T : Component
@@ -177,13 +153,13 @@ namespace Game.Tests
 				started = Heard<Transform>("CameraMotionStart", () =>
 				{
 					Steer(Vector2.left);
-					RunUntil(() => Cam.Mode == GameCamera.Modes.Target, 3f);
+					LevelTests.RunUntil(() => Cam.Mode == GameCamera.Modes.Target, 3f);
 					Assert.Equal(ActorPlayer.States.Frozen, Fish.State);
 					float x = Fish.transform.position.x;
-					RunUntil(() => Cam.Mode == GameCamera.Modes.Spline, 4f);
+					LevelTests.RunUntil(() => Cam.Mode == GameCamera.Modes.Spline, 4f);
 					Assert.Equal(x, Fish.transform.position.x, 1);
 					Assert.Equal(ActorPlayer.States.Frozen, Fish.State);
-					RunUntil(() => Cam.Mode == GameCamera.Modes.Player, 4f);
+					LevelTests.RunUntil(() => Cam.Mode == GameCamera.Modes.Player, 4f);
 				});
 				Engine.Step();
 			});
@@ -194,7 +170,7 @@ namespace Game.Tests
 			Assert.False(GameObject.Find("CameraHintWreck"), "the hint put itself away");
 
 			// Still steering left, the fish swims past the left edge; the camera stays at it.
-			RunUntil(() => Fish.transform.position.x < LevelContent.LeftEdgeX - 10f, 5f);
+			LevelTests.RunUntil(() => Fish.transform.position.x < LevelContent.LeftEdgeX - 10f, 5f);
 			Assert.Equal(LevelContent.LeftEdgeX, Cam.transform.position.x, 1);
 			Assert.Empty(Engine.Errors);
 		}
@@ -204,9 +180,9 @@ namespace Game.Tests
 		{
 			Play();
 			Steer(new Vector2(1f, -1f));
-			RunUntil(() => Fish.transform.position.y < -8f, 5f);
+			LevelTests.RunUntil(() => Fish.transform.position.y < -8f, 5f);
 			float offset = Cam.transform.position.y - Fish.transform.position.y;
-			RunUntil(() => Fish.transform.position.y < LevelContent.SeabedY + 1.5f, 5f);
+			LevelTests.RunUntil(() => Fish.transform.position.y < LevelContent.SeabedY + 1.5f, 5f);
 			Commands.Release();
 			Engine.RunSeconds(1f);
 			// The camera line tops out 1.5 above the seabed; the camera keeps its target verticalColliderRange above it.
@@ -262,13 +238,13 @@ namespace Game.Tests
 			Assert.False(flasher.GetComponent<TextureTicker>().loopAni);
 
 			Commands.Tap(Centre);
-			RunUntil(() => Cam.Mode == GameCamera.Modes.Target, 1f);
+			LevelTests.RunUntil(() => Cam.Mode == GameCamera.Modes.Target, 1f);
 			Assert.Equal("BossExplosion(Clone)", Cam.Target.name);
 			Assert.Equal(ActorPlayer.States.Frozen, Fish.State);
 			Assert.Same(Game.SoundBoards.transform, Cam.Target.parent);
 			Vector3 settled = Vector3.zero;
 			bool shook = false;
-			RunUntil(() =>
+			LevelTests.RunUntil(() =>
 			{
 				shook |= settled != Vector3.zero && Cam.transform.position != settled;
 				settled = Cam.transform.position;
@@ -292,7 +268,7 @@ namespace Game.Tests
 
 			Cruise(LevelContent.ShoalAt.x - 40f);
 			Commands.Release();
-			RunUntil(() => shoal.Vehicles.Count == LevelContent.ShoalSize, 1f);
+			LevelTests.RunUntil(() => shoal.Vehicles.Count == LevelContent.ShoalSize, 1f);
 			Assert.True(Fish.transform.position.x < LevelContent.ShoalAt.x - 30f, "woken by the camera's trigger, well before the fish");
 			Assert.True(shoal.GetComponent<AudioSource>().isPlaying);
 			Engine.RunSeconds(0.5f);
@@ -339,10 +315,10 @@ namespace Game.Tests
 			Commands.Release();
 			Animation jaws = croc.GetComponent<Animation>();
 			Assert.True(bite.activeSelf);
-			RunUntil(() => !bite.activeSelf, 3f);
+			LevelTests.RunUntil(() => !bite.activeSelf, 3f);
 			Assert.True(jaws["MouthOpen"].enabled);
 			Assert.DoesNotContain("CrocBite", Playing());
-			RunUntil(() => bite.activeSelf, 1.5f);
+			LevelTests.RunUntil(() => bite.activeSelf, 1.5f);
 			Assert.True(jaws["MouthClose"].enabled);
 			Assert.False(jaws["MouthOpen"].enabled);
 			AudioSource snap = Game.AudioManager.GetComponentsInChildren<AudioSource>().Single(a => a.isPlaying && a.clip.name == "CrocBite");
@@ -422,11 +398,11 @@ namespace Game.Tests
 			GameObject cod = GameObject.Find("Cod");
 			Color colour = cod.GetComponent<ParticleEffectMessage>().damageColour;
 			Steer(Vector2.right);
-			RunUntil(() => Fish.transform.position.x >= cod.transform.position.x - 2.5f, 3f);
+			LevelTests.RunUntil(() => Fish.transform.position.x >= cod.transform.position.x - 2.5f, 3f);
 			List<string> eaten = Destroyed(() =>
 			{
 				Commands.Tap(Centre);
-				RunUntil(() => StatsManager.Instance.Kills == 1, 1f);
+				LevelTests.RunUntil(() => StatsManager.Instance.Kills == 1, 1f);
 			});
 			Assert.Equal(new[] { "Cod" }, eaten);
 			Assert.Contains(Playing(), clip => clip == "Crunch" || clip == "Chomp");
@@ -436,14 +412,14 @@ namespace Game.Tests
 			Assert.All(bits._fxToRecolour[0].colorAnimation, c => Assert.Equal(new Color(colour.r, colour.g, colour.b, c.a), c));
 			Assert.Equal(Fish.transform.position, bits.transform.position);
 
-			RunUntil(() => Scenes.VisibleTexts().Contains("Points50(Clone): +50"), 1.5f);
+			LevelTests.RunUntil(() => Scenes.VisibleTexts().Contains("Points50(Clone): +50"), 1.5f);
 			Transform points = Game.ScoreBoards.GetComponentsInChildren<SpriteText>().Single().transform;
 			float y = points.position.y;
 			Engine.RunSeconds(0.5f);
 			Assert.True(points.position.y > y, "the points float up");
 			Assert.False(bits, "the bits went once their time was up");
 			Assert.DoesNotContain("ChompBoardWord(Clone): CHOMP!", Scenes.VisibleTexts());
-			RunUntil(() => Game.ScoreBoards.transform.childCount == 0 && Game.SoundBoards.transform.childCount == 0, 3f);
+			LevelTests.RunUntil(() => Game.ScoreBoards.transform.childCount == 0 && Game.SoundBoards.transform.childCount == 0, 3f);
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -460,7 +436,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("Sun", sun.GetComponent<Renderer>().sharedMaterial.name);
 
 			Steer(Vector2.up);
-			RunUntil(() => !Fish.IsUnderwater, 4f);
+			LevelTests.RunUntil(() => !Fish.IsUnderwater, 4f);
 			Engine.Step();
 			Assert.Contains("AboveWater", Playing());
 			Assert.DoesNotContain("UnderWater", Playing());
@@ -469,7 +445,7 @@ namespace Game.Tests
 			Assert.Equal(Fish.transform.position.x + 8f, sun.transform.position.x, 0);
 
 			Commands.Release();
-			RunUntil(() => Fish.IsUnderwater, 10f);
+			LevelTests.RunUntil(() => Fish.IsUnderwater, 10f);
 			Engine.Step();
 			Assert.Contains("UnderWater", Playing());
 			Assert.DoesNotContain("AboveWater", Playing());
@@ -484,9 +460,9 @@ namespace Game.Tests
 			Assert.True(music.isPlaying);
 			float full = music.volume;
 			Cruise(LevelScenes.PreLevelCompleteX - 2.5f);
-			RunUntil(() => music.volume < full, 1f);
+			LevelTests.RunUntil(() => music.volume < full, 1f);
 			Assert.True(music.isPlaying);
-			RunUntil(() => Game.MusicFadedOut, 1.5f);
+			LevelTests.RunUntil(() => Game.MusicFadedOut, 1.5f);
 			Assert.False(music.isPlaying);
 			Assert.Equal(0f, music.volume);
 			Assert.Empty(Engine.Errors);
@@ -521,8 +497,8 @@ namespace Game.Tests
 			Assert.True(music.isPlaying);
 			// The menu screen goes once the level's info has faded in, at the moment the music's fade ends; the music
 			// is silent by then and goes with the menu when the level loads.
-			RunUntil(() => music.volume < 0.01f, 1f);
-			RunUntil(() => Engine.LoadedScene == "1.0", 5f);
+			LevelTests.RunUntil(() => music.volume < 0.01f, 1f);
+			LevelTests.RunUntil(() => Engine.LoadedScene == "1.0", 5f);
 			Assert.False(music);
 			Assert.Empty(Engine.Errors);
 		}
@@ -555,7 +531,7 @@ namespace Game.Tests
 
 			AIGroup shoal = Find<AIGroup>("TriangleShoal");
 			Cruise(LevelContent.ShoalAt.x - 40f);
-			RunUntil(() => shoal.Vehicles.Count == LevelContent.ShoalSize, 1f);
+			LevelTests.RunUntil(() => shoal.Vehicles.Count == LevelContent.ShoalSize, 1f);
 			Engine.Step();
 			AIVehicle flier = shoal.Vehicles[0];
 			flier.Position = new Vector3(flier.Position.x, LevelScenes.WaterSurfaceY + 1f, 0f);
@@ -563,7 +539,7 @@ namespace Game.Tests
 			Assert.Equal(AIVehicle.States.InAir, flier.State);
 			Assert.True(flier.IsInAir);
 			Assert.True(flier.Rigidbody.useGravity);
-			RunUntil(() => flier.State == AIVehicle.States.Swim, 2f);
+			LevelTests.RunUntil(() => flier.State == AIVehicle.States.Swim, 2f);
 			Assert.True(flier.IsUnderwater);
 			Assert.False(flier.Rigidbody.useGravity);
 			Assert.True(flier.IsAlive);
@@ -575,7 +551,7 @@ namespace Game.Tests
 			SwimTo(LevelContent.CurrentAt);
 			Assert.Same(current, Fish.WaterCurrentHint);
 			Steer(Vector2.up);
-			RunUntil(() => Fish.WaterCurrentHint == null, 2f);
+			LevelTests.RunUntil(() => Fish.WaterCurrentHint == null, 2f);
 			Assert.True(Fish.Position.y > LevelContent.CurrentAt.y + 5f);
 			Assert.Empty(Engine.Errors);
 		}

@@ -9,21 +9,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Each test starts with no saved data, in a PlayerPrefs file of its own.</summary>
-	public abstract class FreshSaveTests : IDisposable
+	public abstract class FreshSaveTests : FreshPrefs
 	{
-		readonly string _prefs = Path.Combine(Path.GetTempPath(), "intro-tests-" + Guid.NewGuid() + ".json");
-
-		protected FreshSaveTests()
-		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefs);
-		}
-
-		public void Dispose()
-		{
-			File.Delete(_prefs);
-		}
-
 		/// <summary>Runs frames until the condition holds; false if it does not within the time.</summary>
 		protected static bool RunUntil(Func<bool> condition, float seconds)
 		{

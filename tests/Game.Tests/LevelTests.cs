@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -9,15 +8,10 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>A normal level played through the host's level layout and its touch commands.</summary>
-	public class LevelTests
+	public class LevelTests : FreshPrefs
 	{
 		// The middle of the screen, where a finger starts a drag.
 		static readonly Vector2 Centre = new Vector2(640f, 360f);
-
-		public LevelTests()
-		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "level-tests-" + Guid.NewGuid() + ".json"));
-		}
 
 		static GameManager Game
 		{

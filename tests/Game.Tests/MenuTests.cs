@@ -10,22 +10,8 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>The main menu as the host lays it out: carousel, globe, sections and the quit dialog.</summary>
-	public class MenuTests : IDisposable
+	public class MenuTests : FreshPrefs
 	{
-		readonly string _prefs = Path.Combine(Path.GetTempPath(), "menu-tests-" + Guid.NewGuid() + ".json");
-		readonly string _oldPrefs = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
-
-		public MenuTests()
-		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefs);
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _oldPrefs);
-			File.Delete(_prefs);
-		}
-
 		static MainMenuManager Menu
 		{
 			get { return MainMenuManager.Instance; }
@@ -363,22 +349,8 @@ namespace Game.Tests
 	}
 
 	/// <summary>Leaderboard uploads and achievements, reached from a level's complete screen and play.</summary>
-	public class ScoresAndTrophiesTests : IDisposable
+	public class ScoresAndTrophiesTests : FreshPrefs
 	{
-		readonly string _prefs = Path.Combine(Path.GetTempPath(), "trophy-tests-" + Guid.NewGuid() + ".json");
-		readonly string _oldPrefs = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
-
-		public ScoresAndTrophiesTests()
-		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefs);
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _oldPrefs);
-			File.Delete(_prefs);
-		}
-
 		/// <summary>Starts the game and loads a level as the globe does, then runs its intro into play.</summary>
 		static void PlayLevel(string name, float introSeconds = 0.1f)
 		{
