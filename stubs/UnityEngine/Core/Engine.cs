@@ -141,13 +141,14 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines();
 			Broadcast("LateUpdate");
-			foreach (Camera cam in Object.FindObjectsOfType<Camera>())
+			foreach (Camera cam in _behaviours.OfType<Camera>().Where(Runs).ToList())
 			{
-				if (cam.enabled)
+				Camera.current = cam;
+				Broadcast("OnWillRenderObject", b =>
 				{
-					Camera.current = cam;
-					Broadcast("OnWillRenderObject", b => b.GetComponent<Renderer>() != null && b.GetComponent<Renderer>().enabled && cam.Sees(b.transform.position));
-				}
+					Renderer r = b.GetComponent<Renderer>();
+					return r != null && r.enabled && cam.Sees(b.transform.position);
+				});
 			}
 			Camera.current = null;
 			Broadcast("OnPostRender", b => b.GetComponent<Camera>() != null);
@@ -379,7 +380,7 @@ namespace UnityEngine
 		{
 			foreach (Behaviour b in _behaviours.ToList())
 			{
-				if (b._started && Runs(b) && (filter == null || filter(b)) && Find(b.GetType(), message) != null)
+				if (b._started && Runs(b) && Find(b.GetType(), message) != null && (filter == null || filter(b)))
 				{
 					Call(b, message, null, false);
 				}
