@@ -2775,7 +2775,7 @@ public class ActorPlayer : Actor
 		SupportMovementBoostVelocity(_cachedSpeed, 0.0f);
 		
 		_attack = _attackBite;
-		// The larger bite box stays until it is reset to _normalBiteSize.
+		// The larger bite box lasts until ExitStateZagZag restores _normalBiteSize.
 		biteCollider.size = attackZagZagBiteSize;
 		_attack.attackType = AttackType;
 		_attack.gameObject.active = true;
@@ -2853,6 +2853,7 @@ public class ActorPlayer : Actor
 		if (_attack)
 			_attack.gameObject.active = false;
 		_attack = null;
+		biteCollider.size = _normalBiteSize;
 		_stunnable = false;
 		returnEyes();
 		
