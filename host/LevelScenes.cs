@@ -401,11 +401,17 @@ namespace Host
 			menu.Background = Make("Background", go);
 			menu.BackgroundGameOver = Make("BackgroundGameOver", go);
 			menu.Instructions = Make("Instructions", go);
+			// The overlay's Close prompt, laid out the first time the overlay shows.
+			ClosePrompt close = Make<ClosePrompt>("ClosePrompt", menu.Instructions);
+			close.CloseHolder = Make("CloseHolder", close.gameObject);
+			close.CloseText = Make<SpriteText>("CloseText", close.CloseHolder);
+			close.CloseText.gameObject.AddComponent<MeshRenderer>();
+			close.CloseBg = Make("CloseBg", close.CloseHolder);
 			menu.ReturnAudio = Clip("Return");
 			StandardButton resume = Button("ResumeButton", go, Locale.L.BTN_RESUME, "Resume");
 			menu.ResumeButton = resume.gameObject;
 			StandardButton restart = Button("RestartButton", go, Locale.L.BTN_RESTART, "Restart");
-			StandardButton howTo = Button("HowToPlayButton", go, Locale.L.BTN_HOWTOPLAY, null);
+			StandardButton howTo = Button("HowToPlayButton", go, Locale.L.BTN_HOWTOPLAY, "HowToPlay");
 			StandardButton exit = Button("ExitButton", go, Locale.L.BTN_EXIT, "ExitGame");
 			menu.MenuButtons = new[] { resume, restart, howTo, exit };
 			menu.MenuButtonsGameOver = new[] { restart, howTo, exit };

@@ -185,6 +185,12 @@ public class InGameMenu : MonoBehaviour
 		HideMenu();
 	}
 
+	public void HowToPlay(){
+		Instructions.SetActiveRecursively(true);
+		showInstructions = true;
+		_instrEnableTime = FTCore.Instance.Time + ActivateDelay;
+	}
+
 	public void Resume(){
 		_gameManager.State = GameManager.States.Playing;
 		HideMenu();

@@ -245,6 +245,14 @@ namespace Game.Tests
 			Assert.Equal(at, Fish.transform.position);
 			Assert.Equal(health, Fish.Health);
 
+			// CONTROLS shows the instructions with their Close prompt; a tap closes them and the menu stays.
+			Assert.True(Commands.Press("controls"));
+			Engine.RunSeconds(0.5f);
+			Assert.Contains("CloseText: CLOSE", Scenes.VisibleTexts());
+			Commands.Tap(Centre);
+			Assert.DoesNotContain("CloseText: CLOSE", Scenes.VisibleTexts());
+			Assert.True(Game.IsPaused);
+
 			Assert.True(Commands.Press("resume"));
 			Engine.RunSeconds(0.5f);
 			Assert.False(Game.IsPaused);
