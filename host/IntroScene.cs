@@ -57,12 +57,7 @@ namespace Host
 			subtitles.SubTitles = new[] { Locale.L.SUB_INTRO_1, Locale.L.SUB_INTRO_2, Locale.L.SUB_INTRO_3 };
 			subtitles.SubText = Label("SubText", introMovie);
 
-			ButtonPrompts prompts = Make<ButtonPrompts>("SkipPrompt", screen);
-			prompts.SkipHolder = Make("SkipHolder", prompts.gameObject);
-			prompts.SkipText = Label("SkipText", prompts.SkipHolder);
-			prompts.SkipBg = Make("SkipBg", prompts.SkipHolder);
-			prompts.SkipBg.AddComponent<MeshRenderer>().material = Blank();
-			prompts.GoIconBig = Make("GoIconBig", prompts.SkipHolder);
+			ButtonPrompts prompts = SkipPrompt(screen);
 
 			BindMenu bind = Make<BindMenu>("BindChoice", screen);
 			bind.BindText = Label("BindText", bind.gameObject);
@@ -154,6 +149,18 @@ namespace Host
 		}
 
 		/// <summary>A SpriteText label; the kit draws it with a mesh, so it has a renderer.</summary>
+		/// <summary>The Skip prompt a splash screen shows once its splashes may be skipped.</summary>
+		internal static ButtonPrompts SkipPrompt(GameObject screen)
+		{
+			ButtonPrompts prompts = Make<ButtonPrompts>("SkipPrompt", screen);
+			prompts.SkipHolder = Make("SkipHolder", prompts.gameObject);
+			prompts.SkipText = Label("SkipText", prompts.SkipHolder);
+			prompts.SkipBg = Make("SkipBg", prompts.SkipHolder);
+			prompts.SkipBg.AddComponent<MeshRenderer>().material = Blank();
+			prompts.GoIconBig = Make("GoIconBig", prompts.SkipHolder);
+			return prompts;
+		}
+
 		static SpriteText Label(string name, GameObject parent)
 		{
 			SpriteText text = Make<SpriteText>(name, parent);

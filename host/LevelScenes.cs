@@ -564,7 +564,8 @@ namespace Host
 			target.stunsPlayer = true;
 			croc.AddComponent<Animation>();
 			GameObject bite = Make("CrocBite", croc);
-			bite.transform.localPosition = new Vector3(2f, 0f, 0f);
+			// In front of the jaws: the crocodile faces along its local z, as the fish does.
+			bite.transform.localPosition = new Vector3(0f, 0f, 2f);
 			bite.layer = LayerMask.NameToLayer("PlayerTrigger");
 			bite.AddComponent<BoxCollider>().isTrigger = true;
 			bite.AddComponent<AttackEnemy>().damage = 100f;
@@ -687,6 +688,15 @@ namespace Host
 				hints.Add(go);
 			}
 			manager.activateOnRestart = hints.ToArray();
+
+			// Inside the attack tip's trigger a cod swims to and fro on the route, just beyond the reach of a fish
+			// entering it: near a moving fish the game bites for the player, which the tip waits for.
+			GameObject shoal = Make("TipShoal");
+			Vector3 attack = hints[1].transform.position;
+			AISimple cod = Creature("Cod", shoal, attack + new Vector3(1f, 0f, 0f), 50, ActorPlayer.SpecialMoves.None);
+			cod.path = Path("TipCodPath", shoal, attack + new Vector3(1f, 0f, 0f), attack + new Vector3(4f, 0f, 0f));
+			cod.behaviourMode = AISimple.States.Path;
+			cod.acceleration = 5f;
 		}
 
 		// ---- Disaster levels ----
@@ -834,7 +844,10 @@ namespace Host
 			complex.ExplosionSounds = Clip("ReactorExplosion", 2f);
 
 			SoundBoardEnemy boards = Make<SoundBoardEnemy>("StationExplosions", go);
+			// The board stays till the camera has reached it and held (the camera holds on a target that is gone).
+			boards.timeDisplay = 3f;
 			GameObject kaboom = Engine.MarkPrefab(Make("KaboomBoard"));
+			kaboom.tag = "EnemyDeathBoards";
 			kaboom.AddComponent<MeshRenderer>().material = Blank();
 			kaboom.AddComponent<SpriteText>().Text = "KABOOM!";
 			GameObject spark = Engine.MarkPrefab(Make("Spark"));
@@ -1064,6 +1077,7 @@ namespace Host
 			splashes.splashTimes = new[] { seconds };
 			splashes.nextScene = "MainMenu";
 			splashes.menuDeepLink = menuDeepLink;
+			splashes.SkipPrompt = IntroScene.SkipPrompt(screen);
 			splashes.movieFade = fade;
 			splashes.DarkBg = darkBg;
 		}

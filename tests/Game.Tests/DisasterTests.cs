@@ -144,6 +144,18 @@ namespace Game.Tests
 				Stop();
 				LevelTests.RunUntil(() => !stations[dome], 12f);
 				Assert.Equal((NuclearComplex.DomeDestruction)(dome + 1), complex.DomeDestructionState);
+				if (dome == 0)
+				{
+					// The camera turns to the station's board, holds on it and hands the fish back itself.
+					GameCamera cam = GameManager.Instance.GameCamera;
+					LevelTests.RunUntil(() => cam.Mode == GameCamera.Modes.Target && cam.Target.name == "KaboomBoard(Clone)", 2f);
+					var done = new List<Transform>();
+					Callback<Transform> listener = done.Add;
+					Messenger<Transform>.AddListener("CameraMotionComplete", listener);
+					LevelTests.RunUntil(() => done.Count > 0, 2f);
+					Messenger<Transform>.RemoveListener("CameraMotionComplete", listener);
+					Assert.Equal(ActorPlayer.States.Swim, Fish.State);
+				}
 				if (dome < 2)
 				{
 					LevelTests.RunUntil(() => MineFish() != null, complex.BombRetryTime + 1f);

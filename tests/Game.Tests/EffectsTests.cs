@@ -303,7 +303,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ACrocodileWokenByTheCameraOpensItsJawsWhenTheFishLingersAndSnapsThemShut()
+		public void ACrocodileWokenByTheCameraOpensItsJawsWhenTheFishLingersAndItsShutJawsHurtTheFish()
 		{
 			Play();
 			Transform croc = GameObject.Find("CrocSpawner").transform.Find("Crocodile");
@@ -323,6 +323,16 @@ namespace Game.Tests
 			Assert.False(jaws["MouthOpen"].enabled);
 			AudioSource snap = Game.AudioManager.GetComponentsInChildren<AudioSource>().Single(a => a.isPlaying && a.clip.name == "CrocBite");
 			Assert.Equal(0.4f, snap.pitch);
+
+			// Shut again, the jaws hurt a fish that lingers in front of them.
+			int hurt = 0;
+			Callback listener = () => hurt++;
+			Messenger.AddListener("PlayerHurt", listener);
+			float health = Fish.Health;
+			SwimTo(bite.transform.position);
+			Messenger.RemoveListener("PlayerHurt", listener);
+			Assert.True(hurt > 0);
+			Assert.True(Fish.Health < health - 100f, "health " + health + " to " + Fish.Health);
 			Assert.Empty(Engine.Errors);
 		}
 

@@ -155,7 +155,8 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 			Assert.Equal(GameManager.States.LevelComplete, Game.State);
 			string[] shown = Scenes.VisibleTexts().ToArray();
-			Assert.Contains("Score: 0", shown);
+			// The cod by the attack tip is eaten on the way.
+			Assert.Contains("Score: 50", shown);
 			Assert.Contains("StarsCollected: 100", shown);
 			Assert.Contains("HoopsCollected: 2", shown);
 			Assert.Contains("PerfectHoopsText: PERFECT!", shown);
@@ -301,6 +302,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LevelOnesAttackTipTicksWhenTheFishMeetsAMovingFishToEat()
+		{
+			Play("1.0");
+			InGameTip tip = UnityEngine.Object.FindObjectOfType<InGameTip>();
+			SwimTo(GameObject.Find("TipHintAttack").transform.position.x);
+			Assert.Equal(Locale.Text(Locale.L.GAME_TIP_ATTACK_PC_1), tip.TipText.text);
+			RunUntil(() => tip.TipImage.activeSelf, 1f);
+			RunUntil(() => StatsManager.Instance.Score == 50, 1f);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
 		public void OnlyLevelOneHasTips()
 		{
 			Play("1.1");
@@ -395,6 +408,24 @@ namespace Game.Tests
 			RunUntil(() => Engine.LoadedScene == "MainMenu", LevelScenes.DisasterMovieTime + 5f);
 			Assert.Equal("1.5", FTCore.Instance.MenuDefaults.NextLevel);
 			Assert.Equal(MainMenuManager.MenuStates.Play, FTCore.Instance.MenuDefaults.NextMenuState);
+		}
+
+		[Fact]
+		public void AnEndingAlreadyWatchedShowsItsSkipPromptPlaysItsSubtitlesAndATapSkipsIt()
+		{
+			LoadLevel("1.0");
+			// As the menu marks it once the game has been completed.
+			StatsManager.Instance.HasWatchedEndMovie = true;
+			FTCore.Instance.LoadScene("End", null);
+			RunUntil(() => Engine.LoadedScene == "End", 5f);
+			RunUntil(() => Scenes.VisibleTexts().Contains("SkipText: SKIP"), 1f);
+			SpriteText subtitle = GameObject.Find("SubText").GetComponent<SpriteText>();
+			RunUntil(() => subtitle.Text == Locale.Text(Locale.L.SUB_END_1), 10f);
+
+			Commands.Tap(Centre);
+			RunUntil(() => Engine.LoadedScene == "MainMenu", 5f);
+			Assert.Equal(MainMenuManager.MenuStates.Credits, FTCore.Instance.MenuDefaults.NextMenuState);
+			Assert.Empty(Engine.Errors);
 		}
 	}
 }
