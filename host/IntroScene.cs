@@ -24,6 +24,8 @@ namespace Host
 			GameObject camera = Make("Main Camera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
+			// After each render it writes an alpha of 1 over the whole screen.
+			camera.AddComponent<PostRenderTest>();
 
 			AudioManager();
 
@@ -96,8 +98,13 @@ namespace Host
 			core.inputManager = system.AddComponent<InputManager>();
 			StatsManager stats = system.AddComponent<StatsManager>();
 			system.AddComponent<TrophyManager>();
+			// The settings the game starts with, pushed into InputManager: its one input method, number 0.
+			system.AddComponent<SettingsManager>().inputMethod = 0;
 			core.CoreCanvas = Make<Canvas>("CoreCanvas", system);
 			GameObject canvas = core.CoreCanvas.gameObject;
+			// The canvas scales its UI by the screen's shape (1.4 on 16:9).
+			canvas.AddComponent<CanvasScaler>();
+			canvas.AddComponent<CanvasScaleToScreen>();
 
 			stats.FloppyFish = Floppy(canvas);
 
@@ -126,7 +133,11 @@ namespace Host
 			loader.Tips = tips.gameObject;
 
 			Make("SelectionInfo", canvas);
-			Make<Image>("Vignette", canvas);
+			// The vignette is drawn at 1024x576 and stretched over the whole screen.
+			GameObject vignette = Make("Vignette", canvas);
+			vignette.AddComponent<RectTransform>().sizeDelta = new Vector2(1024f, 576f);
+			vignette.AddComponent<Image>();
+			vignette.AddComponent<SizeToScreen>();
 			Make<SpriteText>("SubCrumb", canvas);
 			Make<SpriteText>("SubSubCrumb", canvas);
 			Make<SpriteText>("SubCrumbHeader", canvas);
@@ -134,6 +145,14 @@ namespace Host
 			GameObject logo = Make("Logo", canvas);
 			logo.tag = "Logo";
 			logo.AddComponent<Image>();
+			// The logo's flipbook: it turns while a level plays (and all through a disaster level).
+			TextureTickerImage flipbook = logo.AddComponent<TextureTickerImage>();
+			flipbook.images = new[] { Picture("Logo1"), Picture("Logo2"), Picture("Logo3") };
+
+			// The system tip (a console's notice) starts hidden.
+			PS3SystemListener listener = system.AddComponent<PS3SystemListener>();
+			listener.SystemTip = Make("SystemTip", canvas);
+			listener.SystemTipText = Label("SystemTipText", listener.SystemTip);
 			return system;
 		}
 
@@ -142,6 +161,14 @@ namespace Host
 			GameObject fish = Engine.MarkPrefab(Make(name));
 			fish.AddComponent<MeshRenderer>().material = Blank();
 			return fish;
+		}
+
+		/// <summary>A blank placeholder picture for a UI image.</summary>
+		static Sprite Picture(string name)
+		{
+			Sprite picture = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+			picture.name = name;
+			return picture;
 		}
 
 		/// <summary>The ticking floppy disk shown while saving.</summary>

@@ -172,6 +172,9 @@ namespace Host
 			globe.AudioEffectSource = effects;
 
 			globe.CollectiblesZone = Make("CollectiblesZone", item);
+			LocaleText unlockMessage = Make<LocaleText>("ZoneUnlockMessage", globe.CollectiblesZone);
+			unlockMessage.ItemText = Label("ZoneUnlockMessageText", unlockMessage.gameObject);
+			unlockMessage.TextVal = Locale.L.ZONE_COLLECTIBLE_MSG;
 			globe.ZoneHoopsNeeded = Make<SpriteText>("ZoneHoopsNeeded", globe.CollectiblesZone);
 			globe.ZoneStarsNeeded = Make<SpriteText>("ZoneStarsNeeded", globe.CollectiblesZone);
 			globe.CollectiblesZone.SetActive(false);
@@ -369,7 +372,23 @@ namespace Host
 			prompts.GlobalBg = Make("GlobalBg", prompts.GlobalHolder);
 			prompts.GlobalIconBig = Make("GlobalIconBig", prompts.GlobalHolder);
 			prompts.QuitHolder = Make("QuitHolder", root);
+			TextExpandableBg quit = prompts.QuitHolder.AddComponent<TextExpandableBg>();
+			quit.ItemText = Label("QuitText", prompts.QuitHolder);
+			quit.TextHolder = quit.ItemText.gameObject;
+			quit.TextBg = Make("QuitBg", prompts.QuitHolder);
+			quit.TextVal = Locale.L.PROMPT_QUIT;
 			prompts.topY = 300f;
+
+			// The select and back icons share the prompt materials, which show the pad's or the touch icons.
+			PromptMatAssign icons = root.AddComponent<PromptMatAssign>();
+			icons.GoTextures = new[] { Icon("GoPad"), Icon("GoTouch") };
+			icons.BackTextures = new[] { Icon("BackPad"), Icon("BackTouch") };
+			icons.ActionMaterial = Materials("PromptAction")[0];
+			icons.ActionMaterial.mainTexture = icons.GoTextures[1];
+			icons.BackMaterial = Materials("PromptBack")[0];
+			icons.BackMaterial.mainTexture = icons.BackTextures[1];
+			prompts.GoIconBig.AddComponent<MeshRenderer>().sharedMaterial = icons.ActionMaterial;
+			prompts.BackIconBig.AddComponent<MeshRenderer>().sharedMaterial = icons.BackMaterial;
 			prompts.bottomY = -300f;
 			return prompts;
 		}
@@ -420,6 +439,13 @@ namespace Host
 				materials[i].name = names[i];
 			}
 			return materials;
+		}
+
+		static Texture2D Icon(string name)
+		{
+			Texture2D icon = new Texture2D(1, 1);
+			icon.name = name;
+			return icon;
 		}
 
 		static AudioClip Clip(string name)
