@@ -605,121 +605,69 @@ namespace Game.Tests
 
 		// ---- 41. Visual effect components ----
 
-		static Material Named(string name)
+		[Fact]
+		public void EachLevelVisualComponentChangesWhatItSetsOutTo()
 		{
-			return new Material(Shader.Find("Unlit/Transparent")) { name = name };
-		}
-
-		static Sprite Picture()
-		{
-			return Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+			Play();
+			GameObject lamp = GameObject.Find("Lamp"), rays = GameObject.Find("Rays");
+			Quaternion lampFrom = lamp.transform.localRotation, raysFrom = rays.transform.localRotation;
+			Image logo = GameObject.FindWithTag("Logo").GetComponent<Image>();
+			var pictures = new HashSet<Sprite>();
+			for (int i = 0; i < 35; i++)
+			{
+				Engine.Step();
+				pictures.Add(logo.sprite);
+			}
+			// The logo's flipbook turns while the level plays, a picture each 0.33 s.
+			Assert.Equal(logo.GetComponent<TextureTickerImage>().images, pictures.OrderBy(p => p.name));
+			// 35 frames of 0.02 s: the buoy's lamp turns 200 degrees a second about y, the sun's rays 10 about z.
+			Assert.Equal(140f, (Quaternion.Inverse(lampFrom) * lamp.transform.localRotation).eulerAngles.y, 0);
+			Assert.Equal(7f, (Quaternion.Inverse(raysFrom) * rays.transform.localRotation).eulerAngles.z, 0);
+			Assert.Equal(2000 - 40, GameObject.Find("Sun").GetComponent<Renderer>().sharedMaterial.renderQueue);
+			GameObject turtle = GameObject.Find("Turtle");
+			Assert.Equal(turtle.GetComponent<CustomMaterial>().color, turtle.GetComponentInChildren<Renderer>().sharedMaterial.color);
+			Assert.Null(Object.FindObjectOfType<ParticleEmitterPreWarm>());
+			Assert.Equal(Fish.transform.position, GameObject.Find("FishLight").transform.position);
+			Assert.Equal(Fish.transform.rotation, GameObject.Find("FishLight").transform.rotation);
+			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
-		public void EachVisualEffectComponentChangesWhatItSetsOutTo()
+		public void EachScreenComponentOfTheIntroAndTheSystemChangesWhatItSetsOutTo()
 		{
-			Play();
-			var made = new Dictionary<string, GameObject>();
-			Material[] frames = { Named("A"), Named("B"), null };
-			Sprite[] pictures = { Picture(), Picture() };
-			Material action = Named("Action"), back = Named("Back");
-			Texture2D actionIcon = new Texture2D(1, 1), backIcon = new Texture2D(1, 1);
-			Engine.Layout(() =>
-			{
-				GameObject Make(string name)
-				{
-					made[name] = new GameObject(name);
-					return made[name];
-				}
-				Make("Rotator").AddComponent<Rotator>();
-				Make("Spinner").AddComponent<Spinner>().RotationSpeed = 90f;
-				Make("TextureTicker").AddComponent<MeshRenderer>();
-				made["TextureTicker"].AddComponent<TextureTicker>().materials = frames;
-				made["TextureTicker"].GetComponent<TextureTicker>().changeInterval = 0.1f;
-				Make("TextureTickerUI").AddComponent<MeshRenderer>();
-				made["TextureTickerUI"].AddComponent<TextureTickerUI>().materials = new[] { frames[0], frames[1] };
-				made["TextureTickerUI"].GetComponent<TextureTickerUI>().changeInterval = 0.1f;
-				Make("TextureTickerImage").AddComponent<RectTransform>();
-				made["TextureTickerImage"].AddComponent<Image>();
-				made["TextureTickerImage"].AddComponent<TextureTickerImage>().images = pictures;
-				made["TextureTickerImage"].GetComponent<TextureTickerImage>().changeInterval = 0.1f;
-				Make("RenderQueue").AddComponent<MeshRenderer>().sharedMaterial = Named("Queued");
-				made["RenderQueue"].AddComponent<RenderQueue>().renderQueueModifier = 5;
-				Make("CustomMaterial").AddComponent<CustomMaterial>().color = Color.red;
-				GameObject tinted = new GameObject("Skin");
-				tinted.transform.SetParent(made["CustomMaterial"].transform, false);
-				tinted.AddComponent<MeshRenderer>().sharedMaterial = Named("Skin");
-				Make("PreWarm").AddComponent<ParticleEmitter>();
-				made["PreWarm"].AddComponent<ParticleEmitterPreWarm>();
-				Make("TrackRotation").AddComponent<TrackRotation>().RotationToTrack = Fish.transform;
-				PromptMatAssign prompts = Make("Prompts").AddComponent<PromptMatAssign>();
-				prompts.ActionMaterial = action;
-				prompts.BackMaterial = back;
-				prompts.GoTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
-				prompts.BackTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
-				action.mainTexture = actionIcon;
-				back.mainTexture = backIcon;
-				Make("MovieFade").AddComponent<MeshRenderer>().sharedMaterial = Named("Movie");
-				made["MovieFade"].AddComponent<MovieFade>();
-				Make("SizeToScreen").AddComponent<RectTransform>().sizeDelta = new Vector2(300f, 200f);
-				made["SizeToScreen"].AddComponent<SizeToScreen>();
-				Make("CanvasScale").AddComponent<Canvas>();
-				made["CanvasScale"].AddComponent<UnityEngine.UI.CanvasScaler>();
-				made["CanvasScale"].AddComponent<CanvasScaleToScreen>();
-				PS3SystemListener system = Make("SystemListener").AddComponent<PS3SystemListener>();
-				system.SystemTip = new GameObject("SystemTip");
-				Make("PostRender").AddComponent<UnityEngine.Camera>();
-				made["PostRender"].AddComponent<PostRenderTest>();
-			});
+			Scenes.Start(SystemLanguage.English);
+			Engine.Step();
 			Assert.False(GameObject.Find("SystemTip"), "the system tip is hidden from the start");
-
-			var tickerFrames = new HashSet<string>();
-			var uiFrames = new HashSet<string>();
-			var images = new HashSet<Sprite>();
-			bool hidden = false;
-			for (int i = 0; i < 25; i++)
-			{
-				Engine.Step();
-				Renderer ticker = made["TextureTicker"].GetComponent<Renderer>();
-				hidden |= !ticker.enabled;
-				tickerFrames.Add(ticker.sharedMaterial == null ? "none" : ticker.sharedMaterial.name);
-				uiFrames.Add(made["TextureTickerUI"].GetComponent<Renderer>().sharedMaterial.name);
-				images.Add(made["TextureTickerImage"].GetComponent<Image>().sprite);
-			}
-			Assert.Null(made["PreWarm"].GetComponent<ParticleEmitterPreWarm>());
-			Assert.Equal(new[] { "A", "B", "none" }, tickerFrames.OrderBy(n => n));
-			Assert.True(hidden, "an empty frame hides the renderer");
-			Assert.Equal(new[] { "A", "B" }, uiFrames.OrderBy(n => n));
-			Assert.Equal(pictures, images.OrderBy(p => Array.IndexOf(pictures, p)));
-
-			// 25 frames of 0.02 s: Rotator turns 200 degrees a second about y, Spinner 90 about z.
-			Assert.Equal(100f, made["Rotator"].transform.eulerAngles.y, 0);
-			Assert.Equal(45f, made["Spinner"].transform.eulerAngles.z, 0);
-			Assert.Equal(2005, made["RenderQueue"].GetComponent<Renderer>().material.renderQueue);
-			Assert.Equal(Color.red, made["CustomMaterial"].GetComponentInChildren<Renderer>().sharedMaterial.color);
-			Assert.Equal(Fish.transform.position, made["TrackRotation"].transform.position);
-			Assert.Equal(Fish.transform.rotation, made["TrackRotation"].transform.rotation);
-			Assert.Same(actionIcon, action.mainTexture);
-			Assert.Same(backIcon, back.mainTexture);
-			Assert.Equal(new Vector2(Screen.width, Screen.height), made["SizeToScreen"].GetComponent<RectTransform>().rect.size);
-			Assert.Equal(FTCore.Instance.AspectRatio == FTCore.Aspect.sixteennine ? 1.4f : 1f, made["CanvasScale"].GetComponent<UnityEngine.UI.CanvasScaler>().scaleFactor);
-
+			// 1280x720 is 16:9: the core canvas scales by 1.4; the vignette covers the screen.
+			Assert.Equal(1.4f, GameObject.Find("CoreCanvas").GetComponent<CanvasScaler>().scaleFactor);
+			Assert.Equal(new Vector2(Screen.width, Screen.height), ((RectTransform)GameObject.Find("Vignette").transform).rect.size);
 			// After each render the camera's alpha pass has its shader material (it draws nothing here).
-			object pass = typeof(PostRenderTest).GetField("mat", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(made["PostRender"].GetComponent<PostRenderTest>());
+			object pass = typeof(PostRenderTest).GetField("mat", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.GetValue(Object.FindObjectOfType<PostRenderTest>());
 			Assert.NotNull(pass);
 
-			MovieFade movie = made["MovieFade"].GetComponent<MovieFade>();
-			Renderer screen = made["MovieFade"].GetComponent<Renderer>();
-			movie.HideFade();
-			Assert.Equal(0f, screen.material.color.a);
-			movie.FadeUp();
-			Engine.RunSeconds(0.3f);
-			Assert.Equal(1f, screen.material.color.a);
-			movie.FadeDown();
+			// The logo movie shows at once; its fade covers it as it ends and uncovers the intro movie after a second.
+			SplashScreens splashes = Object.FindObjectOfType<SplashScreens>();
+			Renderer fade = GameObject.Find("MovieFade").GetComponent<Renderer>();
+			Engine.RunSeconds(1f);
+			Assert.True(splashes.splashes[0].activeSelf);
+			Assert.Equal(0f, fade.material.color.a);
+			LevelTests.RunUntil(() => fade.material.color.a == 1f, 3f);
+			// The saving notice's floppy disk ticks through its frames.
+			TextureTickerUI floppy = splashes.splashes[1].GetComponent<SaveNotification>().floppyFish.GetComponent<TextureTickerUI>();
+			LevelTests.RunUntil(() => floppy.isActiveAndEnabled, 3f);
+			var frames = new HashSet<Material>();
+			for (int i = 0; i < 50; i++)
+			{
+				Engine.Step();
+				frames.Add(floppy.GetComponent<Renderer>().sharedMaterial);
+			}
+			Assert.Equal(floppy.materials, frames.OrderBy(m => Array.IndexOf(floppy.materials, m)));
+			LevelTests.RunUntil(() => splashes.splashes[3].activeSelf, 15f);
 			Engine.RunSeconds(0.9f);
-			Assert.Equal(1f, screen.material.color.a);
+			Assert.Equal(1f, fade.material.color.a);
 			Engine.RunSeconds(0.4f);
-			Assert.Equal(0f, screen.material.color.a);
+			Assert.Equal(0f, fade.material.color.a);
 			Assert.Empty(Engine.Errors);
 		}
 	}
