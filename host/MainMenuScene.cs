@@ -374,6 +374,8 @@ namespace Host
 			prompts.QuitHolder = Make("QuitHolder", root);
 			TextExpandableBg quit = prompts.QuitHolder.AddComponent<TextExpandableBg>();
 			quit.ItemText = Label("QuitText", prompts.QuitHolder);
+			// The text sits right of where the prompt's icon goes; its background is moved under it.
+			quit.ItemText.transform.localPosition = new Vector3(40f, 0f, 0f);
 			quit.TextHolder = quit.ItemText.gameObject;
 			quit.TextBg = Make("QuitBg", prompts.QuitHolder);
 			quit.TextVal = Locale.L.PROMPT_QUIT;

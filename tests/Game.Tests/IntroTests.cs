@@ -131,6 +131,18 @@ namespace Game.Tests
 			Assert.Equal(StatsManager.FirstLoadState.UnKnown, stats.CheckFirstLoadState);
 			Assert.Empty(Engine.Errors);
 		}
+
+		[Fact]
+		public void TheSystemSettingsPushTheirInputMethodOnTheFirstFrame()
+		{
+			Scenes.Start(SystemLanguage.English);
+			// The system object has woken; before its first frame the input manager holds another method than the settings' 0.
+			InputManager.Instance.Method = 1;
+			Engine.Step();
+			Assert.Equal(0, InputManager.Instance.Method);
+			Assert.Same(GameObject.Find("_System"), SettingsManager.Instance.gameObject);
+			Assert.Empty(Engine.Errors);
+		}
 	}
 
 	/// <summary>Records the screen messages its object receives.</summary>

@@ -28,9 +28,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>Starts the game, lets the saves load, applies a save, then opens MainMenu as it stands after the intro.</summary>
-		static void StartMenu(Action<StatsManager> save = null, MenuMessage message = null)
+		static void StartMenu(Action<StatsManager> save = null, MenuMessage message = null, SystemLanguage language = SystemLanguage.English)
 		{
-			Scenes.Start(SystemLanguage.English);
+			Scenes.Start(language);
 			Engine.RunFrames(5);
 			if (!Stats.HaveLoadedStats)
 			{
@@ -153,6 +153,26 @@ namespace Game.Tests
 			Engine.RunSeconds(4f);
 			Assert.Equal("1.1", Engine.LoadedScene);
 			Assert.Equal(0, Stats.ZoneBeingPlayed);
+		}
+
+		[Fact]
+		public void TheQuitPromptAndTheZoneUnlockMessageShowTheDeviceLanguage()
+		{
+			StartMenu(language: SystemLanguage.German);
+			ButtonPrompts prompts = Menu.buttonPrompts;
+			Renderer quit = GameObject.Find("QuitText").GetComponent<Renderer>();
+			Assert.Equal(Locale.Locale_German[(int)Locale.L.PROMPT_QUIT], quit.GetComponent<SpriteText>().Text);
+			Assert.Equal(quit.bounds.center.x, GameObject.Find("QuitBg").transform.position.x);
+			// Without a controller the shared prompt materials keep the touch icons.
+			PromptMatAssign icons = prompts.GetComponent<PromptMatAssign>();
+			Assert.Same(icons.GoTextures[1], prompts.GoIconBig.GetComponent<Renderer>().sharedMaterial.mainTexture);
+			Assert.Same(icons.BackTextures[1], prompts.BackIconBig.GetComponent<Renderer>().sharedMaterial.mainTexture);
+
+			Tap();
+			Tap();
+			Assert.Equal(MainMenuManager.MenuPlayStates.LevelSelect, Menu.MenuPlayState);
+			Assert.Equal("UM DIE NÄCHSTE ZONE FREIZUGEBEN:", GameObject.Find("ZoneUnlockMessageText").GetComponent<SpriteText>().Text);
+			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
