@@ -172,6 +172,7 @@ namespace Host
 			globe.AudioEffectSource = effects;
 
 			globe.CollectiblesZone = Make("CollectiblesZone", item);
+			// The zone panel's heading keeps itself in the device language.
 			LocaleText unlockMessage = Make<LocaleText>("ZoneUnlockMessage", globe.CollectiblesZone);
 			unlockMessage.ItemText = Label("ZoneUnlockMessageText", unlockMessage.gameObject);
 			unlockMessage.TextVal = Locale.L.ZONE_COLLECTIBLE_MSG;
@@ -372,6 +373,7 @@ namespace Host
 			prompts.GlobalBg = Make("GlobalBg", prompts.GlobalHolder);
 			prompts.GlobalIconBig = Make("GlobalIconBig", prompts.GlobalHolder);
 			prompts.QuitHolder = Make("QuitHolder", root);
+			// The quit prompt's label keeps itself in the device language and its background fitted to it.
 			TextExpandableBg quit = prompts.QuitHolder.AddComponent<TextExpandableBg>();
 			quit.ItemText = Label("QuitText", prompts.QuitHolder);
 			// The text sits right of where the prompt's icon goes; its background is moved under it.
@@ -380,6 +382,7 @@ namespace Host
 			quit.TextBg = Make("QuitBg", prompts.QuitHolder);
 			quit.TextVal = Locale.L.PROMPT_QUIT;
 			prompts.topY = 300f;
+			prompts.bottomY = -300f;
 
 			// The select and back icons share the prompt materials, which show the pad's or the touch icons.
 			PromptMatAssign icons = root.AddComponent<PromptMatAssign>();
@@ -391,7 +394,6 @@ namespace Host
 			icons.BackMaterial.mainTexture = icons.BackTextures[1];
 			prompts.GoIconBig.AddComponent<MeshRenderer>().sharedMaterial = icons.ActionMaterial;
 			prompts.BackIconBig.AddComponent<MeshRenderer>().sharedMaterial = icons.BackMaterial;
-			prompts.bottomY = -300f;
 			return prompts;
 		}
 
@@ -443,6 +445,7 @@ namespace Host
 			return materials;
 		}
 
+		/// <summary>A blank placeholder icon.</summary>
 		static Texture2D Icon(string name)
 		{
 			Texture2D icon = new Texture2D(1, 1);
