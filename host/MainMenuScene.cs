@@ -172,6 +172,10 @@ namespace Host
 			globe.AudioEffectSource = effects;
 
 			globe.CollectiblesZone = Make("CollectiblesZone", item);
+			// The zone panel's heading keeps itself in the device language.
+			LocaleText unlockMessage = Make<LocaleText>("ZoneUnlockMessage", globe.CollectiblesZone);
+			unlockMessage.ItemText = Label("ZoneUnlockMessageText", unlockMessage.gameObject);
+			unlockMessage.TextVal = Locale.L.ZONE_COLLECTIBLE_MSG;
 			globe.ZoneHoopsNeeded = Make<SpriteText>("ZoneHoopsNeeded", globe.CollectiblesZone);
 			globe.ZoneStarsNeeded = Make<SpriteText>("ZoneStarsNeeded", globe.CollectiblesZone);
 			globe.CollectiblesZone.SetActive(false);
@@ -369,8 +373,27 @@ namespace Host
 			prompts.GlobalBg = Make("GlobalBg", prompts.GlobalHolder);
 			prompts.GlobalIconBig = Make("GlobalIconBig", prompts.GlobalHolder);
 			prompts.QuitHolder = Make("QuitHolder", root);
+			// The quit prompt's label keeps itself in the device language and its background fitted to it.
+			TextExpandableBg quit = prompts.QuitHolder.AddComponent<TextExpandableBg>();
+			quit.ItemText = Label("QuitText", prompts.QuitHolder);
+			// The text sits right of where the prompt's icon goes; its background is moved under it.
+			quit.ItemText.transform.localPosition = new Vector3(40f, 0f, 0f);
+			quit.TextHolder = quit.ItemText.gameObject;
+			quit.TextBg = Make("QuitBg", prompts.QuitHolder);
+			quit.TextVal = Locale.L.PROMPT_QUIT;
 			prompts.topY = 300f;
 			prompts.bottomY = -300f;
+
+			// The select and back icons share the prompt materials, which show the pad's or the touch icons.
+			PromptMatAssign icons = root.AddComponent<PromptMatAssign>();
+			icons.GoTextures = new[] { Icon("GoPad"), Icon("GoTouch") };
+			icons.BackTextures = new[] { Icon("BackPad"), Icon("BackTouch") };
+			icons.ActionMaterial = Materials("PromptAction")[0];
+			icons.ActionMaterial.mainTexture = icons.GoTextures[1];
+			icons.BackMaterial = Materials("PromptBack")[0];
+			icons.BackMaterial.mainTexture = icons.BackTextures[1];
+			prompts.GoIconBig.AddComponent<MeshRenderer>().sharedMaterial = icons.ActionMaterial;
+			prompts.BackIconBig.AddComponent<MeshRenderer>().sharedMaterial = icons.BackMaterial;
 			return prompts;
 		}
 
@@ -420,6 +443,14 @@ namespace Host
 				materials[i].name = names[i];
 			}
 			return materials;
+		}
+
+		/// <summary>A blank placeholder icon.</summary>
+		static Texture2D Icon(string name)
+		{
+			Texture2D icon = new Texture2D(1, 1);
+			icon.name = name;
+			return icon;
 		}
 
 		static AudioClip Clip(string name)
