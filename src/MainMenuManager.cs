@@ -485,6 +485,28 @@ public class MainMenuManager : MonoBehaviour
 			{
 				return;
 			}
+			// In the scores, up and down step the highlight through the rows, right and left jump a zone. Up is a
+			// negative pad value, as in checkForDotInput, and UIVertical has the opposite sign to the pad.
+			else if (MenuState == MenuStates.ScoresIn && ((_inputManager.GetAxis(InputManager.Controls.UIVerticalPad) < 0 && lastAxisVPad >= 0) ||
+					 (_inputManager.GetAxis(InputManager.Controls.UIVertical) > 0 && lastAxisV <= 0)))
+			{
+				scoresPage.prevScore();
+			}
+			else if (MenuState == MenuStates.ScoresIn && ((_inputManager.GetAxis(InputManager.Controls.UIVerticalPad) > 0 && lastAxisVPad <= 0) ||
+					 (_inputManager.GetAxis(InputManager.Controls.UIVertical) < 0 && lastAxisV >= 0)))
+			{
+				scoresPage.nextScore();
+			}
+			else if (MenuState == MenuStates.ScoresIn && ((_inputManager.GetAxis(InputManager.Controls.UIHorizontalPad) > 0 && lastAxisHPad <= 0) ||
+					 (_inputManager.GetAxis(InputManager.Controls.UIHorizontal) > 0 && lastAxisH <= 0)))
+			{
+				scoresPage.jumpContinents(1);
+			}
+			else if (MenuState == MenuStates.ScoresIn && ((_inputManager.GetAxis(InputManager.Controls.UIHorizontalPad) < 0 && lastAxisHPad >= 0) ||
+					 (_inputManager.GetAxis(InputManager.Controls.UIHorizontal) < 0 && lastAxisH >= 0)))
+			{
+				scoresPage.jumpContinents(-1);
+			}
 			else if (_inputManager.GetAxis(InputManager.Controls.UIHorizontalPad) > 0)
 			{
 				// Acts only on the frame the pad crosses from neutral or the other side, so

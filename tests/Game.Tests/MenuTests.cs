@@ -195,7 +195,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ScoresScreenShowsTotalsAndBuildsTheRowsOfPlayedLevels()
+		public void ScoresScreenShowsTotalsBuildsTheRowsOfPlayedLevelsAndSwipesMoveItsHighlight()
 		{
 			StartMenu(stats =>
 			{
@@ -229,6 +229,20 @@ namespace Game.Tests
 			Assert.Null(zone1.Find("5. Speed"));
 			Assert.Equal(0, holders.Single(h => h.name == "zoneHolder_1").childCount);
 
+			// Swiped up, the highlight steps past the total time (shown from level 30) onto the first level row;
+			// down, back onto the total score, drawn narrower; left, a zone on, which from the totals is that row.
+			GameObject highlight = scores.highlight;
+			Assert.False(highlight.activeSelf);
+			Swipe("up");
+			Assert.True(highlight.activeSelf);
+			Assert.Equal(Vector3.one, highlight.transform.localScale);
+			Vector3 row = highlight.transform.position;
+			Swipe("down");
+			Assert.Equal(new Vector3(0.6f, 1f, 1f), highlight.transform.localScale);
+			Assert.NotEqual(row, highlight.transform.position);
+			Swipe("left");
+			Assert.Equal(row, highlight.transform.position);
+
 			Tap();
 			Assert.Equal(MainMenuManager.MenuStates.ScoresInIn, Menu.MenuState);
 			TapButton("BackBtn");
@@ -236,6 +250,7 @@ namespace Game.Tests
 			Assert.True(Menu.backButton.gameObject.activeSelf);
 			TapButton("BackBtn");
 			Assert.Equal(MainMenuManager.MenuStates.Scores, Menu.MenuState);
+			Assert.False(highlight.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 
