@@ -12,9 +12,11 @@ namespace Host
 	{
 		// Where things lie. The fish starts at x 0, y 0 and swims right along y 0; the water surface is at
 		// LevelScenes.WaterSurfaceY. Behind the start: the wreck's camera hints and the camera's left edge. Below the
-		// route: the crabs, a current, an octopus, the shoal, the jellies and the turtle (whose hints span all heights);
-		// above it the ray's patrol; at the surface the buoy and a goose; the seabed lies under the whole level. All of
-		// it stays clear of the route's own creatures, and of y 0 to 1.5 where the fish cruises.
+		// route: the crabs, a current, an octopus, the shoal, the jellies, the lobster, the sea urchins and the turtle
+		// (whose hints span all heights); above it the narwhal's and the ray's patrols; at the surface the buoy, a goose
+		// and a flock of seagulls; the seabed lies under the whole level. All of it stays clear of the route's own
+		// creatures, and of y 0 to 1.5 where the fish cruises. Level 1.2 also holds a killer whale's fight about the
+		// route from x 120 to 150, with the hint that starts it at x 125.
 		public const float LeftEdgeX = -20f;
 		public const float SeabedY = -20f;
 		public const float CameraHintX = -8f;
@@ -30,7 +32,17 @@ namespace Host
 		public static readonly Vector3 BuoyAt = new Vector3(40f, LevelScenes.WaterSurfaceY, 2f);
 		public static readonly Vector3 RayPatrolAt = new Vector3(140f, 8f, 0f);
 		public static readonly Vector3 OctopusAt = new Vector3(62f, -16f, 0f);
+		public static readonly Vector3 NarwhalFrom = new Vector3(25f, 7f, 0f);
+		public static readonly Vector3 NarwhalTo = new Vector3(65f, 7f, 0f);
+		public static readonly Vector3 SeagullsAt = new Vector3(120f, LevelScenes.WaterSurfaceY + 3f, 0f);
+		public static readonly Vector3 LobsterBedAt = new Vector3(100f, -18f, 0f);
+		public static readonly Vector3 UrchinsAt = new Vector3(128f, -13f, 0f);
+		public const string PredatorLevel = "1.2";
+		public static readonly Vector3 PredatorArenaAt = new Vector3(135f, 0f, 0f);
+		public static readonly Vector3 PredatorAt = new Vector3(140f, -5f, 0f);
+		public const float PredatorHintX = 125f;
 		public const int ShoalSize = 8;
+		public const int SeagullFlockSize = 2;
 		public const int SardinePoints = 20;
 
 		// Prefabs shared by the parts of one level, made on first use.
@@ -56,6 +68,10 @@ namespace Host
 			Shoals();
 			Creatures(follow);
 			SurfaceProps(player);
+			if (level.Name == PredatorLevel)
+			{
+				Predator();
+			}
 		}
 
 		// ---- Feedback effects: the listeners and what they show ----
@@ -164,8 +180,23 @@ namespace Host
 				if (stats.GetComponent<ScoreBoardMessage>() == null)
 				{
 					Feedback(stats.gameObject, stats.points, new Color(1f, 0.6f, 0.4f));
+					if (stats.pickup == StatsMessage.PickupType.SpecialMove)
+					{
+						stats.GetComponent<SoundBoardMessage>().galmeviaBoard = MoveBoard(stats.SpecialMove);
+					}
 				}
 			}
+		}
+
+		/// <summary>The board with a special move's name that, on the kill that hands it on, goes round the fish a moment.</summary>
+		static GameObject MoveBoard(ActorPlayer.SpecialMoves move)
+		{
+			GameObject go = Graphic(move + "Board", move.ToString().ToUpperInvariant() + "!");
+			if (go.GetComponent<GalmeviaBoard>() == null)
+			{
+				go.AddComponent<GalmeviaBoard>();
+			}
+			return go;
 		}
 
 		// ---- Water and ambience ----
@@ -321,7 +352,7 @@ namespace Host
 
 		// ---- Creature AI ----
 
-		/// <summary>Groups below the route that the camera's spawner trigger wakes: a shoal, jellies, crabs.</summary>
+		/// <summary>Groups off the route that the camera's spawner trigger wakes: a shoal, jellies, crabs, seagulls.</summary>
 		static void Shoals()
 		{
 			GameObject shoals = GameObject.Find("Shoals") ?? Place("Shoals");
@@ -347,6 +378,12 @@ namespace Host
 			crabs.shoalSize = 3;
 			crabs.entityType = Crab();
 			crabs.scaredSounds = new AudioClip[0];
+
+			AIGroup gulls = Spawner("SeagullFlock", shoals, SeagullsAt, new Vector3(16f, 4f, 2f)).AddComponent<AIGroup>();
+			gulls.shoalSize = SeagullFlockSize;
+			gulls.entityType1 = Seagull();
+			gulls.scaredSounds = new AudioClip[0];
+			gulls.deathSounds = new AudioClip[0];
 		}
 
 		static GameObject Spawner(string name, GameObject parent, Vector3 at, Vector3 size)
@@ -380,6 +417,23 @@ namespace Host
 			scared.AddComponent<AISteerForAABB>();
 			vehicle.scaredDistance = 3f;
 			vehicle.scaredTime = 1.5f;
+			return vehicle;
+		}
+
+		/// <summary>A seagull: flies by the flow field inside its flock's box just above the surface, and dies if it stays in the water.</summary>
+		static AIVehicle Seagull()
+		{
+			GameObject go = Creature("Seagull", 30, Locale.L.SHOAL_SEAGULL, Color.white);
+			Swimmer(go);
+			AIVehicle vehicle = go.AddComponent<AIVehicle>();
+			vehicle.subType = Actor.SubTypes.Seagull;
+			vehicle.locationType = Actor.LocationTypes.Air;
+
+			GameObject fly = Make("Fly", go);
+			vehicle.flyBehaviour = fly.AddComponent<AIBehaviour>();
+			vehicle.flyBehaviour.acceleration = 6f;
+			fly.AddComponent<AISteerShoaling>().steerFlowFieldSwim = true;
+			fly.AddComponent<AISteerForAABB>();
 			return vehicle;
 		}
 
@@ -420,8 +474,9 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A turtle that swims to and fro while the fish is near (ActorHint), a ray patrolling its loop, a goose
-		/// bobbing at the surface, a water current with its bubbles, and an octopus that keeps still.
+		/// A turtle that swims to and fro while the fish is near (ActorHint), a ray patrolling its loop, a narwhal
+		/// swimming its line back and forth, a lobster on the seabed keeping level with the fish, sea urchins that
+		/// sting, a goose bobbing at the surface, a water current with its bubbles, and an octopus that keeps still.
 		/// </summary>
 		static void Creatures(CameraHintFollow follow)
 		{
@@ -463,6 +518,35 @@ namespace Host
 			patrol.behaviourMode = AISimple.States.Spawn;
 			patrol.acceleration = 6f;
 			patrol.path = Loop("RayPatrol", RayPatrolAt, 6f, 3f);
+
+			GameObject narwhal = Beast("Narwhal", NarwhalFrom, 0.8f);
+			AIVehicle swim = narwhal.AddComponent<AIVehicle>();
+			swim.subType = Actor.SubTypes.Narwhal;
+			swim.pathBehaviour = Make("Path", narwhal).AddComponent<AIBehaviour>();
+			swim.pathBehaviour.acceleration = 5f;
+			Vector3 step = NarwhalTo - NarwhalFrom;
+			swim.path = Place("NarwhalLine").AddComponent<CRPath>();
+			swim.path.knots = new[] { NarwhalFrom - step, NarwhalFrom, NarwhalTo, NarwhalTo + step };
+			swim.path.knotMetadata = new string[4];
+
+			GameObject bed = Place("LobsterBed");
+			bed.transform.position = LobsterBedAt;
+			bed.AddComponent<BoxCollider>().size = new Vector3(30f, 3f, 2f);
+			bed.AddComponent<AISteeringBox>();
+			GameObject lobster = Beast("Lobster", LobsterBedAt, 0.5f, bed);
+			AISimple follower = lobster.AddComponent<AISimple>();
+			follower.subType = Actor.SubTypes.Lobster;
+			follower.behaviourMode = AISimple.States.LeftRightFollow;
+			follower.acceleration = 4f;
+
+			GameObject urchins = Place("SeaUrchins");
+			urchins.transform.position = UrchinsAt;
+			urchins.layer = LayerMask.NameToLayer("PlayerTrigger");
+			BoxCollider spines = urchins.AddComponent<BoxCollider>();
+			spines.isTrigger = true;
+			spines.size = new Vector3(4f, 1f, 2f);
+			urchins.AddComponent<AttackScenery>().damage = 40f;
+			urchins.AddComponent<MeshRenderer>().sharedMaterial = Blank();
 
 			GameObject goose = Place("Goose");
 			goose.transform.position = GooseAt;
@@ -511,6 +595,111 @@ namespace Host
 			guardBox.size = new Vector3(10f, 8f, 2f);
 			guard.transform.SetParent(guardSpawner.transform, true);
 			guardSpawner.AddComponent<AISpawner>();
+		}
+
+		/// <summary>A swimming creature the fish cannot hurt: body, collider, animation and a target immune to bites.</summary>
+		static GameObject Beast(string name, Vector3 at, float radius, GameObject parent = null)
+		{
+			GameObject go = Make(name, parent ?? _screen);
+			go.transform.position = at;
+			go.layer = LayerMask.NameToLayer("Minor Entities");
+			go.AddComponent<SphereCollider>().radius = radius;
+			Swimmer(go);
+			go.AddComponent<Animation>();
+			go.AddComponent<Target>().susceptibleTo = Attack.AttackTypes.Nothing;
+			Make("Body", go).AddComponent<MeshRenderer>().sharedMaterial = Blank();
+			return go;
+		}
+
+		// ---- The predator's fight (level 1.2) ----
+
+		/// <summary>
+		/// A killer whale in its arena about the route, woken by a camera hint that turns to it and then switches on
+		/// the fight bounds (which stop the warning light's loop). It stalks the fish, chases it when near, attacks
+		/// and bites, retreats and comes again. Its death blows up through SoundBoardEnemy, watched by its death cam.
+		/// </summary>
+		static void Predator()
+		{
+			GameObject arena = Place("PredatorArena");
+			arena.transform.position = PredatorArenaAt;
+			arena.AddComponent<BoxCollider>().size = new Vector3(30f, 20f, 2f);
+			arena.AddComponent<AISteeringBox>();
+
+			GameObject bounds = Make("PredatorBounds", arena);
+			bounds.tag = "EnemyBounds";
+			BoxCollider floor = bounds.AddComponent<BoxCollider>();
+			floor.isTrigger = true;
+			floor.size = new Vector3(30f, 20f, 2f);
+			bounds.AddComponent<EnemyFightBounds>();
+			bounds.SetActive(false);
+
+			GameObject light = Make("PredatorWarning", arena);
+			light.tag = "EnemyFlasher";
+			light.transform.localPosition = new Vector3(0f, 10f, 5f);
+			light.AddComponent<MeshRenderer>().sharedMaterial = Blank();
+			TextureTicker flash = light.AddComponent<TextureTicker>();
+			flash.materials = new[] { Named("WarningOn"), Named("WarningOff") };
+			flash.changeInterval = 0.25f;
+
+			GameObject go = Make("KillerWhale", arena);
+			go.tag = "KillerWhale";
+			go.transform.position = PredatorAt;
+			go.layer = LayerMask.NameToLayer("Major Entities");
+			go.AddComponent<SphereCollider>().radius = 1f;
+			Swimmer(go);
+			go.AddComponent<Animation>();
+			go.AddComponent<Target>().maxHealth = 2f;
+			Make("Body", go).AddComponent<MeshRenderer>().sharedMaterial = Blank();
+			GameObject bite = Make("KillerWhaleBite", go);
+			bite.layer = LayerMask.NameToLayer("PlayerTrigger");
+			bite.transform.localPosition = new Vector3(0f, 0f, 1.2f);
+			BoxCollider jaws = bite.AddComponent<BoxCollider>();
+			jaws.isTrigger = true;
+			jaws.size = new Vector3(1.5f, 1.5f, 1.5f);
+			bite.AddComponent<AttackEnemy>().damage = 60f;
+
+			AIVehicle whale = go.AddComponent<AIVehicle>();
+			whale.subType = Actor.SubTypes.KillerWhale;
+			whale.stalkBehaviour = Behaviour("Stalk", go, 16f, 1f);
+			whale.chaseBehaviour = Behaviour("Chase", go, 24f, 1f);
+			whale.attackBehaviour = Behaviour("Attack", go, 32f, 1f);
+			whale.retreatBehaviour = Behaviour("Retreat", go, 24f, -1f);
+			whale.chaseRange = 8f;
+			whale.attackRange = 2.5f;
+			whale.attackTime = 1f;
+			whale.retreatTime = 1.5f;
+			// Asleep (and unhurt by bites) till its hint wakes it.
+			whale.enabled = false;
+
+			SoundBoardMessageEnemy death = go.AddComponent<SoundBoardMessageEnemy>();
+			death.enemyExplosions = Make("PredatorExplosions", arena).AddComponent<SoundBoardEnemy>();
+			// The blast stays till the camera has reached it (the camera holds on a target that is gone).
+			death.enemyExplosions.timeDisplay = 3f;
+			death.explosionObject = Graphic("PredatorExplosion", "KABOOM!");
+			death.explosionObject.tag = "EnemyDeathBoards";
+			CameraHint deathCam = Hint("PredatorDeathCam", PredatorAt.x, GameCamera.Modes.Target);
+			deathCam.ignoreTrigger = true;
+			deathCam.motionTime = 0.3f;
+			deathCam.pauseTime = 0.5f;
+			death.enemyDeathCam = deathCam.gameObject.AddComponent<CameraHintEnemyDeath>();
+
+			CameraHint look = Hint("CameraHintPredator", PredatorHintX, GameCamera.Modes.Target);
+			look.enemyType = CameraHint.EnemyTypes.KillerWhale;
+			look.enemyActivate = whale;
+			look.chainHintsDone = new[] { bounds };
+			look.motionTime = 0.4f;
+			look.pauseTime = 1f;
+		}
+
+		/// <summary>One of the predator's behaviours: steering for the fish (away from it at a negative weight) inside its arena.</summary>
+		static AIBehaviour Behaviour(string name, GameObject predator, float acceleration, float towardsFish)
+		{
+			GameObject go = Make(name, predator);
+			AIBehaviour behaviour = go.AddComponent<AIBehaviour>();
+			behaviour.acceleration = acceleration;
+			go.AddComponent<AISteerForTarget>().weight = towardsFish;
+			go.AddComponent<AISteerForAABB>();
+			return behaviour;
 		}
 
 		/// <summary>A closed Catmull-Rom loop round a centre (its knots wrap so the curve closes).</summary>

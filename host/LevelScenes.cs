@@ -507,7 +507,13 @@ namespace Host
 
 		// ---- Creatures ----
 
-		/// <summary>A few creatures to eat, among them one that hands on a special move.</summary>
+		/// <summary>Where a level that hands on SkyDive, ZagZag or ViolenceVortex holds its creature, on the route.</summary>
+		public static readonly Vector3 SpecialMoveCreatureAt = new Vector3(70f, 0f, 0f);
+
+		/// <summary>
+		/// A few creatures to eat, among them the pufferfish that hands on DashDeath; levels 1.2, 1.6 and 1.7 also hold
+		/// one that hands on SkyDive, ZagZag or ViolenceVortex.
+		/// </summary>
 		static void Shoals()
 		{
 			GameObject shoals = Make("Shoals");
@@ -515,6 +521,19 @@ namespace Host
 			Creature("Cod", shoals, new Vector3(30f, 3f, 0f), 50, ActorPlayer.SpecialMoves.None);
 			Creature("Tuna", shoals, new Vector3(45f, -3f, 0f), 80, ActorPlayer.SpecialMoves.None);
 			Creature("Pufferfish", shoals, new Vector3(160f, 0f, 0f), 100, ActorPlayer.SpecialMoves.DashDeath);
+			// The level being built, as its settings (laid out first) name it.
+			switch (GameObject.FindWithTag("LevelSettings").GetComponent<LevelSettings>().levelId)
+			{
+				case 3:
+					Creature("Dolphin", shoals, SpecialMoveCreatureAt, 100, ActorPlayer.SpecialMoves.SkyDive);
+					break;
+				case 7:
+					Creature("Piranha", shoals, SpecialMoveCreatureAt, 100, ActorPlayer.SpecialMoves.ZagZag);
+					break;
+				case 8:
+					Creature("LionFish", shoals, SpecialMoveCreatureAt, 100, ActorPlayer.SpecialMoves.ViolenceVortex);
+					break;
+			}
 		}
 
 		static AISimple Creature(string name, GameObject parent, Vector3 at, int points, ActorPlayer.SpecialMoves move)
@@ -532,7 +551,7 @@ namespace Host
 				stats.SpecialMove = move;
 			}
 			AISimple ai = go.AddComponent<AISimple>();
-			ai.subType = name == "Tuna" ? Actor.SubTypes.Tuna : name == "Cod" ? Actor.SubTypes.Cod : Actor.SubTypes.PufferFish;
+			ai.subType = (Actor.SubTypes)System.Enum.Parse(typeof(Actor.SubTypes), name, true);
 			ai.spawnFacing = AISimple.SpawnFacingOptions.FaceLeft;
 			return ai;
 		}

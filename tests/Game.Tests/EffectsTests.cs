@@ -192,54 +192,35 @@ namespace Game.Tests
 			Assert.Empty(Engine.Errors);
 		}
 
+		/// <summary>
+		/// In the predator's level, cruises into the hint before its arena: the camera turns to the killer whale while
+		/// the fish waits, and the finger lifts; the fight is on once the camera hands back.
+		/// </summary>
+		static AIVehicle EnterThePredatorsFight()
+		{
+			AIVehicle whale = Find<AIVehicle>("KillerWhale");
+			Cruise(LevelContent.PredatorHintX - 2f);
+			LevelTests.RunUntil(() => Cam.Mode == GameCamera.Modes.Target, 2f);
+			Commands.Release();
+			return whale;
+		}
+
 		[Fact]
 		public void ABossDeathTurnsTheCameraToItsExplosionShakesItAndHandsBack()
 		{
-			Play();
-			SoundBoardMessageEnemy boss = null;
-			GameObject flasher = null, bounds = null;
-			Engine.Layout(() =>
+			Play(LevelContent.PredatorLevel);
+			AIVehicle whale = EnterThePredatorsFight();
+			GameObject bounds = GameObject.Find("PredatorArena").transform.Find("PredatorBounds").gameObject;
+			LevelTests.RunUntil(() => bounds.activeSelf, 4f);
+			for (int tries = 0; tries < 40 && whale; tries++)
 			{
-				GameObject explosion = Engine.MarkPrefab(new GameObject("BossExplosion"));
-				explosion.tag = "EnemyDeathBoards";
-				explosion.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
-				GameObject camHint = new GameObject("EnemyDeathCam");
-				camHint.AddComponent<BoxCollider>().isTrigger = true;
-				CameraHint hint = camHint.AddComponent<CameraHint>();
-				hint.mode = GameCamera.Modes.Target;
-				hint.ignoreTrigger = true;
-				hint.pauseTime = 0.5f;
-				hint.motionTime = 0.3f;
-				hint.chainHintsDone = new GameObject[0];
-				bounds = new GameObject("BossBounds");
-				bounds.tag = "EnemyBounds";
-				bounds.SetActive(false);
-				bounds.AddComponent<EnemyFightBounds>();
-				flasher = new GameObject("Flasher");
-				flasher.tag = "EnemyFlasher";
-				flasher.AddComponent<MeshRenderer>();
-				flasher.AddComponent<TextureTicker>().materials = new Material[0];
+				Steer(whale.Position - Fish.Position, 80f);
+				Commands.Release();
+			}
+			Assert.False(whale, "bitten to death");
 
-				GameObject go = new GameObject("Boss");
-				go.transform.position = Fish.transform.position + new Vector3(2f, 0f, 0f);
-				go.AddComponent<SphereCollider>().radius = 0.6f;
-				go.AddComponent<Target>();
-				go.AddComponent<AISimple>().subType = Actor.SubTypes.KillerWhale;
-				boss = go.AddComponent<SoundBoardMessageEnemy>();
-				boss.enemyExplosions = go.AddComponent<SoundBoardEnemy>();
-				// The explosion stays till the camera has reached it (the camera holds on a target that is gone).
-				boss.enemyExplosions.timeDisplay = 3f;
-				boss.explosionObject = explosion;
-				boss.enemyDeathCam = camHint.AddComponent<CameraHintEnemyDeath>();
-			});
-			// The fight begins: its bounds come on and the flasher stops looping.
-			Assert.True(flasher.GetComponent<TextureTicker>().loopAni);
-			bounds.SetActive(true);
-			Assert.False(flasher.GetComponent<TextureTicker>().loopAni);
-
-			Commands.Tap(Centre);
 			LevelTests.RunUntil(() => Cam.Mode == GameCamera.Modes.Target, 1f);
-			Assert.Equal("BossExplosion(Clone)", Cam.Target.name);
+			Assert.Equal("PredatorExplosion(Clone)", Cam.Target.name);
 			Assert.Equal(ActorPlayer.States.Frozen, Fish.State);
 			Assert.Same(Game.SoundBoards.transform, Cam.Target.parent);
 			Vector3 settled = Vector3.zero;
@@ -299,6 +280,65 @@ namespace Game.Tests
 			Assert.All(eaten, name => Assert.StartsWith("TriangleFish", name));
 			Assert.Equal(LevelContent.ShoalSize - kills, shoal.Vehicles.Count);
 			Assert.Equal(LevelContent.ShoalSize - kills, shoal.shoalSize);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void TheKillerWhaleShownByItsHintStalksChasesAttacksAndHurtsTheFishInsideItsFightBounds()
+		{
+			Play(LevelContent.PredatorLevel);
+			Transform arena = GameObject.Find("PredatorArena").transform;
+			AIVehicle whale = arena.Find("KillerWhale").GetComponent<AIVehicle>();
+			GameObject bounds = arena.Find("PredatorBounds").gameObject;
+			TextureTicker warning = arena.Find("PredatorWarning").GetComponent<TextureTicker>();
+			Assert.False(whale.enabled, "asleep till its hint");
+			Assert.True(warning.loopAni);
+
+			Assert.Same(whale, EnterThePredatorsFight());
+			Assert.Same(whale.transform, Cam.Target);
+			Assert.True(whale.enabled);
+			Assert.Equal(ActorPlayer.States.Frozen, Fish.State);
+			Assert.False(bounds.activeSelf);
+			List<AIVehicle.States> states = new List<AIVehicle.States>();
+			bool ouch = false;
+			void Watch()
+			{
+				if (states.Count == 0 || states[states.Count - 1] != whale.State)
+				{
+					states.Add(whale.State);
+				}
+				ouch |= Scenes.VisibleTexts().Contains("HurtBoardWord(Clone): OUCH!");
+			}
+			int bites = 0;
+			Callback bitten = () => bites++;
+			Messenger.AddListener("PlayerHurt", bitten);
+			try
+			{
+				LevelTests.RunUntil(() =>
+				{
+					Watch();
+					return Cam.Mode == GameCamera.Modes.Player;
+				}, 4f);
+				// The fight bounds came on as the camera handed back, and stopped the warning light's loop.
+				Assert.True(bounds.activeSelf);
+				Assert.False(warning.loopAni);
+				// A tap stops the fish, which waits for the whale.
+				Commands.Tap(Centre);
+				LevelTests.RunUntil(() =>
+				{
+					Watch();
+					return bites > 0 && states.Contains(AIVehicle.States.Retreat);
+				}, 10f);
+			}
+			finally
+			{
+				Messenger.RemoveListener("PlayerHurt", bitten);
+			}
+			AIVehicle.States[] order = { AIVehicle.States.Stalk, AIVehicle.States.Chase, AIVehicle.States.Attack, AIVehicle.States.Retreat };
+			Assert.DoesNotContain(-1, order.Select(state => states.IndexOf(state)));
+			Assert.Equal(order, order.OrderBy(state => states.IndexOf(state)));
+			Assert.True(ouch, "the hurt word board showed");
+			Assert.True(Fish.Health < Fish.MaxHealth - 60f * bites);
 			Assert.Empty(Engine.Errors);
 		}
 

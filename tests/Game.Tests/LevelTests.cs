@@ -301,18 +301,35 @@ namespace Game.Tests
 			Assert.Empty(Engine.Errors);
 		}
 
-		[Fact]
-		public void EatingTheSpecialMoveFishSendsTheFishAlongItsPath()
+		[Theory]
+		[InlineData("1.1", ActorPlayer.SpecialMoves.DashDeath, ActorPlayer.States.DashDeath)]
+		[InlineData("1.2", ActorPlayer.SpecialMoves.SkyDive, ActorPlayer.States.SkyDive)]
+		[InlineData("1.6", ActorPlayer.SpecialMoves.ZagZag, ActorPlayer.States.ZagZag)]
+		[InlineData("1.7", ActorPlayer.SpecialMoves.ViolenceVortex, ActorPlayer.States.ViolenceVortex)]
+		public void EatingTheSpecialMoveFishSendsTheFishAlongItsPath(string level, ActorPlayer.SpecialMoves move, ActorPlayer.States state)
 		{
-			Play("1.1");
-			SwimTo(157.5f);
+			Play(level);
+			StatsMessage giver = UnityEngine.Object.FindObjectsOfType<StatsMessage>().Single(s => s.SpecialMove == move);
+			int points = giver.points;
+			Vector3 biteSize = Fish.biteCollider.size;
+			SwimTo(giver.transform.position.x - 2.5f);
 			Commands.Release();
 			Commands.Tap(Centre);
-			RunUntil(() => Fish.State == ActorPlayer.States.DashDeath, 1f);
-			Assert.Equal(100, StatsManager.Instance.Score);
+			RunUntil(() => Fish.State == state, 1f);
+			Assert.Equal(points, StatsManager.Instance.Score);
 			Assert.True(Game.GameCamera.IsSpecialMoveCam);
+			// The move's name board goes round the fish.
+			GalmeviaBoard board = UnityEngine.Object.FindObjectOfType<GalmeviaBoard>();
+			Assert.Equal(move.ToString().ToUpperInvariant() + "!", board.GetComponent<SpriteText>().Text);
+			Engine.Step();
+			Assert.Equal(Fish.transform.position, board.transform.position);
+			if (move == ActorPlayer.SpecialMoves.ZagZag)
+			{
+				Assert.NotEqual(biteSize, Fish.biteCollider.size);
+			}
 			RunUntil(() => Fish.State == ActorPlayer.States.Swim, 3f);
 			Assert.Equal(ActorPlayer.SpecialMoves.None, Fish.RequestedSpecialMove);
+			Assert.Equal(biteSize, Fish.biteCollider.size);
 			Assert.Empty(Engine.Errors);
 		}
 
