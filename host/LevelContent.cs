@@ -537,7 +537,7 @@ namespace Host
 			AISimple follower = lobster.AddComponent<AISimple>();
 			follower.subType = Actor.SubTypes.Lobster;
 			follower.behaviourMode = AISimple.States.LeftRightFollow;
-			follower.acceleration = 4f;
+			follower.acceleration = 8f;
 
 			GameObject urchins = Place("SeaUrchins");
 			urchins.transform.position = UrchinsAt;
