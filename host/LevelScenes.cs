@@ -508,7 +508,7 @@ namespace Host
 		// ---- Creatures ----
 
 		/// <summary>Where a level that hands on SkyDive, ZagZag or ViolenceVortex holds its creature, on the route.</summary>
-		public static readonly Vector3 SpecialMoveCreatureAt = new Vector3(70f, 0f, 0f);
+		static readonly Vector3 SpecialMoveCreatureAt = new Vector3(70f, 0f, 0f);
 
 		/// <summary>
 		/// A few creatures to eat, among them the pufferfish that hands on DashDeath; levels 1.2, 1.6 and 1.7 also hold
@@ -524,13 +524,13 @@ namespace Host
 			// The level being built, as its settings (laid out first) name it.
 			switch (GameObject.FindWithTag("LevelSettings").GetComponent<LevelSettings>().levelId)
 			{
-				case 3:
+				case 3: // 1.2
 					Creature("Dolphin", shoals, SpecialMoveCreatureAt, 100, ActorPlayer.SpecialMoves.SkyDive);
 					break;
-				case 7:
+				case 7: // 1.6
 					Creature("Piranha", shoals, SpecialMoveCreatureAt, 100, ActorPlayer.SpecialMoves.ZagZag);
 					break;
-				case 8:
+				case 8: // 1.7
 					Creature("LionFish", shoals, SpecialMoveCreatureAt, 100, ActorPlayer.SpecialMoves.ViolenceVortex);
 					break;
 			}
