@@ -34,7 +34,7 @@ namespace Host
 		public static readonly Vector3 OctopusAt = new Vector3(62f, -16f, 0f);
 		public static readonly Vector3 NarwhalFrom = new Vector3(25f, 7f, 0f);
 		public static readonly Vector3 NarwhalTo = new Vector3(65f, 7f, 0f);
-		public static readonly Vector3 SeagullsAt = new Vector3(120f, LevelScenes.WaterSurfaceY + 3f, 0f);
+		public static readonly Vector3 SeagullsAt = new Vector3(120f, LevelScenes.WaterSurfaceY + 2.5f, 0f);
 		public static readonly Vector3 LobsterBedAt = new Vector3(100f, -18f, 0f);
 		public static readonly Vector3 UrchinsAt = new Vector3(128f, -13f, 0f);
 		public const string PredatorLevel = "1.2";
@@ -379,8 +379,9 @@ namespace Host
 			crabs.entityType = Crab();
 			crabs.scaredSounds = new AudioClip[0];
 
-			AIGroup gulls = Spawner("SeagullFlock", shoals, SeagullsAt, new Vector3(16f, 4f, 2f)).AddComponent<AIGroup>();
+			AIGroup gulls = Spawner("SeagullFlock", shoals, SeagullsAt, new Vector3(8f, 3f, 2f)).AddComponent<AIGroup>();
 			gulls.shoalSize = SeagullFlockSize;
+			gulls.spawnDensity = 0.5f;
 			gulls.entityType1 = Seagull();
 			gulls.scaredSounds = new AudioClip[0];
 			gulls.deathSounds = new AudioClip[0];
