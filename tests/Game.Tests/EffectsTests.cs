@@ -370,10 +370,12 @@ namespace Game.Tests
 		public void AlongTheLevelTheGroupsComeAndGoTheTurtleSwimsWhileTheFishPassesAndTheCameraTurnsAfterIt()
 		{
 			Play();
-			// The goose bobs at the surface; the ray keeps to its loop.
+			// The goose bobs at the surface; the ray keeps to its loop, the narwhal to its line.
 			AISimple goose = Find<AISimple>("Goose");
 			AISimple ray = Find<AISimple>("Ray");
+			AIVehicle narwhal = Find<AIVehicle>("Narwhal");
 			Assert.Equal(AISimple.States.Path, ray.State);
+			Assert.Equal(AIVehicle.States.Path, narwhal.State);
 			List<float> bob = new List<float>();
 			List<Vector3> patrol = new List<Vector3>();
 			for (int i = 0; i < 30; i++)
@@ -381,7 +383,9 @@ namespace Game.Tests
 				Engine.RunFrames(5);
 				bob.Add(goose.Position.y);
 				patrol.Add(ray.Position);
+				Assert.Equal(LevelContent.NarwhalFrom.y, narwhal.Position.y, 0);
 			}
+			Assert.InRange(narwhal.Position.x, LevelContent.NarwhalFrom.x + 2f, LevelContent.NarwhalTo.x);
 			Assert.InRange(bob.Max() - bob.Min(), 0.05f, 1.5f);
 			Assert.All(bob, y => Assert.InRange(y, LevelScenes.WaterSurfaceY - 1.5f, LevelScenes.WaterSurfaceY + 1f));
 			CRPath loop = ray.path;
@@ -393,6 +397,10 @@ namespace Game.Tests
 			AIGroup shoal = Find<AIGroup>("TriangleShoal");
 			Assert.Equal(3, crabs.Vehicles.Count);
 			Cruise(50f);
+			// The lobster on the seabed keeps after the fish, left or right.
+			AISimple lobster = Find<AISimple>("Lobster");
+			Assert.Equal(AISimple.States.LeftRightFollow, lobster.State);
+			Assert.True(lobster.Position.x < LevelContent.LobsterBedAt.x - 5f, "came left after the fish: " + lobster.Position);
 
 			// The octopus (AIStop) stops dead whatever pushes it.
 			Rigidbody octopus = GameObject.Find("Octopus").GetComponent<Rigidbody>();
@@ -404,6 +412,11 @@ namespace Game.Tests
 			Assert.Equal(kept, octopus.position);
 
 			Cruise(100f);
+			// The seagulls fly above the surface.
+			AIGroup gulls = Find<AIGroup>("SeagullFlock");
+			Assert.Equal(LevelContent.SeagullFlockSize, gulls.Vehicles.Count);
+			Assert.All(gulls.Vehicles, g => Assert.Equal(AIVehicle.States.Fly, g.State));
+			Assert.All(gulls.Vehicles, g => Assert.True(g.Position.y > LevelScenes.WaterSurfaceY));
 			Assert.Equal(4, jellies.Vehicles.Count);
 			Assert.All(jellies.Vehicles, j => Assert.Equal(AISimple.States.LeftRight, j.State));
 			Assert.Empty(crabs.Vehicles);
