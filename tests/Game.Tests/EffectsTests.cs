@@ -301,6 +301,7 @@ namespace Game.Tests
 			Assert.False(bounds.activeSelf);
 			List<AIVehicle.States> states = new List<AIVehicle.States>();
 			bool ouch = false;
+			float health = Fish.Health;
 			void Watch()
 			{
 				if (states.Count == 0 || states[states.Count - 1] != whale.State)
@@ -308,9 +309,11 @@ namespace Game.Tests
 					states.Add(whale.State);
 				}
 				ouch |= Scenes.VisibleTexts().Contains("HurtBoardWord(Clone): OUCH!");
+				health = Fish.Health;
 			}
-			int bites = 0;
-			Callback bitten = () => bites++;
+			// What each bite took, the few frames' drain since the last look aside.
+			List<float> bites = new List<float>();
+			Callback bitten = () => bites.Add(health - Fish.Health);
 			Messenger.AddListener("PlayerHurt", bitten);
 			try
 			{
@@ -327,7 +330,7 @@ namespace Game.Tests
 				LevelTests.RunUntil(() =>
 				{
 					Watch();
-					return bites > 0 && states.Contains(AIVehicle.States.Retreat);
+					return bites.Count > 0 && states.Contains(AIVehicle.States.Retreat);
 				}, 10f);
 			}
 			finally
@@ -338,7 +341,8 @@ namespace Game.Tests
 			Assert.DoesNotContain(-1, order.Select(state => states.IndexOf(state)));
 			Assert.Equal(order, order.OrderBy(state => states.IndexOf(state)));
 			Assert.True(ouch, "the hurt word board showed");
-			Assert.True(Fish.Health < Fish.MaxHealth - 60f * bites);
+			float damage = whale.GetComponentInChildren<AttackEnemy>().damage;
+			Assert.InRange(bites[0], damage, damage + 5f);
 			Assert.Empty(Engine.Errors);
 		}
 
