@@ -175,7 +175,6 @@ namespace Host
 			return floppy;
 		}
 
-		/// <summary>A SpriteText label; the kit draws it with a mesh, so it has a renderer.</summary>
 		/// <summary>The Skip prompt a splash screen shows once its splashes may be skipped.</summary>
 		internal static ButtonPrompts SkipPrompt(GameObject screen)
 		{
@@ -188,6 +187,7 @@ namespace Host
 			return prompts;
 		}
 
+		/// <summary>A SpriteText label; the kit draws it with a mesh, so it has a renderer.</summary>
 		static SpriteText Label(string name, GameObject parent)
 		{
 			SpriteText text = Make<SpriteText>(name, parent);

@@ -525,10 +525,7 @@ namespace Host
 			swim.subType = Actor.SubTypes.Narwhal;
 			swim.pathBehaviour = Make("Path", narwhal).AddComponent<AIBehaviour>();
 			swim.pathBehaviour.acceleration = 5f;
-			Vector3 step = NarwhalTo - NarwhalFrom;
-			swim.path = Place("NarwhalLine").AddComponent<CRPath>();
-			swim.path.knots = new[] { NarwhalFrom - step, NarwhalFrom, NarwhalTo, NarwhalTo + step };
-			swim.path.knotMetadata = new string[4];
+			swim.path = LevelScenes.Path("NarwhalLine", _screen, NarwhalFrom, NarwhalTo);
 
 			GameObject bed = Place("LobsterBed");
 			bed.transform.position = LobsterBedAt;

@@ -154,7 +154,7 @@ namespace Host
 			}
 			else
 			{
-				Shoals();
+				Shoals(level);
 				StaticCrocodiles();
 				EndHints();
 			}
@@ -520,23 +520,22 @@ namespace Host
 		/// A few creatures to eat, among them the pufferfish that hands on DashDeath; levels 1.2, 1.6 and 1.7 also hold
 		/// one that hands on SkyDive, ZagZag or ViolenceVortex.
 		/// </summary>
-		static void Shoals()
+		static void Shoals(Level level)
 		{
 			GameObject shoals = Make("Shoals");
 			Creature("Cod", shoals, new Vector3(12f, 0f, 0f), 50, ActorPlayer.SpecialMoves.None);
 			Creature("Cod", shoals, new Vector3(30f, 3f, 0f), 50, ActorPlayer.SpecialMoves.None);
 			Creature("Tuna", shoals, new Vector3(45f, -3f, 0f), 80, ActorPlayer.SpecialMoves.None);
 			Creature("Pufferfish", shoals, new Vector3(160f, 0f, 0f), 100, ActorPlayer.SpecialMoves.DashDeath);
-			// The level being built, as its settings (laid out first) name it.
-			switch (GameObject.FindWithTag("LevelSettings").GetComponent<LevelSettings>().levelId)
+			switch (level.Name)
 			{
-				case 3: // 1.2
+				case "1.2":
 					Creature("Dolphin", shoals, SpecialMoveCreatureAt, 100, ActorPlayer.SpecialMoves.SkyDive);
 					break;
-				case 7: // 1.6
+				case "1.6":
 					Creature("Piranha", shoals, SpecialMoveCreatureAt, 100, ActorPlayer.SpecialMoves.ZagZag);
 					break;
-				case 8: // 1.7
+				case "1.7":
 					Creature("LionFish", shoals, SpecialMoveCreatureAt, 100, ActorPlayer.SpecialMoves.ViolenceVortex);
 					break;
 			}
@@ -1104,7 +1103,7 @@ namespace Host
 		// ---- Helpers ----
 
 		/// <summary>A CRPath on a new object through the given knots (the first and last only shape the ends).</summary>
-		static CRPath Path(string name, GameObject parent, Vector3 from, Vector3 to)
+		internal static CRPath Path(string name, GameObject parent, Vector3 from, Vector3 to)
 		{
 			Vector3 step = to - from;
 			return Path(Make(name, parent), from - step, from, to, to + step);
