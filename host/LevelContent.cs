@@ -387,6 +387,15 @@ namespace Host
 			gulls.deathSounds = new AudioClip[0];
 		}
 
+		/// <summary>The box its creatures steer within: an area, like a spawner's, that blocks nothing.</summary>
+		static void SteeringArea(GameObject go, Vector3 size)
+		{
+			BoxCollider box = go.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = size;
+			go.AddComponent<AISteeringBox>();
+		}
+
 		static GameObject Spawner(string name, GameObject parent, Vector3 at, Vector3 size)
 		{
 			GameObject go = Make(name, parent);
@@ -483,8 +492,7 @@ namespace Host
 		{
 			GameObject area = Place("TurtleArea");
 			area.transform.position = TurtleAt;
-			area.AddComponent<BoxCollider>().size = new Vector3(16f, 4f, 2f);
-			area.AddComponent<AISteeringBox>();
+			SteeringArea(area, new Vector3(16f, 4f, 2f));
 			GameObject turtle = Make("Turtle", area);
 			turtle.layer = LayerMask.NameToLayer("Minor Entities");
 			turtle.AddComponent<SphereCollider>().radius = 0.8f;
@@ -529,8 +537,7 @@ namespace Host
 
 			GameObject bed = Place("LobsterBed");
 			bed.transform.position = LobsterBedAt;
-			bed.AddComponent<BoxCollider>().size = new Vector3(30f, 3f, 2f);
-			bed.AddComponent<AISteeringBox>();
+			SteeringArea(bed, new Vector3(30f, 3f, 2f));
 			GameObject lobster = Beast("Lobster", LobsterBedAt, 0.5f, bed);
 			AISimple follower = lobster.AddComponent<AISimple>();
 			follower.subType = Actor.SubTypes.Lobster;
@@ -620,8 +627,7 @@ namespace Host
 		{
 			GameObject arena = Place("PredatorArena");
 			arena.transform.position = PredatorArenaAt;
-			arena.AddComponent<BoxCollider>().size = new Vector3(30f, 20f, 2f);
-			arena.AddComponent<AISteeringBox>();
+			SteeringArea(arena, new Vector3(30f, 20f, 2f));
 
 			GameObject bounds = Make("PredatorBounds", arena);
 			bounds.tag = "EnemyBounds";

@@ -709,7 +709,7 @@ namespace Host
 
 			// Inside the attack tip's trigger a cod swims to and fro on the route, just beyond the reach of a fish
 			// entering it: near a moving fish the game bites for the player, which the tip waits for.
-			GameObject shoal = Make("TipShoal");
+			GameObject shoal = Make("TipShoal", manager.gameObject);
 			Vector3 attack = hints[1].transform.position;
 			AISimple cod = Creature("Cod", shoal, attack + new Vector3(1f, 0f, 0f), 50, ActorPlayer.SpecialMoves.None);
 			cod.path = Path("TipCodPath", shoal, attack + new Vector3(1f, 0f, 0f), attack + new Vector3(4f, 0f, 0f));

@@ -2875,7 +2875,7 @@ public class ActorPlayer : Actor
 		_path = CRPath.GetPath("DashDeath");
 		_pathDistance = 0.0f;
 		
-		_cachedSpeed = Mathf.Max(Speed, attackZagZagSpeed);
+		_cachedSpeed = Mathf.Max(Speed, attackDashDeathSpeed);
 		_cachedPitch = _swimPitch;
 		_lastPathVelocityX = IsFacingRight ? 1.0f : -1.0f;
 		_cacheWasFacingRight = IsFacingRight;

@@ -122,8 +122,8 @@ public class HighScoresManager : MonoBehaviour
 
     void Update()
     {
-        // PopulateScores starts the reveal: Initialise clears the rows built before, then one
-        // zone's rows are built every zoneDelay seconds, zone 1 first.
+        // PopulateScores starts the reveal: Initialise clears the rows built before and their
+        // highlight slots, then one zone's rows are built every zoneDelay seconds, zone 1 first.
         if (_scoreState == ScoreStates.Wait || FTCore.Instance.Time < displayTime + zoneDelay)
         {
             return;
@@ -134,6 +134,7 @@ public class HighScoresManager : MonoBehaviour
         {
             case ScoreStates.Initialise:
                 cleanUpLevelEntries();
+                _scoresPos.RemoveRange(2, _scoresPos.Count - 2);
                 break;
             case ScoreStates.ShowZone1:
                 _zone1Scores = createLevelEntriesForZone(0, -330, 0, 0);

@@ -301,6 +301,7 @@ namespace Game.Tests
 			Assert.False(bounds.activeSelf);
 			List<AIVehicle.States> states = new List<AIVehicle.States>();
 			bool ouch = false;
+			bool dizzy = false;
 			float health = Fish.Health;
 			void Watch()
 			{
@@ -309,6 +310,7 @@ namespace Game.Tests
 					states.Add(whale.State);
 				}
 				ouch |= Scenes.VisibleTexts().Contains("HurtBoardWord(Clone): OUCH!");
+				dizzy |= Scenes.VisibleTexts().Any(text => text.EndsWith("DIZZY!"));
 				health = Fish.Health;
 			}
 			// What each bite took, the few frames' drain since the last look aside.
@@ -341,6 +343,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(-1, order.Select(state => states.IndexOf(state)));
 			Assert.Equal(order, order.OrderBy(state => states.IndexOf(state)));
 			Assert.True(ouch, "the hurt word board showed");
+			Assert.False(dizzy, "a bite in the arena away from the whale does not stun the fish");
 			float damage = whale.GetComponentInChildren<AttackEnemy>().damage;
 			Assert.InRange(bites[0], damage, damage + 5f);
 			Assert.Empty(Engine.Errors);

@@ -234,7 +234,7 @@ namespace Game.Tests
 		[Fact]
 		public void ThreeFingersPauseAndTheMenuResumesRestartsAndExits()
 		{
-			Play("1.1");
+			Play("1.0");
 			Commands.Pause();
 			Engine.RunSeconds(0.5f);
 			Assert.True(Game.IsPaused);
@@ -267,13 +267,14 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 			Assert.True(Commands.Press("restart"));
 			RunUntil(() => Game != null && Game != before && Game.State == GameManager.States.LevelIntro, 10f);
-			Assert.Equal("1.1", Engine.LoadedScene);
+			Assert.Equal("1.0", Engine.LoadedScene);
 
 			RunUntil(() => Game.State == GameManager.States.Playing, 10f);
 			Commands.Pause();
 			Engine.RunSeconds(0.5f);
 			Assert.True(Commands.Press("exit"));
 			RunUntil(() => Engine.LoadedScene == "MainMenu", 10f);
+			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
@@ -338,6 +339,10 @@ namespace Game.Tests
 			Commands.Tap(Centre);
 			RunUntil(() => Fish.State == state, 1f);
 			Assert.Equal(points, StatsManager.Instance.Score);
+			if (move == ActorPlayer.SpecialMoves.DashDeath)
+			{
+				Assert.InRange(Fish.Speed, Fish.attackDashDeathSpeed * 0.9f, Fish.attackDashDeathSpeed);
+			}
 			Assert.True(Game.GameCamera.IsSpecialMoveCam);
 			// The move's name board goes round the fish.
 			GalmeviaBoard board = UnityEngine.Object.FindObjectOfType<GalmeviaBoard>();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
@@ -251,6 +252,19 @@ namespace Game.Tests
 			TapButton("BackBtn");
 			Assert.Equal(MainMenuManager.MenuStates.Scores, Menu.MenuState);
 			Assert.False(highlight.activeSelf);
+
+			// Entered again, the highlight steps through each shown row once, then wraps to the total score.
+			Tap();
+			Swipe("down");
+			List<Vector3> rows = new List<Vector3>();
+			for (int step = 0; step < 4; step++)
+			{
+				Swipe("up");
+				rows.Add(highlight.transform.position);
+			}
+			Assert.Equal(4, rows.Distinct().Count());
+			Swipe("up");
+			Assert.Equal(new Vector3(0.6f, 1f, 1f), highlight.transform.localScale);
 			Assert.Empty(Engine.Errors);
 		}
 
