@@ -122,8 +122,8 @@ public class HighScoresManager : MonoBehaviour
 
     void Update()
     {
-        // PopulateScores starts the reveal: Initialise clears the rows built before and their
-        // highlight slots, then one zone's rows are built every zoneDelay seconds, zone 1 first.
+        // PopulateScores starts the reveal: Initialise clears the rows built before, then one
+        // zone's rows are built every zoneDelay seconds, zone 1 first.
         if (_scoreState == ScoreStates.Wait || FTCore.Instance.Time < displayTime + zoneDelay)
         {
             return;
@@ -134,7 +134,6 @@ public class HighScoresManager : MonoBehaviour
         {
             case ScoreStates.Initialise:
                 cleanUpLevelEntries();
-                _scoresPos.RemoveRange(2, _scoresPos.Count - 2);
                 break;
             case ScoreStates.ShowZone1:
                 _zone1Scores = createLevelEntriesForZone(0, -330, 0, 0);
@@ -371,6 +370,8 @@ public class HighScoresManager : MonoBehaviour
         Destroy(_zone2Scores);
         Destroy(_zone3Scores);
         Destroy(_zone4Scores);
+        // The rows' highlight slots go with them; the two total slots stay.
+        _scoresPos.RemoveRange(2, _scoresPos.Count - 2);
     }
 
     private void showGlobalBits()
