@@ -632,6 +632,9 @@ public class AISimple : Actor
     public GameObject debugMarker;
 	void FixedUpdateStatePath()
     {
+		if (!path) {
+			return;
+		}
 		// Clamped so progress past the end still maps to the final point.
 		float percentRange = Mathf.Min(_pathDistance/path.pathLength, 1f);
 		if (debugMarker)

@@ -2734,7 +2734,7 @@ public class ActorPlayer : Actor
 	
 	public AudioMessage AudioPlaySingleVolLoopRndStart(AudioClip sfx, float volLevel)
 	{
-		float length = sfx.length;
+		float length = sfx ? sfx.length : 0f;
 		volLevel *= StatsManager.Instance.SfxLevel;
 		AudioMessage audioMessage = new AudioMessage();
 		AudioSource audioSource = new AudioSource(); //Some levels might not have ambience assigned

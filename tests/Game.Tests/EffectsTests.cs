@@ -456,6 +456,11 @@ namespace Game.Tests
 			Assert.Equal(turtle.Position.x < Fish.Position.x ? -10f : 10f, Cam.Angle);
 			Cruise(LevelContent.TurtleAt.x + 10f);
 			Assert.Equal(Cam.defaultAngle, Cam.Angle);
+			// Sent on a path it does not have, the turtle keeps still.
+			turtle.behaviourMode = AISimple.States.Path;
+			turtle.State = AISimple.States.Spawn;
+			Engine.RunFrames(5);
+			Assert.Equal(AISimple.States.Path, turtle.State);
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -519,6 +524,13 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.Contains("UnderWater", Playing());
 			Assert.DoesNotContain("AboveWater", Playing());
+
+			// A level with no ambience for the air plays none there.
+			Fish.AudioGalmevia.AboveWaterAmbience = null;
+			Steer(Vector2.up);
+			LevelTests.RunUntil(() => !Fish.IsUnderwater, 4f);
+			Engine.Step();
+			Assert.DoesNotContain("UnderWater", Playing());
 			Assert.Empty(Engine.Errors);
 		}
 
