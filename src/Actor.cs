@@ -237,12 +237,12 @@ public class Actor : FTObject
 	
 	public virtual bool IsTargetable		 { get { 
 
-		// Returns true only when invulnerable; any other actor reports false.
+		// An invulnerable actor cannot be targeted; any other actor can.
 		if (IsInvulnerable) {
-			return true;
+			return false;
 		}
 			
-			return false;
+			return true;
 	} }
 	
 
