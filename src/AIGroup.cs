@@ -185,6 +185,9 @@ public class AIGroup : FTObject
 				vehicle.DestroyQuick();
 			}	
 		}
+		// A spawn still running would add vehicles after the clear.
+		StopAllCoroutines();
+		_spawning = false;
 		Vehicles.Clear();
 		_groupActive = false;
 		_activateCount = 0;

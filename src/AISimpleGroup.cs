@@ -221,6 +221,9 @@ public class AISimpleGroup : FTObject
                 child.DestroyQuick();
             }
         }
+        // A spawn still running would add fish after the clear.
+        StopAllCoroutines();
+        _spawning = false;
         Vehicles.Clear();
 
         _groupActive = false;

@@ -107,6 +107,9 @@ public class ActorGroup : FTObject {
                 vehicle.DestroyQuick();
             }
         }
+        // A spawn still running would add vehicles after the clear.
+        StopAllCoroutines();
+        _spawning = false;
         Vehicles.Clear();
         _groupActive = false;
         _activateCount = 0;
