@@ -250,11 +250,11 @@ public class AISimple : Actor
 		if (bobType != BobType.None) {
 			
 			_bobTime += Time.deltaTime;
-			// wraparound every 100 seconds: prevents really big floats...
-			if (_bobTime > 100f) {
-				// Keeps the angle small for float precision, but causes a phase jump unless
-				// motionDelta times 100 is a multiple of 360 degrees.
-				_bobTime = _bobTime - Mathf.Floor(_bobTime/100f) * 100f;
+			// wraparound every 360 seconds: prevents really big floats...
+			if (_bobTime > 360f) {
+				// Keeps the angle small for float precision; whole-degree motionDelta rates
+				// come back to the same phase after 360 seconds, so the bob does not jump.
+				_bobTime = _bobTime - Mathf.Floor(_bobTime/360f) * 360f;
 			}
 			switch (bobType) {
 			case AISimple.BobType.Free:

@@ -147,7 +147,7 @@ public class ActorMineFish : AISimple {
    /// hint starts.
    /// </summary>
    void checkPlayerInRange() {
-        if (containerDisaster != null && !_followHintActive && _activatedCount > 0) {
+        if (followHint != null && containerDisaster != null && !_followHintActive && _activatedCount > 0) {
             if(transform.position.x > 22) {
                    activateFollowHint();
             }

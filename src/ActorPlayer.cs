@@ -422,7 +422,7 @@ public class ActorPlayer : Actor
 		
 		_yaw = 90.0f;
 		_yawTarget = 90.0f;
-		_dampedVelocityYaw = 90.0f;
+		_dampedVelocityYaw = 0.0f;
 		
 		_roll = 0.0f;
 		_dampedVelocityRoll = 0.0f;
@@ -2201,7 +2201,7 @@ public class ActorPlayer : Actor
 		_attack.attackType = AttackType;
 		_attack.gameObject.active = true;
 		
-		_attack.damage = attackShortDamage;
+		_attack.damage = State == States.AttackShort ? attackShortDamage : attackLongDamage;
 
 		
 		_timer = 0.0f;

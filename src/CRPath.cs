@@ -61,8 +61,8 @@ public class CRPath : MonoBehaviour
 
 	void OnDestroy()
 	{
-		// remove from paths table for editor
-		if (paths.ContainsKey(PathName))
+		// remove from paths table for editor, unless a path of the same name holds the entry
+		if (paths.ContainsKey(PathName) && paths[PathName] == this)
 		{
 			paths.Remove(PathName);
 		}

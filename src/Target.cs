@@ -138,7 +138,7 @@ public class Target : MonoBehaviour
 	/// </summary>
 	public void Update()
 	{
-		if (defaultMaterial != null)
+		if (defaultMaterial != null && hitObject != null)
 		if (hitObject.GetComponent<Renderer>().sharedMaterial != defaultMaterial)
 		if (_lastAttackerEnableTime != 0 && _lastAttackerEnableTime < FTCore.Instance.Time)
 		{
