@@ -216,7 +216,7 @@ public class HudManager : MonoBehaviour {
 			return;
 		}
 
-		if (GameManager.Instance.levelType == GameManager.LevelType.Normal) {
+		if (GameManager.Instance.levelType == GameManager.LevelType.Normal && !_playerDead) {
 			HealthChanged(GameManager.Instance.Player.Health);
 			_barValue = Mathf.SmoothDamp(_barValue, _targBarValue, ref _smoothBarVelocity, _smoothBarTime);
 			// SmoothStep with a fixed 0.25 moves a share of the remaining gap each frame, so the

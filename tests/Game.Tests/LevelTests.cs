@@ -371,6 +371,13 @@ namespace Game.Tests
 			Engine.RunSeconds(2f);
 			Assert.Equal(ActorPlayer.EyeStates.Ill, Fish.ReturnEyeState);
 			Assert.False(lose.activeSelf, "the bar has caught up with the health");
+
+			Func<bool> alarm = () => UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip == HudManager.Instance.AudioHealthLow);
+			Assert.True(alarm());
+			Fish.BumpHealth(-Fish.Health, true);
+			Engine.RunSeconds(0.2f);
+			Assert.Equal(ActorPlayer.States.Death, Fish.State);
+			Assert.False(alarm(), "the alarm stays off after death");
 			Assert.Empty(Engine.Errors);
 		}
 
