@@ -114,10 +114,10 @@ public class ButtonPrompts : MonoBehaviour
     public void SetPrompts(ButtonPrompts.PromptStates pState)
     {
         // Calls made before setup only store the state. LateUpdate applies it once the positions
-        // are known.
+        // are known, and applies the last one stored again when rebuilding.
+        _nextPromptState = pState;
         if(!_promptsSetUp)
         {
-            _nextPromptState = pState;
             return;
         }
         
@@ -247,6 +247,7 @@ public class ButtonPrompts : MonoBehaviour
                 GlobalHolder.transform.position = topPosition;
                 BackHolder.transform.position = bottomPosition;
                 
+                GlobalHolder.SetActiveRecursively(true);
                 BackHolder.SetActiveRecursively(true);
                 SelectHolder.SetActiveRecursively(false);
                 QuitHolder.SetActiveRecursively(false);

@@ -313,6 +313,8 @@ public class SettingsPage : MonoBehaviour
 		}
 		// Pad increments in increaseSetting act on this slider.
 		_activeSlider = sliderControls[controlIndex];
+		TitleBgs[controlIndex].GetComponent<Renderer>().sharedMaterial = SelectedBgMaterial;
+		Titles[controlIndex].GetComponent<Renderer>().sharedMaterial = SelectedFontMaterial;
 	}
 	
     public void ActivateControlToggles(bool setActive)

@@ -208,6 +208,7 @@ namespace Game.Tests
 			Swipe("left");
 			Tap();
 			Assert.Equal(MainMenuManager.MenuStates.ScoresIn, Menu.MenuState);
+			Assert.True(Menu.buttonPrompts.GlobalHolder.activeSelf);
 			HighScoresManager scores = Menu.highScoresManager;
 			Assert.Equal("1", scores.totalBronze.Text);
 			Assert.Equal("1", scores.totalSilver.Text);
@@ -276,6 +277,8 @@ namespace Game.Tests
 			Engine.RunSeconds(1f);
 			Assert.Equal(MainMenuManager.MenuStates.SettingsIn, Menu.MenuState);
 			SettingsPage page = Menu.settingsPage;
+			Assert.Same(page.SelectedFontMaterial, page.Titles[0].GetComponent<Renderer>().sharedMaterial);
+			Assert.Same(page.DeSelectedBgMaterial, page.TitleBgs[1].GetComponent<Renderer>().sharedMaterial);
 			Slider sfx = page.sliderControls[1];
 			Assert.Equal(Stats.SfxLevel, sfx.value);
 
