@@ -21,6 +21,7 @@ public class InGameMenu : MonoBehaviour
 
 	public StandardButton[] MenuButtons;
 	public StandardButton[] MenuButtonsGameOver;
+	private StandardButton[] _pauseButtons;
 
 	public GameObject Instructions;
 
@@ -79,6 +80,7 @@ public class InGameMenu : MonoBehaviour
 		WaitingToEnable = false;
 
 		_pcMouseControl = StatsManager.Instance.PcMouseControl;
+		_pauseButtons = MenuButtons;
 
 		Instructions.SetActiveRecursively(false);
 	}
@@ -227,6 +229,7 @@ public class InGameMenu : MonoBehaviour
 				Background.active = true;
 				BackgroundGameOver.active = false;
 				ResumeButton.SetActiveRecursively(true);
+				MenuButtons = _pauseButtons;
 				_menuItems = new MenuItem[4];
 				_menuItems[0] = MenuItem.Resume;
 				_menuItems[1] = MenuItem.Restart;
@@ -240,8 +243,8 @@ public class InGameMenu : MonoBehaviour
 				BackgroundGameOver.active = true;
 				ResumeButton.SetActiveRecursively(false);
 
-				// This replaces the pause button list for the rest of the component's life, so a
-				// later pause menu also uses the game-over buttons.
+				// This replaces the pause button list until the pause menu is shown again, which
+				// puts the pause buttons back.
 				MenuButtons = MenuButtonsGameOver;
 
 				_menuItems = new MenuItem[3];
@@ -256,9 +259,10 @@ public class InGameMenu : MonoBehaviour
 		}
 		
 		
-		// With the last item set to -1, RefreshCursor skips deselecting a previous item.
+		// With the last item set to -1, RefreshCursor skips deselecting a previous item. Both are
+		// set directly, since the setter ignores -1.
 		_lastSelectedItem = -1;
-		SelectedItem = -1;
+		_selectedItem = -1;
 		
 		
 		Instructions.SetActiveRecursively(false);

@@ -180,6 +180,7 @@ public class SplashScreens : MonoBehaviour
             {
                 Debug.Log("StartShowSplash haveController");
                 ShowNextMovie();
+                return;
             }
             else
             {
