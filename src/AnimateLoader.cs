@@ -58,6 +58,7 @@ public class AnimateLoader : MonoBehaviour
         {
             // Prefab 0 needs a larger scale than the others in these scenes; other fish also sit 4
             // units higher.
+            Vector3 fishPos = _fishPositionIntro;
             if (fishInd == 0)
             {
                 _wiseFish.transform.localScale = new Vector3(100f, 100f, 100f);
@@ -65,11 +66,9 @@ public class AnimateLoader : MonoBehaviour
             else
             {
                 _wiseFish.transform.localScale = new Vector3(25f, 25f, 25f);
-				// This adds to the stored field, so each call in these scenes raises the next fish
-				// by another 4 units.
-				_fishPositionIntro += new Vector3(0f, 4f, 0f);
+				fishPos += new Vector3(0f, 4f, 0f);
             }
-            _wiseFish.transform.position = _fishPositionIntro;
+            _wiseFish.transform.position = fishPos;
 
             //put the fish in the ui layer
             int newLayer = LayerMask.NameToLayer("UI");

@@ -36,7 +36,8 @@ public class ClosePrompt : MonoBehaviour
     public void SetPrompts()
     {
         // Ignored before setup, and not queued, because LateUpdate calls it once setup is done.
-        if(!_promptsSetUp)
+        // Setup skips a missing holder, so there is then nothing to show.
+        if(!_promptsSetUp || CloseHolder == null)
             return;
 
         CloseHolder.transform.position = bottomPosition;

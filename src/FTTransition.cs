@@ -229,10 +229,9 @@ public class FTTransition : MonoBehaviour
                     transitionCover.SetActive (true);
                     Hashtable htFadeOut = new Hashtable();
                     htFadeOut.Add("alpha", 1f);
-                    // The delay also goes into FadeTo, on top of the delayOut already waited
-                    // above, so this fade starts up to 2 × delayOut after the call;
+                    // delayOut was already waited above, so the fade itself starts at once;
                     // TransitionOutWaitComplete waits only timeOut before polling the flag.
-                    htFadeOut.Add("delay", delayOut);
+                    htFadeOut.Add("delay", 0f);
                     htFadeOut.Add("oncomplete", "TweenCompleteCB");
                     htFadeOut.Add("oncompletetarget", gameObject);
                     htFadeOut.Add("easetype", easeTypeOut);

@@ -165,7 +165,7 @@ public class LevelComplete : MonoBehaviour
         if(_hasBeenActivated)
             return;
         
-        _panel.controlIsEnabled = true;
+        _panel.controlIsEnabled = false;
         _hasBeenActivated = true;
  
  		// The rank note stays hidden until the leaderboard reports back through showPlayerRank.

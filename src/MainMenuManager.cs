@@ -467,7 +467,7 @@ public class MainMenuManager : MonoBehaviour
 		if (StatsManager.Instance.HaveLoadedStats && !_statsApplied)
 		{
 			SetMenuMusicVol(StatsManager.Instance.MusicLevel);
-			AudioEffectSource.volume = StatsManager.Instance.SfxLevel;
+			SetMenuFxVol(StatsManager.Instance.SfxLevel);
 			_globeManager.checkDisasterPatches();
             _statsApplied = true;
         }
