@@ -392,7 +392,7 @@ public class GameCamera : MonoBehaviour
         }
         else
         {
-            _leftEdge = -100000000f;
+            _leftEdge = _leftEdgeReal = -100000000f;
         }
 
         // Sort out spawn setting

@@ -176,6 +176,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WithoutALeftEdgeMarkerTheCameraFollowsTheFishLeftOfTheStart()
+		{
+			// The disaster levels hold no CameraLeftEdge; the fish starts at x 0 and waits a while.
+			Play("1.4");
+			Engine.RunSeconds(10f);
+			Steer(Vector2.left);
+			LevelTests.RunUntil(() => Fish.transform.position.x < -20f, 8f);
+			Assert.True(Cam.transform.position.x < -15f, "the camera is at " + Cam.transform.position);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
 		public void TheSeabedLineKeepsTheCameraAboveItWhileTheFishGoesDeeper()
 		{
 			Play();
