@@ -76,6 +76,7 @@ public class GameManager : MonoBehaviour
 	private float _countDownTimer = 0.0f;
 	private float _endScreenTimer = 0.0f;
 	private bool _endScreenShowing = false;
+	private bool _gameOverShowing = false;
 
 	// Traffic Light Paths
 	private GameObject _trafficLight1;
@@ -261,8 +262,8 @@ public class GameManager : MonoBehaviour
 		get
 		{
 			// Zero marks the rolloff as not yet read, so a level whose rolloff really is zero
-			// reads it from the camera on every call. PerlinCurrent divides by this value, so only
-			// levels with a non-zero rolloff give a finite strength above the band.
+			// reads it from the camera on every call. PerlinCurrent divides by this value only
+			// when it is not zero.
 			if (_waterRolloff == 0)
 			{
 				_waterRolloff = _gameCamera.GetComponent<WaterSurfaceTransition>().waterRolloff;
@@ -1111,13 +1112,16 @@ public class GameManager : MonoBehaviour
 		State = States.GameOver;
 
 		StartCoroutine(FTScreenManager.Instance.Push(_menu, true));
+		_gameOverShowing = true;
 	}
 
 	void UpdateGameOver()
 	{
-		// This pushes the menu again every frame while in GameOver, since the state is not left
-		// here.
-		StartGameOver();
+		// The menu is pushed once; the state is not left here.
+		if (!_gameOverShowing)
+		{
+			StartGameOver();
+		}
 	}
 
 	public void OnScreenTransitionOffEnd()
@@ -1348,8 +1352,9 @@ public class GameManager : MonoBehaviour
 		{
 			// Strength falls from 1 at the lower edge of the band to 0 at the surface and goes
 			// negative above it. With a rolloff of 2 and a body 0.5 below the surface, strength is
-			// 0.25 and 75% of perlinAcceleration is taken off the Y push.
-			float strength = (WaterSurface - position.y) / WaterRolloff;
+			// 0.25 and 75% of perlinAcceleration is taken off the Y push. With no band (a rolloff of
+			// 0), a body above the surface has the surface's strength of 0.
+			float strength = (WaterRolloff > 0) ? (WaterSurface - position.y) / WaterRolloff : 0f;
 			perlin.y -= perlinAcceleration * (1 - strength);
 		}
 
