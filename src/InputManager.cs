@@ -61,7 +61,7 @@ public class InputManager : MonoBehaviour
     float tiltSpeed = 1000;
 
     /// <summary>
-    /// Seconds during which FixedUpdate leaves the last swipe flags untouched after a swipe is
+    /// Seconds during which Update leaves the last swipe flags untouched after a swipe is
     /// found.
     /// </summary>
     const float SWIPE_BLOCK_TIME = 0.1f;
@@ -146,7 +146,7 @@ public class InputManager : MonoBehaviour
                 if(Input.GetTouch(0).phase == TouchPhase.Ended)
                 {
                     // A single tap counts as select only when it was not also read as a swipe this
-                    // step.
+                    // frame.
                     if (Input.GetTouch(0).tapCount == 1 && !_leftSwipeDetected && !_rightSwipeDetected && !_upSwipeDetected && !_downSwipeDetected)
                     {
                         return true;
@@ -358,10 +358,10 @@ public class InputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Swipes are read from mouse button 0 down/up; flags are reset each step unless still inside
+    /// Swipes are read from mouse button 0 down/up; flags are reset each frame unless still inside
     /// the block time.
     /// </summary>
-    void FixedUpdate()
+    void Update()
     {
         if (Time.time < _swipeBlock)
         {
@@ -465,6 +465,7 @@ public class InputManager : MonoBehaviour
                         }
                         break;
                     }
+                case TouchPhase.Canceled:
                 case TouchPhase.Ended:
                     {
                         if (_inputState == InputState.Drag)

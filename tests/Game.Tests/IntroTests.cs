@@ -290,13 +290,27 @@ namespace Game.Tests
 			Commands.Tap(new Vector2(100, 100));
 			Assert.Equal(new[] { "UISelect", "Attack2" }, probe.Seen);
 
-			// Pad axes are mirrored horizontally: a left swipe reads +1. A swipe is not a select.
-			foreach (var swipe in new[] { ("left", "H+"), ("right", "H-"), ("up", "V+"), ("down", "V-") })
+			// Pad axes are mirrored horizontally: a left swipe reads +1. A swipe is not a select. At 100 frames a
+			// second, where the fixed step runs only every other frame, each swipe still reads (the host's gestures
+			// then take half the time, so each is followed by a rest past the swipe block).
+			try
 			{
-				probe.Seen.Clear();
-				Assert.True(Commands.Run(new[] { "swipe", swipe.Item1 }, TextWriter.Null));
-				Assert.Contains(swipe.Item2, probe.Seen);
-				Assert.DoesNotContain("UISelect", probe.Seen);
+				foreach (float frame in new[] { 0.02f, 0.01f })
+				{
+					Engine.FrameTime = frame;
+					foreach (var swipe in new[] { ("left", "H+"), ("right", "H-"), ("up", "V+"), ("down", "V-") })
+					{
+						probe.Seen.Clear();
+						Assert.True(Commands.Run(new[] { "swipe", swipe.Item1 }, TextWriter.Null));
+						Assert.Contains(swipe.Item2, probe.Seen);
+						Assert.DoesNotContain("UISelect", probe.Seen);
+						Engine.RunSeconds(0.1f);
+					}
+				}
+			}
+			finally
+			{
+				Engine.FrameTime = 0.02f;
 			}
 
 			// A held drag 200 px to the right swims right at half boost; a tap meanwhile is a second finger.
