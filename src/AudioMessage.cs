@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class AudioMessage
 {
-    private static AudioSource _soundSource;
-    private static int _channelId;
+    private AudioSource _soundSource;
+    private int _channelId;
 
 	public AudioSource SoundSource
 	{

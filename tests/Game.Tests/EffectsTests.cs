@@ -535,6 +535,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EachSoundPlayedKeepsItsOwnChannelSoStoppingOneLeavesTheOther()
+		{
+			Play();
+			AudioMessage swim = Game.AudioManager.Play(Fish.AudioGalmevia.Swim, Fish.transform.position, 1f, 1f, true);
+			AudioMessage fast = Game.AudioManager.Play(Fish.AudioGalmevia.SwimFast, Fish.transform.position, 1f, 1f, true);
+			Assert.Equal("Swim", swim.SoundSource.clip.name);
+			Game.AudioManager.StopChannel(swim.ChannelId);
+			Assert.False(swim.SoundSource.isPlaying);
+			Assert.True(fast.SoundSource.isPlaying);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
 		public void TheLevelMusicFadesOutAtTheEnd()
 		{
 			Play();
