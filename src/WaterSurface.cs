@@ -172,9 +172,6 @@ public class WaterSurface : MonoBehaviour
 	{
 				//Get level time
 			float t = FTCore.Instance.Time;
-				//Keep time under 100
-		if(t > 100)
-			t -= Mathf.Floor(t / 100) * 100;
 
 				//Parameters
 			int i = 0;
@@ -186,9 +183,10 @@ public class WaterSurface : MonoBehaviour
 				//Get current value
 					Vector3 pos = layer.localPosition;
 						// Each layer adds motionLayerDelta to its phase, so with the default of 90
-						// degrees neighbouring layers sway a quarter cycle apart.
-						float xMotion = motionStart.x + layerMotion.x + motionDelta.x * t;
-						float yMotion = motionStart.y + layerMotion.y + motionDelta.y * t;
+						// degrees neighbouring layers sway a quarter cycle apart. The time's part is
+						// kept under a whole turn, so the sway runs on without a jump.
+						float xMotion = motionStart.x + layerMotion.x + Mathf.Repeat(motionDelta.x * t, 360f);
+						float yMotion = motionStart.y + layerMotion.y + Mathf.Repeat(motionDelta.y * t, 360f);
 						pos.x = Mathf.Sin(Mathf.Deg2Rad * xMotion) * motionAmplitude.x;
 						pos.y = Mathf.Sin(Mathf.Deg2Rad * yMotion) * motionAmplitude.y;
 			layer.localPosition = pos;

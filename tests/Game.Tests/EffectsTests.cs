@@ -617,6 +617,16 @@ namespace Game.Tests
 			Engine.RunSeconds(0.3f);
 			Assert.NotEqual(wave, strips[2].localPosition);
 			Assert.InRange(strips[2].localPosition.y, -water.motionAmplitude.y, water.motionAmplitude.y);
+			// As the level's time passes 100 s the waves sway on without a jump.
+			typeof(FTScreen).GetField("_time", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(FTScreenManager.Instance.GetInFocus(), 99.93f);
+			Engine.Step();
+			for (int frame = 0; frame < 5; frame++)
+			{
+				wave = strips[2].localPosition;
+				Engine.Step();
+				Assert.True((strips[2].localPosition - wave).magnitude < 0.05f, "the wave moved " + (strips[2].localPosition - wave) + " at " + FTCore.Instance.Time);
+			}
 
 			// The surface height everyone crosses, and the camera's grime kept below it.
 			WaterSurfaceTransition transition = Cam.GetComponent<WaterSurfaceTransition>();
