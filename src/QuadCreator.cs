@@ -56,8 +56,8 @@ public class QuadCreator : MonoBehaviour
 	
 	public void Reset ()
 	{
-		// Reset runs in the editor, where Object.Destroy defers removal rather than destroying at
-		// once.
+		// Reset runs in the editor, where removals must be immediate (Object.Destroy is not
+		// allowed there).
 		RemoveQuad();
 		
 		// Ensure we have a box collider.
@@ -65,7 +65,7 @@ public class QuadCreator : MonoBehaviour
 		BoxCollider b = GetComponent<BoxCollider>();
 		// Replaces any existing collider so its size and centre come fresh from the tables.
 		if (b)
-			Object.Destroy(b);
+			Object.DestroyImmediate(b);
 		b = gameObject.AddComponent<BoxCollider>();
 		isCollidable = false;
 		isCameraCollidable = false;
@@ -159,9 +159,9 @@ public class QuadCreator : MonoBehaviour
 			g.name = "Camera Collider Seabed";
 			g.layer = LayerMask.NameToLayer("CameraCollider");
 			BoxCollider b = g.GetComponent<BoxCollider>();
-			// _quadSize is only set when CreateQuad ran in this Start; if the renderer already
-			// existed, the width here is zero.
-			b.size = new Vector3(_quadSize.x, 1, 2);
+			// The width comes from the quad's box, which CreateQuad also reads, so a quad whose
+			// mesh was made in the editor gets its full width too.
+			b.size = new Vector3(GetComponent<BoxCollider>().size.x, 1, 2);
 			b.isTrigger = true;
 			g.transform.parent = transform;
 			Vector3 v = new Vector3(transform.position.x, 
@@ -248,13 +248,13 @@ public class QuadCreator : MonoBehaviour
 		MeshRenderer mr = GetComponent<MeshRenderer>();
 		if (mr)
 		{
-			Object.Destroy(mr);
+			Object.DestroyImmediate(mr);
 		}
 		
 		MeshFilter mf = GetComponent<MeshFilter>();
 		if (mf)
 		{
-			Object.Destroy(mf);
+			Object.DestroyImmediate(mf);
 		}
 		
 		
@@ -289,9 +289,8 @@ public class QuadCreator : MonoBehaviour
 		mrenderer.castShadows = false;
 		mrenderer.receiveShadows = false;
 		_textureTiling = mrenderer.sharedMaterial.mainTextureScale.x;
-		// The vertical strip uses customRenderQueue directly and, unlike the horizontal strip,
-		// never falls back to the table.
-		GetComponent<RenderQueue>().renderQueueModifier = customRenderQueue;
+		// customRenderQueue 0 means use the per-type table value, as for the horizontal strip.
+		GetComponent<RenderQueue>().renderQueueModifier = (customRenderQueue != 0) ? customRenderQueue : _renderQueue[(int)sceneryType];
 
 		
 		

@@ -686,6 +686,18 @@ namespace Game.Tests
 			Vector3[] wall = back.GetComponent<MeshFilter>().sharedMesh.vertices;
 			Assert.All(wall, v => Assert.Equal(0f, v.z));
 			Assert.Equal(new[] { -25f, 25f }, new[] { wall.Min(v => v.y), wall.Max(v => v.y) });
+			// With no custom queue the background takes its type's place in the draw order.
+			Assert.Equal(-33, back.GetComponent<RenderQueue>().renderQueueModifier);
+
+			// A seabed whose mesh was made in the editor keeps it; its camera line spans its box all the same.
+			GameObject made = new GameObject("Made Seabed");
+			made.transform.position = new Vector3(0f, -200f, 0f);
+			made.AddComponent<BoxCollider>().size = new Vector3(60f, 1f, 40f);
+			made.AddComponent<MeshRenderer>().sharedMaterial = seabed.GetComponent<Renderer>().sharedMaterial;
+			made.AddComponent<MeshFilter>();
+			made.AddComponent<QuadCreator>().isCameraCollidable = true;
+			Engine.Step();
+			Assert.Equal(60f, made.transform.Find("Camera Collider Seabed").GetComponent<BoxCollider>().size.x);
 
 			GameObject buoy = GameObject.Find("Buoy");
 			Transform rope = buoy.transform.Find("Rope");
