@@ -21,7 +21,7 @@ public class MessageTypes
     /// to it.
     /// </summary>
     public const string ENTITY_DESTROYED = "EntityDestroyed";
-    public const string ENTITY_MINE_ACTIVATED = "EntityMineExploded";
+    public const string ENTITY_MINE_ACTIVATED = "EntityMineActivated";
     public const string ENTITY_MINE_EXPLODED = "EntityMineExploded";
     /// <summary>
     /// The shoal messages carry an AIGroup or an AISimpleGroup.
