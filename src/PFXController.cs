@@ -31,7 +31,7 @@ public class PFXController : FTObject
 			_followObject = value;
 			// The offset is taken at assignment time, so the object keeps its starting distance
 			// from the target; assigning null throws here.
-			_originOffset  = _followObject.transform.position - transform.position;
+			_originOffset  = transform.position - _followObject.transform.position;
 		}
 	}
 	
