@@ -49,7 +49,7 @@ using UnityEngine;
 	/// minefish began.
 	/// </summary>
 	private Vector3 _mineFishPosition;  //set in start so editor doesnt try and edit it!
-	private AudioSource _introAudioSource;
+	private int _introAudioChannel;
 	private float _targetTime;
 	
 	private ContainerDisaster.DisasterState _state;
@@ -74,7 +74,7 @@ using UnityEngine;
 			if(FTCore.Instance.Time >= _targetTime)
 			{
 				AudioMessage audio = GameManager.Instance.AudioManager.Play(GameManager.Instance.Player.AudioGalmevia.AboveWaterAmbience, transform.position, 1f, 1f, true);
-				_introAudioSource = audio.SoundSource;
+				_introAudioChannel = audio.ChannelId;
 	        	
 				_state = DisasterState.IntroBelowWater;
 				_targetTime = FTCore.Instance.Time + 3.4f;
@@ -84,7 +84,7 @@ using UnityEngine;
 		{
 			if(FTCore.Instance.Time >= _targetTime)
 			{
-				_introAudioSource.Stop();
+				GameManager.Instance.AudioManager.StopChannel(_introAudioChannel);
 				
 				Messenger.Invoke("PlayerEnterWater");
 				_state = DisasterState.Normal;

@@ -83,7 +83,7 @@ public class OilRig : MonoBehaviour
     private bool _explosionCamTimer;
     private bool _explosionBoardTimer;
 
-    private AudioSource _introAudioSource;
+    private int _introAudioChannel;
 
     private void Start()
     {
@@ -106,7 +106,7 @@ public class OilRig : MonoBehaviour
                 {
                     // The ambience loops, so it must be stopped explicitly when the intro ends.
                     AudioMessage msg = GameManager.Instance.AudioManager.Play(GameManager.Instance.Player.AudioGalmevia.AboveWaterAmbience, Drill.transform.position, 0.7f, 1.0f, true);
-                    _introAudioSource = msg.SoundSource;
+                    _introAudioChannel = msg.ChannelId;
                     _state = DisasterState.IntroBelowWater;
                     _targetTime = FTCore.Instance.Time + 3.4f;                  
                 }
@@ -116,7 +116,7 @@ public class OilRig : MonoBehaviour
                 {
                     // Stopping the looped ambience here is required, or it keeps playing under
                     // water.
-                    _introAudioSource.Stop();
+                    GameManager.Instance.AudioManager.StopChannel(_introAudioChannel);
                     Messenger.Invoke("PlayerEnterWater");
                     _state = DisasterState.Normal;
                 }

@@ -31,7 +31,7 @@ public class SprayCanNozzle : MonoBehaviour
     private float _sprayTime;
     private float _currSprayStart;
     private float _currSprayEnd;
-    private AudioSource _introAudioSource;
+    private int _introAudioChannel;
 
     public enum ButtonState
     {
@@ -75,7 +75,7 @@ public class SprayCanNozzle : MonoBehaviour
                 if (FTCore.Instance.Time >= _targetTime)
                 {
                     AudioMessage msg = GameManager.Instance.AudioManager.Play(GameManager.Instance.Player.AudioGalmevia.UnderWaterAmbience, transform.position, 1.0f, 1.0f, true);
-                    _introAudioSource = msg.SoundSource;
+                    _introAudioChannel = msg.ChannelId;
                     _state = ButtonState.IntroAboveWater;                   
                     _targetTime = FTCore.Instance.Time + 1.3f;
                 }
@@ -83,7 +83,7 @@ public class SprayCanNozzle : MonoBehaviour
             case ButtonState.IntroAboveWater:
                 if (FTCore.Instance.Time >= _targetTime)
                 {
-                    _introAudioSource.Stop();
+                    GameManager.Instance.AudioManager.StopChannel(_introAudioChannel);
                     Messenger.Invoke("PlayerLeaveWater");
                     _state = ButtonState.IntroBelowWater;
                     _targetTime = FTCore.Instance.Time + 0.6f;
@@ -134,10 +134,11 @@ public class SprayCanNozzle : MonoBehaviour
                     if (transform.position.y > ReturnY)
                     {
                         // Spray time is only added when a spray ends; e.g. two 1.1 s sprays reach
-                        // 2.2 s, past the 2 s default, on the next press.
+                        // 2.2 s, past the 2 s default, and the state stays here so the disaster
+                        // starts on the next frame.
                         _sprayTime += sprayTimeDiff;
                         StopSpray();
-                        _state = ButtonState.Normal;                      
+                        _state = (_sprayTime >= SprayTimeTilDisaster) ? ButtonState.Returning : ButtonState.Normal;                      
                     }
 
                     // The sun grows in X and Y by SunScaleFactor every frame of spraying, so

@@ -194,7 +194,7 @@ namespace Game.Tests
 		{
 			SprayCanNozzle nozzle = Object.FindObjectOfType<SprayCanNozzle>();
 			Vector3 sun = nozzle.Sun.transform.localScale;
-			for (int dive = 0; dive < 3; dive++)
+			for (int dive = 0; dive < 2; dive++)
 			{
 				if (dive > 0)
 				{
@@ -206,8 +206,8 @@ namespace Game.Tests
 				Commands.Drag(Centre, Centre + new Vector2(40f, -200f));
 				LevelTests.RunUntil(() => nozzle.transform.position.y < nozzle.TriggerY, 2f);
 			}
-			// The third press turns the sun at once, and it turns again as the level ends.
-			LevelTests.RunUntil(() => nozzle.Sun.GetComponent<Renderer>().sharedMaterial == nozzle.SunStates[0], 0.1f);
+			// The end of the second spray turns the sun, and it turns again as the level ends.
+			LevelTests.RunUntil(() => nozzle.Sun.GetComponent<Renderer>().sharedMaterial == nozzle.SunStates[0], 1.5f);
 			Assert.True(nozzle.Sun.transform.localScale.x > sun.x + 0.5f);
 			LevelTests.RunUntil(() => nozzle.Sun.GetComponent<Renderer>().sharedMaterial == nozzle.SunStates[1], 6f);
 		}
