@@ -117,7 +117,7 @@ public class FTCore : MonoBehaviour
         get
         {
             string unityVersion = Application.unityVersion;
-            return float.Parse(unityVersion.Substring(0, 3));
+            return float.Parse(unityVersion.Substring(0, 3), System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
