@@ -61,13 +61,14 @@ public class InputManager : MonoBehaviour
     float tiltSpeed = 1000;
 
     /// <summary>
-    /// Seconds during which Update leaves the last swipe flags untouched after a swipe is
+    /// Seconds during which FixedUpdate leaves the last swipe flags untouched after a swipe is
     /// found.
     /// </summary>
     const float SWIPE_BLOCK_TIME = 0.1f;
     Vector2 _touchStart;
     Vector2 _touchEnd;
     float _swipeBlock = 0;
+    int _swipeFrame = -1;
     bool _leftSwipeDetected;
     bool _rightSwipeDetected;
     bool _upSwipeDetected;
@@ -358,11 +359,29 @@ public class InputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Swipes are read from mouse button 0 down/up; flags are reset each frame unless still inside
-    /// the block time.
+    /// A frame with no fixed step still reads the press or release it saw.
     /// </summary>
     void Update()
     {
+        if (_swipeFrame != Time.frameCount)
+        {
+            FixedUpdate();
+        }
+    }
+
+    /// <summary>
+    /// Swipes are read from mouse button 0 down/up, which last one frame, so once a frame: in its
+    /// first step, before any Update, or in Update when the frame has no step. Flags are reset each
+    /// frame unless still inside the block time.
+    /// </summary>
+    void FixedUpdate()
+    {
+        if (_swipeFrame == Time.frameCount)
+        {
+            return;
+        }
+        _swipeFrame = Time.frameCount;
+
         if (Time.time < _swipeBlock)
         {
             return;
