@@ -68,6 +68,7 @@ public class InputManager : MonoBehaviour
     Vector2 _touchStart;
     Vector2 _touchEnd;
     float _swipeBlock = 0;
+    int _swipeFrame = -1;
     bool _leftSwipeDetected;
     bool _rightSwipeDetected;
     bool _upSwipeDetected;
@@ -146,7 +147,7 @@ public class InputManager : MonoBehaviour
                 if(Input.GetTouch(0).phase == TouchPhase.Ended)
                 {
                     // A single tap counts as select only when it was not also read as a swipe this
-                    // step.
+                    // frame.
                     if (Input.GetTouch(0).tapCount == 1 && !_leftSwipeDetected && !_rightSwipeDetected && !_upSwipeDetected && !_downSwipeDetected)
                     {
                         return true;
@@ -358,11 +359,29 @@ public class InputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Swipes are read from mouse button 0 down/up; flags are reset each step unless still inside
-    /// the block time.
+    /// A frame with no fixed step still reads the press or release it saw.
+    /// </summary>
+    void Update()
+    {
+        if (_swipeFrame != Time.frameCount)
+        {
+            FixedUpdate();
+        }
+    }
+
+    /// <summary>
+    /// Swipes are read from mouse button 0 down/up, which last one frame, so once a frame: in its
+    /// first step, before any Update, or in Update when the frame has no step. Flags are reset each
+    /// frame unless still inside the block time.
     /// </summary>
     void FixedUpdate()
     {
+        if (_swipeFrame == Time.frameCount)
+        {
+            return;
+        }
+        _swipeFrame = Time.frameCount;
+
         if (Time.time < _swipeBlock)
         {
             return;
@@ -465,6 +484,7 @@ public class InputManager : MonoBehaviour
                         }
                         break;
                     }
+                case TouchPhase.Canceled:
                 case TouchPhase.Ended:
                     {
                         if (_inputState == InputState.Drag)

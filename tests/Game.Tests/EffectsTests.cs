@@ -176,6 +176,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WithoutALeftEdgeMarkerTheCameraFollowsTheFishLeftOfTheStart()
+		{
+			// The disaster levels hold no CameraLeftEdge; the fish starts at x 0 and waits a while.
+			Play("1.4");
+			Engine.RunSeconds(10f);
+			Steer(Vector2.left);
+			LevelTests.RunUntil(() => Fish.transform.position.x < -20f, 8f);
+			Assert.True(Cam.transform.position.x < -15f, "the camera is at " + Cam.transform.position);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
 		public void TheSeabedLineKeepsTheCameraAboveItWhileTheFishGoesDeeper()
 		{
 			Play();
@@ -535,6 +547,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EachSoundPlayedKeepsItsOwnChannelSoStoppingOneLeavesTheOther()
+		{
+			Play();
+			AudioMessage swim = Game.AudioManager.Play(Fish.AudioGalmevia.Swim, Fish.transform.position, 1f, 1f, true);
+			AudioMessage fast = Game.AudioManager.Play(Fish.AudioGalmevia.SwimFast, Fish.transform.position, 1f, 1f, true);
+			Assert.Equal("Swim", swim.SoundSource.clip.name);
+			Game.AudioManager.StopChannel(swim.ChannelId);
+			Assert.False(swim.SoundSource.isPlaying);
+			Assert.True(fast.SoundSource.isPlaying);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
 		public void TheLevelMusicFadesOutAtTheEnd()
 		{
 			Play();
@@ -604,6 +629,16 @@ namespace Game.Tests
 			Engine.RunSeconds(0.3f);
 			Assert.NotEqual(wave, strips[2].localPosition);
 			Assert.InRange(strips[2].localPosition.y, -water.motionAmplitude.y, water.motionAmplitude.y);
+			// As the level's time passes 100 s the waves sway on without a jump.
+			typeof(FTScreen).GetField("_time", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(FTScreenManager.Instance.GetInFocus(), 99.93f);
+			Engine.Step();
+			for (int frame = 0; frame < 5; frame++)
+			{
+				wave = strips[2].localPosition;
+				Engine.Step();
+				Assert.True((strips[2].localPosition - wave).magnitude < 0.05f, "the wave moved " + (strips[2].localPosition - wave) + " at " + FTCore.Instance.Time);
+			}
 
 			// The surface height everyone crosses, and the camera's grime kept below it.
 			WaterSurfaceTransition transition = Cam.GetComponent<WaterSurfaceTransition>();
@@ -663,6 +698,18 @@ namespace Game.Tests
 			Vector3[] wall = back.GetComponent<MeshFilter>().sharedMesh.vertices;
 			Assert.All(wall, v => Assert.Equal(0f, v.z));
 			Assert.Equal(new[] { -25f, 25f }, new[] { wall.Min(v => v.y), wall.Max(v => v.y) });
+			// With no custom queue the background takes its type's place in the draw order.
+			Assert.Equal(-33, back.GetComponent<RenderQueue>().renderQueueModifier);
+
+			// A seabed whose mesh was made in the editor keeps it; its camera line spans its box all the same.
+			GameObject made = new GameObject("Made Seabed");
+			made.transform.position = new Vector3(0f, -200f, 0f);
+			made.AddComponent<BoxCollider>().size = new Vector3(60f, 1f, 40f);
+			made.AddComponent<MeshRenderer>().sharedMaterial = seabed.GetComponent<Renderer>().sharedMaterial;
+			made.AddComponent<MeshFilter>();
+			made.AddComponent<QuadCreator>().isCameraCollidable = true;
+			Engine.Step();
+			Assert.Equal(60f, made.transform.Find("Camera Collider Seabed").GetComponent<BoxCollider>().size.x);
 
 			GameObject buoy = GameObject.Find("Buoy");
 			Transform rope = buoy.transform.Find("Rope");
