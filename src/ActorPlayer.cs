@@ -2734,7 +2734,6 @@ public class ActorPlayer : Actor
 	
 	public AudioMessage AudioPlaySingleVolLoopRndStart(AudioClip sfx, float volLevel)
 	{
-		float length = sfx ? sfx.length : 0f;
 		volLevel *= StatsManager.Instance.SfxLevel;
 		AudioMessage audioMessage = new AudioMessage();
 		AudioSource audioSource = new AudioSource(); //Some levels might not have ambience assigned
@@ -2743,7 +2742,7 @@ public class ActorPlayer : Actor
 		{
 			audioMessage = (AudioMessage)GameManager.Instance.AudioManager.Play(sfx, transform.position, volLevel, 1.0f, true);
 			audioSource = audioMessage.SoundSource;
-			audioSource.time = Random.Range(0f, length);
+			audioSource.time = Random.Range(0f, sfx.length);
 		}
 		
 		return audioMessage;
