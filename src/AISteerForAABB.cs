@@ -44,7 +44,7 @@ public class AISteerForAABB : AISteering
             var min = bounds.min;
             var max = bounds.max;
 
-            bool clamp_x = false;
+            bool in_edge_zone = false;
 
             // * AT THE MOMENT THIS IS JUST MAKING SURE THE BIG FISH AND CROC STAY WITHIN BOUNDS OF THE TANK.
             // This is because the tank is too small for the fish to do their expected motion 
@@ -62,7 +62,7 @@ public class AISteerForAABB : AISteering
                 distance = radius_end - aabb_edge_end;
                 if (distance < 0f)
                 {
-                    clamp_x = true;
+                    in_edge_zone = true;
                 }
                 else
                 {
@@ -72,18 +72,18 @@ public class AISteerForAABB : AISteering
                     distance = radius_end2 - aabb_edge_end2;
                     if (distance > 0f)
                     {
-                        clamp_x = true;
+                        in_edge_zone = true;
                     }
                 }
 
-                if (clamp_x)
+                if (in_edge_zone)
                 {
                     // Pushes back in proportion to how deep the fish is in the zone, reaching full
                     // strength at one zone width. For example, 1 unit into a 2-unit zone gives
                     // +0.5.
                     force.x = Mathf.Clamp(-distance / x_edge_search, -1f, 1f);
 
-                    clamp_x = false;
+                    in_edge_zone = false;
 
                     // Tells the flow field to swim away from this wall until its own direction
                     // agrees.
@@ -103,7 +103,7 @@ public class AISteerForAABB : AISteering
                 {
                     // The same flag is reused for y; it was cleared after the x step, so only a y
                     // hit sets it here.
-                    clamp_x = true;
+                    in_edge_zone = true;
                 }
                 else
                 {
@@ -113,11 +113,11 @@ public class AISteerForAABB : AISteering
                     distance = vehicle_edge_start2 - steering_point_start2;
                     if (distance > 0f)
                     {
-                        clamp_x = true;
+                        in_edge_zone = true;
                     }
                 }
 
-                if (clamp_x)
+                if (in_edge_zone)
                 {
                     force.y = Mathf.Clamp(-distance / y_edge_search, -1f, 1f);
                     Vehicle.flowfieldYNegate = true;

@@ -32,26 +32,26 @@ public class AISteerForTarget : AISteering
 
     protected override Vector3 CalculateForce()
     {
-        var _target = this.Target;
-        if (_target)
+        var current_target = this.Target;
+        if (current_target)
         {
             var steering_distance = Vehicle.Radius * 2f;
             // These are 2D squared distances, so they are compared against squared limits and z is
             // ignored.
-            var smooth_distance = Vector2.SqrMagnitude(_target.position - Vehicle.PositionCentered);   // not real distance
+            var sqr_distance = Vector2.SqrMagnitude(current_target.position - Vehicle.PositionCentered);   // not real distance
             var max_distance = targetMaxDistanceUnitMultiplier * steering_distance; // not real distance.
             // Beyond targetMaxDistanceUnitMultiplier diameters the target exerts no pull at all.
-            if (smooth_distance < max_distance * max_distance)
+            if (sqr_distance < max_distance * max_distance)
             {
                 // Beyond this 0 force distance (shoal radius), we can look at our target
                 float falloff_distance = Vehicle.Radius * TARGET_ZONE_MULTIPLIER;
-                if (smooth_distance >= falloff_distance * falloff_distance)
+                if (sqr_distance >= falloff_distance * falloff_distance)
                 {
                     // The else case is extremely close, so might as well stop steering for miniscule movement (pointless, the shoaling will fix it up automatically.
 
                     float nearby_distance = nearbyDistanceUnitMultiplier * steering_distance; // not real distance.
 
-                    float distance = Mathf.Sqrt(smooth_distance);
+                    float distance = Mathf.Sqrt(sqr_distance);
 
 
                     // Current distance can be scaled with a falloff curve.
@@ -73,7 +73,7 @@ public class AISteerForTarget : AISteering
 
                     // Only the direction is kept; the strength comes from force_weight, so the
                     // result is never longer than 1.
-                    return ((Vector3)((Vector2)(_target.position - Vehicle.PositionCentered)).normalized) * force_weight;
+                    return ((Vector3)((Vector2)(current_target.position - Vehicle.PositionCentered)).normalized) * force_weight;
                 }
             }
         }

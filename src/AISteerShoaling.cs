@@ -87,8 +87,8 @@ public class AISteerShoaling : AISteering
                 var min = bounds.min;
                 var max = bounds.max;
 
-                bool clamp_x = false;
-                bool clamp_y = false;
+                bool in_edge_zone = false;
+                bool wall_force_only = false;
 
                 // * AT THE MOMENT THIS IS JUST MAKING SURE THE BIG FISH AND CROC STAY WITHIN BOUNDS OF THE TANK.
                 // This is because the tank is too small for the fish to do their expected motion 
@@ -105,7 +105,7 @@ public class AISteerShoaling : AISteering
                     distance = radius_end - aabb_edge_end;
                     if (distance < 0f)
                     {
-                        clamp_x = true;
+                        in_edge_zone = true;
                     }
                     else
                     {
@@ -115,23 +115,23 @@ public class AISteerShoaling : AISteering
                         distance = radius_end2 - aabb_edge_end2;
                         if (distance > 0f)
                         {
-                            clamp_x = true;
+                            in_edge_zone = true;
                         }
                     }
 
-                    if (clamp_x)
+                    if (in_edge_zone)
                     {
                         // A fish more than a whole zone width past the inner line, which puts it
                         // near or past the wall, gets only the wall force, and every other
                         // behaviour is skipped.
                         if (Mathf.Abs(distance) > x_edge_search)
                         {
-                            clamp_y = true;
+                            wall_force_only = true;
                         }
                         
                         force.x = Mathf.Clamp(-distance / x_edge_search, -1f, 1f);
 
-                        clamp_x = false;
+                        in_edge_zone = false;
 
                         Vehicle.flowfieldXNegate = true;
                         Vehicle.flowfieldXSign = Mathf.Sign(force.x);
@@ -148,7 +148,7 @@ public class AISteerShoaling : AISteering
                     distance = vehicle_edge_start - steering_point_start;
                     if (distance < 0f)
                     {
-                        clamp_x = true;
+                        in_edge_zone = true;
                     }
                     else
                     {
@@ -158,15 +158,15 @@ public class AISteerShoaling : AISteering
                         distance = vehicle_edge_start2 - steering_point_start2;
                         if (distance > 0f)
                         {
-                            clamp_x = true;
+                            in_edge_zone = true;
                         }
                     }
 
-                    if (clamp_x)
+                    if (in_edge_zone)
                     {
                         if (Mathf.Abs(distance) > y_edge_search)
                         {
-                            clamp_y = true;
+                            wall_force_only = true;
                         }
 
                         force.y = Mathf.Clamp(-distance / y_edge_search, -1f, 1f);
@@ -181,7 +181,7 @@ public class AISteerShoaling : AISteering
 
                 // Otherwise the wall force is kept and the target, flow and shoaling forces are
                 // added on top.
-                if (clamp_y)
+                if (wall_force_only)
                 {
                     return force;
                 }
@@ -195,20 +195,20 @@ public class AISteerShoaling : AISteering
             if (target)
             {
                 var steering_distance = radius * 2f;
-                var smooth_distance = Vector2.SqrMagnitude(target.position - vehicle_position);   // not real distance.
+                var sqr_distance = Vector2.SqrMagnitude(target.position - vehicle_position);   // not real distance.
 
                 var max_distance = targetMaxDistanceUnitMultiplier * steering_distance; // not real distance.
-                if (smooth_distance < max_distance * max_distance)
+                if (sqr_distance < max_distance * max_distance)
                 {
                     // Beyond this 0 force distance (shoal radius), we can look at our target
                     float falloff_distance = radius * 0.1f;
-                    if (smooth_distance >= falloff_distance * falloff_distance)
+                    if (sqr_distance >= falloff_distance * falloff_distance)
                     {
                         // The else case is extremely close, so might as well stop steering for miniscule movement (pointless, the shoaling will fix it up automatically.
 
                         float nearby_distance = targetNearbyDistanceUnitMultiplier * steering_distance; // not real distance.
 
-                        float distance = Mathf.Sqrt(smooth_distance);
+                        float distance = Mathf.Sqrt(sqr_distance);
 
                         // Current distance can be scaled with a falloff curve.
 
@@ -289,10 +289,9 @@ public class AISteerShoaling : AISteering
         Vector2 to_target;
         float distance_squared;
 
-        // Despite the name, this is the outer edge of the separation range, built from
-        // maxDistanceUnitMultiplier.
-        float separate_min_distance = separationParameters.maxDistanceUnitMultiplier * distance_unit;
-        float separate_min_distance_squared = separate_min_distance * separate_min_distance;
+        // The outer edge of the separation range, built from maxDistanceUnitMultiplier.
+        float separate_max_distance = separationParameters.maxDistanceUnitMultiplier * distance_unit;
+        float separate_max_distance_squared = separate_max_distance * separate_max_distance;
 
         float separate_weight_angle = separationParameters.angleCos;
         float separate_weight = separationParameters.weight;
@@ -337,7 +336,7 @@ public class AISteerShoaling : AISteering
                 // ---- separation
                 if (steerSeparation)
                 {
-                    if (distance_squared < separate_min_distance_squared)
+                    if (distance_squared < separate_max_distance_squared)
                     {
                         bool local_neighbour_found = true;
                         float local_neighbour_mod = 1f;
@@ -361,10 +360,10 @@ public class AISteerShoaling : AISteering
 
                         if (local_neighbour_found)
                         {
-                            float xx = Mathf.Sqrt(distance_squared);
+                            float neighbour_distance = Mathf.Sqrt(distance_squared);
 
                             {
-                                float x_unit_separation_range = xx / separate_min_distance;  // x = distance unit, e.g. if we had 5-7.5, 5.5 would be x3 if radius * 3 = 3.0
+                                float x_unit_separation_range = neighbour_distance / separate_max_distance;  // x = distance unit, e.g. if we had 5-7.5, 5.5 would be x3 if radius * 3 = 3.0
                                 // The ratio is floored at 0.25, which caps the repulsion at 3
                                 // times the weight when fish overlap; it falls to 0 at the edge of
                                 // the range.
@@ -390,7 +389,7 @@ public class AISteerShoaling : AISteering
 						    {
 						        if (neighbour_angle_cos_raw < -1f)
 						        {
-                                    neighbour_angle_cos_raw = Vector2.Dot(((Vector2)(new Vector2(Vehicle.IsFacingRight? Mathf.Cos(Vehicle.VisualPitch):-Mathf.Cos(Vehicle.VisualPitch), -Mathf.Sin(Vehicle.VisualPitch))).normalized), ((Vector2)to_target.normalized));	// we dot result between both fish to determine if the threshold of behind  / in front
+                                    neighbour_angle_cos_raw = Vector2.Dot(new Vector2(Vehicle.IsFacingRight? Mathf.Cos(Vehicle.VisualPitch):-Mathf.Cos(Vehicle.VisualPitch), -Mathf.Sin(Vehicle.VisualPitch)).normalized, to_target.normalized);	// we dot result between both fish to determine if the threshold of behind  / in front
 						        }
 						        if (neighbour_angle_cos_raw > align_weight_angle)	// if distangle is closer to 90, then we are facing their direction, add one, else add towards 0.
 						        {
@@ -404,10 +403,10 @@ public class AISteerShoaling : AISteering
 						
 						    if (local_neighbour_found)
 						    {
-						        float xx = Mathf.Sqrt(distance_squared);
+						        float neighbour_distance = Mathf.Sqrt(distance_squared);
 						
 						        {
-						            float x_unit_alignment_range = (xx - align_min_distance) / (align_max_distance - align_min_distance);    // we generate the sign wave and then normalise it to 0..1
+						            float x_unit_alignment_range = (neighbour_distance - align_min_distance) / (align_max_distance - align_min_distance);    // we generate the sign wave and then normalise it to 0..1
 						            // The sine bump is 0 at both ends of the band and 1 at its
 						            // middle; with the band at 2 to 4 diameters, a neighbour at 3
 						            // aligns fully.
@@ -434,7 +433,7 @@ public class AISteerShoaling : AISteering
 						    {
 						        if (neighbour_angle_cos_raw < -1f)
 						        {
-                                    neighbour_angle_cos_raw = Vector2.Dot(((Vector2)(new Vector2(Vehicle.IsFacingRight? Mathf.Cos(Vehicle.VisualPitch):-Mathf.Cos(Vehicle.VisualPitch), -Mathf.Sin(Vehicle.VisualPitch))).normalized), (Vector2)to_target.normalized);	// we dot result between both fish to determine if the threshold of behind  / in front
+                                    neighbour_angle_cos_raw = Vector2.Dot(new Vector2(Vehicle.IsFacingRight? Mathf.Cos(Vehicle.VisualPitch):-Mathf.Cos(Vehicle.VisualPitch), -Mathf.Sin(Vehicle.VisualPitch)).normalized, to_target.normalized);	// we dot result between both fish to determine if the threshold of behind  / in front
 						        }
 						        if (neighbour_angle_cos_raw > cohesion_weight_angle)	// if distangle is closer to 90, then we are facing their direction, add one, else add towards 0.
 						        {
@@ -449,11 +448,11 @@ public class AISteerShoaling : AISteering
 						    if (local_neighbour_found)
 						    {
 						        {
-						            // x represents cohesion distance range of our shoal, xx represents their distance between fish (their global coordinates in 0|2d)
+						            // x represents cohesion distance range of our shoal, neighbour_distance represents their distance between fish (their global coordinates in 0|2d)
 						
-						            float xx = Mathf.Sqrt(distance_squared);
+						            float neighbour_distance = Mathf.Sqrt(distance_squared);
 						            {
-						                float x_unit_cohesion_range = (xx - cohesion_min_distance) / (cohesion_max_distance - cohesion_min_distance);  // x = distance unit, e.g. if we had 5-7.5, 5.5 would be x3 if radius * 3 = 3.0
+						                float x_unit_cohesion_range = (neighbour_distance - cohesion_min_distance) / (cohesion_max_distance - cohesion_min_distance);  // x = distance unit, e.g. if we had 5-7.5, 5.5 would be x3 if radius * 3 = 3.0
 						
 						                // The pull grows linearly across the band, from 0 at the
 						                // min distance to almost 1 at the max, so more distant
