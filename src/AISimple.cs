@@ -375,15 +375,14 @@ public class AISimple : Actor
 			Vector3 position = Position;
 			float normalX;
 			Bounds box_bounds = SteeringBox.bounds;
-			// These hold the box's min and max corners despite the names.
-			Vector3 box_center = box_bounds.min;
-			Vector3 box_extents = box_bounds.max;
+			Vector3 box_min = box_bounds.min;
+			Vector3 box_max = box_bounds.max;
 			bool assign_steering = false;
 			// The margin is 10 percent of the box width; the push-back reaches full strength at
 			// one margin's depth past the border.
 			float border_amount = 0.1f * box_bounds.size.x;
-			float left_border = box_center.x + border_amount;
-			float right_border = box_extents.x - border_amount;
+			float left_border = box_min.x + border_amount;
+			float right_border = box_max.x - border_amount;
 			float left = position.x - radius;
 			normalX = left - left_border;
 			if (normalX < 0f) {

@@ -446,9 +446,9 @@ public class AIVehicle : Actor
 			}
 		} else {
 			// incidental drag
-			float idLength = Speed * incidentalDrag;
-			Vector3 id = idLength * Velocity.normalized;
-			Velocity -= id * Time.deltaTime;
+			float dragLength = Speed * incidentalDrag;
+			Vector3 drag = dragLength * Velocity.normalized;
+			Velocity -= drag * Time.deltaTime;
 			Position += Velocity * Time.deltaTime;
 		}
     }
@@ -575,8 +575,8 @@ public class AIVehicle : Actor
 		//Calculate visual pitch
 		float currvisualpitch = (_pitch * maximumPitch) / (Mathf.PI * 0.5f);
 		float visualpitchchange = currvisualpitch - _visualPitch;
-		float maxvisualpitchchage = maximumVisualPitchSpeed * Time.deltaTime;
-		visualpitchchange = Mathf.Clamp(visualpitchchange, -maxvisualpitchchage, maxvisualpitchchage);
+		float maxvisualpitchchange = maximumVisualPitchSpeed * Time.deltaTime;
+		visualpitchchange = Mathf.Clamp(visualpitchchange, -maxvisualpitchchange, maxvisualpitchchange);
 		
 		// Changes under MINIMUM_VISUAL_PITCH_CHANGE are dropped to keep the model from jittering
 		// around a steady heading.
@@ -973,9 +973,9 @@ public class AIVehicle : Actor
 		
 		// Within pathDisplacementRange the path direction and pull back to the path are blended;
 		// at or past the range only the pull back remains, up to 1.5 times acceleration.
-		float d = Mathf.Min(displacement / pathDisplacementRange, 1);
+		float percentDisplacement = Mathf.Min(displacement / pathDisplacementRange, 1);
 		float correctionFactor = Mathf.Min((displacement * PATH_CORRECTION_MULTIPLIER) / pathDisplacementRange, PATH_CORRECTION_MULTIPLIER);
-		float w = 1 - d;
+		float pathFactor = 1 - percentDisplacement;
 		
 		Vector3 pathDirection = path.GetVelocityD(proportionalDistance).normalized;
 		if (!_pathForwards) {
@@ -983,7 +983,7 @@ public class AIVehicle : Actor
 		}
 		
 		Vector3 forceDisplacement = displacementVector.normalized * (correctionFactor * _acceleration);
-		Vector3 forcePath = pathDirection * (w * _acceleration);
+		Vector3 forcePath = pathDirection * (pathFactor * _acceleration);
 		
 		_newAcceleration = forceDisplacement + forcePath;
 		
