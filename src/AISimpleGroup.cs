@@ -46,14 +46,14 @@ public class AISimpleGroup : FTObject
     // The amount to randomly spawn from the centre point.
     public float spawnDensity = 1f;
 
-    public float minScale = 1f;
-
-    public float maxScale = 1f;
-
     /// <summary>
     /// Only read when either scale bound differs from 1; a random factor in [minScale, maxScale]
     /// then multiplies each fish's prefab scale on all three axes.
     /// </summary>
+    public float minScale = 1f;
+
+    public float maxScale = 1f;
+
     public float scaredPitch = 1f;
 
     private AITick _timer = new AITick();
@@ -162,19 +162,19 @@ public class AISimpleGroup : FTObject
             if (_groupActive)
             {
                 // We have created the shoal already. We don't want to manage two groups at once, since they share steering information.
-                bool doDestroy = false;
+                bool aliveVisibleFound = false;
                 // The shoal is kept while any living fish is still on screen, so fish never vanish
                 // in view; this check repeats each frame until none are visible.
                 foreach(AISimple child in Vehicles)
                 {
                     if (child.Visible && child.IsAlive)
                     {
-                        doDestroy = true;
+                        aliveVisibleFound = true;
                         break;
                     }
                 }
 
-                if (!doDestroy)
+                if (!aliveVisibleFound)
                 {
                     _groupActive = false;
 

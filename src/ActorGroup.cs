@@ -62,17 +62,17 @@ public class ActorGroup : FTObject {
             if (_spawning) {
                 return;
             } else if (_groupActive) {
-                bool wake = false;
+                bool aliveVisibleFound = false;
                 foreach (Actor vehicle in Vehicles) {
                     if (vehicle.Visible
                     && vehicle.IsAlive) {
-                        wake = true;
+                        aliveVisibleFound = true;
                         break;
                     }
                 }
                 // No living vehicle is visible, so every survivor is removed and the list is
                 // emptied. The next awaken then spawns a fresh shoal.
-                if (!wake) {
+                if (!aliveVisibleFound) {
                     _groupActive = false;
                     // Only groups with an AISpawner switch themselves off here, because
                     // OnGroupAwaken can turn them back on.
@@ -159,7 +159,7 @@ public class ActorGroup : FTObject {
                 Random.Range(0.0f, rotationVariation.y),
                 Random.Range(0.0f, rotationVariation.z));
 
-            vehicle.transform.transform.Rotate(randRot);
+            vehicle.transform.Rotate(randRot);
 
 			vehicle.defaultEyes = defaultEyes;
 			vehicle.SetUpEyes();
