@@ -159,31 +159,31 @@ public class Actor : FTObject
 		// Clone at the spawn pose saved in Awake, after waking so the copy starts active, then
 		// destroy this one; the clone keeps this object's name rather than Unity's "(Clone)"
 		// suffix.
-		Actor c = Object.Instantiate(this, _originalPos, _originalRot) as Actor;
-		c.name = this.name;
+		Actor clone = Object.Instantiate(this, _originalPos, _originalRot) as Actor;
+		clone.name = this.name;
 		Destroy(gameObject);
 	}
 
 	public void RespawnFx (Vector3 respawnPos)
 	{
-		ParticleEffectMessage a = GetComponent<ParticleEffectMessage>();
-		if ((bool) a) {
+		ParticleEffectMessage effects = GetComponent<ParticleEffectMessage>();
+		if (effects) {
 			// Use the destroy effects when any are set, else fall back to the hit effects; with
 			// neither, no particles are spawned and nothing is recoloured.
-			PFXController b = ReSpawnParticles(respawnPos, a.destroy.Length <= 0 ? a.hit : a.destroy);
-			if ((bool) b) {
-				b.Recolour(a.damageColour);
+			PFXController pfx = ReSpawnParticles(respawnPos, effects.destroy.Length <= 0 ? effects.hit : effects.destroy);
+			if (pfx) {
+				pfx.Recolour(effects.damageColour);
 			}
 		}
 	}
 
-	private PFXController ReSpawnParticles (Vector3 spawnTrans, PFXController[] effect)
+	private PFXController ReSpawnParticles (Vector3 spawnPos, PFXController[] effect)
 	{
 		// An empty effect list returns null, so callers must check the result before using it.
 		if (effect.Length > 0) {
 
 			PFXController c = Create(effect[Random.Range(0, effect.Length)].gameObject, GameManager.Instance.ParticleEffects, true).GetComponent<PFXController>();
-			c.transform.position = spawnTrans;
+			c.transform.position = spawnPos;
 			c.InitialisePFX();
 			// Scaled to twice this actor's world scale, so a larger creature gets a larger burst.
 			c.Rescale(this.transform.lossyScale * 2f);
@@ -488,8 +488,7 @@ public class Actor : FTObject
         {
             // With both mouths present, one is hidden at random, each with even odds, leaving the
             // other showing.
-            float temp = Random.Range(0, 1.0f);
-            if (temp > 0.5f)
+            if (Random.Range(0, 1.0f) > 0.5f)
             {
                 _modelMouthSmile.active = false;
             }
@@ -583,10 +582,10 @@ public class Actor : FTObject
 		// children.
 		Transform[] children = GetComponentsInChildren<Transform>();
 		
-		foreach (Transform gameObject in children)
+		foreach (Transform child in children)
 		{
-			gameObject.gameObject.active = false;
-			_sleepingGameObjects.Add(gameObject.gameObject);
+			child.gameObject.active = false;
+			_sleepingGameObjects.Add(child.gameObject);
 		}
 		
 		_sleeping = true;
