@@ -849,8 +849,7 @@ public class ActorPlayer : Actor
 		if (!_isWinking)
 		{
 			_modelAnimation["Swim"].enabled = false;
-			float newZoomAmount = GameManager.Instance.GameCamera.NearZoom - zoomAmount;
-			GameManager.Instance.GameCamera.NearZoom = newZoomAmount;
+			GameManager.Instance.GameCamera.NearZoom -= zoomAmount;
 			
 			_preWinkPitch = GameManager.Instance.GameCamera.Pitch;
 			GameManager.Instance.GameCamera.Pitch = 10f;
@@ -921,29 +920,29 @@ public class ActorPlayer : Actor
 	
 	public void TurnToCam() {
 		Vector3 currentEuler = GetComponent<Rigidbody>().transform.eulerAngles;
-		int camController = 180;
-		currentEuler.y = Mathf.SmoothDamp(currentEuler.y, camController, ref _dampedVelocityYaw, animationTurnTime);
+		int targetYaw = 180;
+		currentEuler.y = Mathf.SmoothDamp(currentEuler.y, targetYaw, ref _dampedVelocityYaw, animationTurnTime);
 		Rigidbody.MoveRotation(Quaternion.Euler(0, currentEuler.y, _roll));
 		
 	}
 	
 	public void ForceFaceCam() {
-		int camController = 160;
-		Rigidbody.MoveRotation(Quaternion.Euler(0, camController, _roll));
+		int targetYaw = 160;
+		Rigidbody.MoveRotation(Quaternion.Euler(0, targetYaw, _roll));
 	}
 	
 	public void ForceFaceRight() {
-		int camController = 90;
-		Rigidbody.MoveRotation(Quaternion.Euler(0, camController, _roll));
+		int targetYaw = 90;
+		Rigidbody.MoveRotation(Quaternion.Euler(0, targetYaw, _roll));
 	}
 	
 	public void ReturnFromCam() {
 		Vector3 currentEuler = GetComponent<Rigidbody>().transform.eulerAngles;
-		int camController = 90;
+		int targetYaw = 90;
 		if (!IsFacingRight) {
-			camController = 270;
+			targetYaw = 270;
 		}
-		currentEuler.y = Mathf.SmoothDamp(currentEuler.y, camController, ref _dampedVelocityYaw, animationTurnTime/3);
+		currentEuler.y = Mathf.SmoothDamp(currentEuler.y, targetYaw, ref _dampedVelocityYaw, animationTurnTime/3);
 		Rigidbody.MoveRotation(Quaternion.Euler(0, currentEuler.y, _roll));
 		
 	}
@@ -1252,10 +1251,10 @@ public class ActorPlayer : Actor
 			// giving 13.5/s. Below about 133 the scalar stays at 0.3, giving 4.5/s.
 			float health_scalar = (Health/800f)*1.8f;//800 is the normal health amount
 			health_scalar = Mathf.Clamp(health_scalar, 0.3f, 1.5f);//Prevents the health drain from producing odd results in unforseen circumstances
-			float deathDelay = healthCostTime * health_scalar * -1;
+			float healthDrain = healthCostTime * health_scalar * -1;
 			// message is false so the per-frame drain does not send PlayerHealthChanged every
 			// frame. hurtstate is false so the drain never triggers Hurt.
-			BumpHealth(deathDelay * Time.deltaTime, false, false);
+			BumpHealth(healthDrain * Time.deltaTime, false, false);
 		}
 	}
 	
@@ -2592,8 +2591,7 @@ public class ActorPlayer : Actor
 		// This zooms in further than the wink. NearZoom is not restored here.
 		float zoomAmount = 7 - GameManager.Instance.LevelSettings.playerZoomsOffset;
 		
-		float newZoomAmount = GameManager.Instance.GameCamera.NearZoom - zoomAmount;
-		GameManager.Instance.GameCamera.NearZoom = newZoomAmount;
+		GameManager.Instance.GameCamera.NearZoom -= zoomAmount;
 		
 		GameManager.Instance.FadeOutGameMusic();
 		GameManager.Instance.HideTip();
@@ -2637,9 +2635,9 @@ public class ActorPlayer : Actor
 		// An empty effect list spawns nothing and returns null.
 		if (effect.Length > 0)
 		{
-			PFXController controller = ((GameObject)FTObject.Create(
+			PFXController controller = FTObject.Create(
 				effect[Random.Range(0, effect.Length)].gameObject,
-				GameManager.Instance.ParticleEffects, true)).GetComponent<PFXController>();
+				GameManager.Instance.ParticleEffects, true).GetComponent<PFXController>();
 			
 			controller.transform.position = source.transform.position;
 			controller.InitialisePFX();
@@ -2666,7 +2664,7 @@ public class ActorPlayer : Actor
 		if (sfx.Length > 0)
 		{
 			float sfxLevel = StatsManager.Instance.SfxLevel;
-			AudioMessage audioMessage = (AudioMessage)GameManager.Instance.AudioManager.Play(sfx[Random.Range(0, sfx.Length)], transform.position, sfxLevel, 1.0f, false);
+			AudioMessage audioMessage = GameManager.Instance.AudioManager.Play(sfx[Random.Range(0, sfx.Length)], transform.position, sfxLevel, 1.0f, false);
 			audioSource = audioMessage.SoundSource;
 		}
 		return audioSource;
@@ -2678,7 +2676,7 @@ public class ActorPlayer : Actor
 		AudioSource audioSource = new AudioSource();
 		if (sfx.Length > 0)
 		{
-			AudioMessage audioMessage = (AudioMessage)GameManager.Instance.AudioManager.Play(sfx[Random.Range(0, sfx.Length)], transform.position, volLevel, 1.0f, false);
+			AudioMessage audioMessage = GameManager.Instance.AudioManager.Play(sfx[Random.Range(0, sfx.Length)], transform.position, volLevel, 1.0f, false);
 			audioSource = audioMessage.SoundSource;
 		}
 		return audioSource;
@@ -2690,7 +2688,7 @@ public class ActorPlayer : Actor
 		if (sfx)
 		{
 			float sfxLevel = StatsManager.Instance.SfxLevel;
-			AudioMessage audioMessage = (AudioMessage)GameManager.Instance.AudioManager.Play(sfx, transform.position, sfxLevel, 1.0f, false);
+			AudioMessage audioMessage = GameManager.Instance.AudioManager.Play(sfx, transform.position, sfxLevel, 1.0f, false);
 			audioSource = audioMessage.SoundSource;
 		}
 		return audioSource;
@@ -2702,7 +2700,7 @@ public class ActorPlayer : Actor
 		AudioSource audioSource = new AudioSource();
 		if (sfx)
 		{
-			AudioMessage audioMessage = (AudioMessage)GameManager.Instance.AudioManager.Play(sfx, transform.position, volLevel, 1.0f, false);
+			AudioMessage audioMessage = GameManager.Instance.AudioManager.Play(sfx, transform.position, volLevel, 1.0f, false);
 			audioSource = audioMessage.SoundSource;
 		}
 		return audioSource;
@@ -2720,13 +2718,13 @@ public class ActorPlayer : Actor
 			// player's.
 			if (GameManager.Instance.LevelSettings.levelId == 5) {
 				GameObject oilRigObject = GameObject.Find("OilRig");
-				audioMessage = (AudioMessage)GameManager.Instance.AudioManager.Play(sfx, oilRigObject.transform.position, volLevel, 1.0f, true);
+				audioMessage = GameManager.Instance.AudioManager.Play(sfx, oilRigObject.transform.position, volLevel, 1.0f, true);
 			} else if (sfx) {	
-				audioMessage = (AudioMessage)GameManager.Instance.AudioManager.Play(sfx, transform.position, volLevel, 1.0f, true);
+				audioMessage = GameManager.Instance.AudioManager.Play(sfx, transform.position, volLevel, 1.0f, true);
 			}
 		} else if (sfx) {
 			
-			audioMessage = (AudioMessage)GameManager.Instance.AudioManager.Play(sfx, transform.position, volLevel, 1.0f, true);
+			audioMessage = GameManager.Instance.AudioManager.Play(sfx, transform.position, volLevel, 1.0f, true);
 		}
 		
 		return audioMessage;
@@ -2740,7 +2738,7 @@ public class ActorPlayer : Actor
 		
 		if (sfx)
 		{
-			audioMessage = (AudioMessage)GameManager.Instance.AudioManager.Play(sfx, transform.position, volLevel, 1.0f, true);
+			audioMessage = GameManager.Instance.AudioManager.Play(sfx, transform.position, volLevel, 1.0f, true);
 			audioSource = audioMessage.SoundSource;
 			audioSource.time = Random.Range(0f, sfx.length);
 		}
@@ -3088,9 +3086,9 @@ public class ActorPlayer : Actor
 	{
 		if (effect.Length > 0)
 		{
-			PFXController controller = ((GameObject)FTObject.Create(
+			PFXController controller = FTObject.Create(
 				effect[Random.Range(0, effect.Length)].gameObject,
-				GameManager.Instance.ParticleEffects, true)).GetComponent<PFXController>();
+				GameManager.Instance.ParticleEffects, true).GetComponent<PFXController>();
 			
 			controller.transform.position = source.transform.position;
 			controller.InitialisePFX();
