@@ -38,7 +38,7 @@ public class ActorCrocodile : AISimple
 	}
 
 
-    // Do nothing - this just overrides AbstractAI.Start
+    // Do nothing - this just overrides FTObject.Start
     protected override void Start() { }
 	
 	protected override void Update()
@@ -61,9 +61,9 @@ public class ActorCrocodile : AISimple
 					closeMouth();
 					// The bite sound plays from the player's audio source at half volume with a
 					// low pitch.
-					AudioSource ass = GameManager.Instance.Player.AudioPlaySingleVol(biteSound, 0.5f);
-					ass.maxDistance = 1;
-					ass.pitch = 0.4f;
+					AudioSource biteAudio = GameManager.Instance.Player.AudioPlaySingleVol(biteSound, 0.5f);
+					biteAudio.maxDistance = 1;
+					biteAudio.pitch = 0.4f;
 					_biting = false;
 					_activated = false;
 				}

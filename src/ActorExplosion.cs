@@ -94,18 +94,18 @@ public class ActorExplosion: Actor
 	
 	void OnTriggerEnter(Collider other)
 	{
-		Rigidbody ex = other.attachedRigidbody;
+		Rigidbody body = other.attachedRigidbody;
 		
-		if (ex)
+		if (body)
 		{
-			ex.AddExplosionForce(blastStrength, this.Transform.position, _blastRadius, blastUpwardsModifier);
+			body.AddExplosionForce(blastStrength, this.Transform.position, _blastRadius, blastUpwardsModifier);
 		}
 		
 		// Tagged bodies are locked to their current z after the push, keeping them in the play
 		// plane.
-		if (ex && other.gameObject.tag == "ExplosionConstrained")
+		if (body && other.gameObject.tag == "ExplosionConstrained")
 		{
-			ex.constraints = RigidbodyConstraints.FreezePositionZ;
+			body.constraints = RigidbodyConstraints.FreezePositionZ;
 		}
 	}
 }

@@ -31,17 +31,17 @@ public class ActorMineFish : AISimple {
         if (_activated) {
             _countdown -= Time.deltaTime;
             minefishFollower.transform.position = transform.position;
-            Vector3 _counterPosition = transform.position;
+            Vector3 counterPosition = transform.position;
             // The label's height above the fish depends on which scenario object is assigned.
             if(containerDisaster != null) {
-                 _counterPosition.y += 7.5f;
+                 counterPosition.y += 7.5f;
             } else if(nuclearComplex != null) {
-                 _counterPosition.y += 3;
+                 counterPosition.y += 3;
             }
             else{
-                 _counterPosition.y += 0.5f;
+                 counterPosition.y += 0.5f;
             }
-            counterObject.transform.position = _counterPosition;
+            counterObject.transform.position = counterPosition;
             // Each band of one second shows a single digit. Text and the tick sound are only
             // updated when the digit changes, so the tick plays once per second, not every frame.
             if (_countdown > 9.0f) {
@@ -114,8 +114,8 @@ public class ActorMineFish : AISimple {
                 if (counterText.Text != "") {
                     counterText.Text = "";
                 }
-                GameObject ex = Create(explosion.gameObject, GameManager.Instance.Effects, true);
-                ex.transform.position = Transform.position; 
+                GameObject explosionObject = Create(explosion.gameObject, GameManager.Instance.Effects, true);
+                explosionObject.transform.position = Transform.position; 
                 if (loseContraintObject != null){
                     Object.Destroy(loseContraintObject.gameObject);
                 } 
