@@ -293,7 +293,7 @@ public class CRPath : MonoBehaviour
 	/// </summary>
 	private float GetReparametrizedT(float s)
 	{
-		float among = 0f;
+		float lengthError = 0f;
 
 		float t = s;
 		s *= pathLength;
@@ -301,17 +301,17 @@ public class CRPath : MonoBehaviour
 		// Iterate to find reparameterized t value 
 		for (var i = reparameteriseIterations; i > 0; i--)
 		{
-			among = GetArcLength(t) - s;
-			if (Mathf.Abs(among) < 0.02f)
+			lengthError = GetArcLength(t) - s;
+			if (Mathf.Abs(lengthError) < 0.02f)
 			{
 				return t;
 			}
 			Vector3 vel = GetVelocity(t);
-			t -= among / vel.magnitude / (reparameteriseIterations - i + 1);
+			t -= lengthError / vel.magnitude / (reparameteriseIterations - i + 1);
 			t = Mathf.Clamp01(t);
 		}
 
-		Debug.LogWarning(PathName + " - Excessive iterations. Final distance error: " + among + " >>> Increase Reparameterise Iterations or adjust control points or curve");
+		Debug.LogWarning(PathName + " - Excessive iterations. Final distance error: " + lengthError + " >>> Increase Reparameterise Iterations or adjust control points or curve");
 		return t;
 
 	}

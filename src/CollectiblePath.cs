@@ -17,7 +17,7 @@ public class CollectiblePath : MonoBehaviour
 
 	/// <summary>
 	/// Spreads NumberOfCollectibles evenly along the path by arc length. Only every
-	/// decimalToInteger-th item is active, up to ceil(activePcent*N), and only while the global
+	/// activeStride-th item is active, up to ceil(activePcent*N), and only while the global
 	/// active count stays under maxStars. The rest are spawned already collected.
 	/// </summary>
 	public void InitCollectibles(float activePcent, int maxStars)
@@ -29,8 +29,8 @@ public class CollectiblePath : MonoBehaviour
 		// stride is 3, so items 3, 6 and 9 are active. An activePcent of 0 makes totalCount 0 and
 		// the ratio divides by zero.
 		int totalCount = Mathf.CeilToInt(totalActive);
-		float numbNote = (float)NumberOfCollectibles / (float)totalCount;
-		int decimalToInteger =  Mathf.FloorToInt(numbNote);
+		float activeRatio = (float)NumberOfCollectibles / (float)totalCount;
+		int activeStride =  Mathf.FloorToInt(activeRatio);
 
 
 		//Clear collectibles
@@ -48,7 +48,7 @@ public class CollectiblePath : MonoBehaviour
         {
             float placementPercent = Mathf.Min(pointMarker / _path.pathLength, 1);
             GameObject newCollectible;
-			if (((i % decimalToInteger) == 0) && (activeCounter < totalCount) && (stats.ActiveStars < maxStars))
+			if (((i % activeStride) == 0) && (activeCounter < totalCount) && (stats.ActiveStars < maxStars))
 			{
 				newCollectible = Instantiate(CollectibleObj, _path.GetPointD(placementPercent), Quaternion.identity) as GameObject;
 				stats.ActiveStars++;
@@ -69,12 +69,12 @@ public class CollectiblePath : MonoBehaviour
 
 	public void deleteCollectibles()
 	{
-		Collectible[] allPowersLevel = GetComponentsInChildren<Collectible>();
+		Collectible[] collectibles = GetComponentsInChildren<Collectible>();
 		
-		foreach (Collectible curPower in allPowersLevel) {
+		foreach (Collectible collectible in collectibles) {
 			// Destroy is deferred until the end of the frame, so the old children still exist
 			// while the new ones are being created.
-			Destroy(curPower.gameObject);	
+			Destroy(collectible.gameObject);	
 		}
 	
 	}
