@@ -18,7 +18,7 @@ public class TextureTicker : MonoBehaviour
 	
 	private float _targetTime;
 	
-	private RenderQueue rQu;
+	private RenderQueue _renderQueue;
 	
 	void Start() 
 	{
@@ -28,7 +28,7 @@ public class TextureTicker : MonoBehaviour
 		}
 		
 		_targetTime = FTCore.Instance.Time;
-		rQu = GetComponent<RenderQueue>();
+		_renderQueue = GetComponent<RenderQueue>();
 	}
 	
 	void Update() 
@@ -63,7 +63,7 @@ public class TextureTicker : MonoBehaviour
 		_lastIndex = i;
 		
 		
-		if (rQu != null) rQu.ForceRenderQueue();
+		if (_renderQueue != null) _renderQueue.ForceRenderQueue();
 		
 		// When looping is off, it stops on the last frame. PlayTicker resumes from the current
 		// time-based index, not from frame 0.
