@@ -6,17 +6,17 @@ public class RenderQueue : MonoBehaviour {
     public int renderQueueModifier;
 
     int _initialValue;
-	Renderer _hasRenderer;
+	Renderer _renderer;
 
 	void Start () 
 	{
-		_hasRenderer = gameObject.GetComponent<Renderer>();
-	    if (_hasRenderer != null)
+		_renderer = gameObject.GetComponent<Renderer>();
+	    if (_renderer != null)
         {
             // Reading .material creates a per-renderer material copy, so the offset does not
             // change the shared material.
-            _initialValue = _hasRenderer.material.renderQueue;
-            _hasRenderer.material.renderQueue = _hasRenderer.material.renderQueue + renderQueueModifier;
+            _initialValue = _renderer.material.renderQueue;
+            _renderer.material.renderQueue = _renderer.material.renderQueue + renderQueueModifier;
         }
 
 	}
@@ -25,9 +25,9 @@ public class RenderQueue : MonoBehaviour {
     {
 	    // Resets from the queue captured in Start, so repeated calls do not add the offset more
 	    // than once.
-	    if (_hasRenderer != null)
+	    if (_renderer != null)
         {
-            _hasRenderer.material.renderQueue = _initialValue + renderQueueModifier;
+            _renderer.material.renderQueue = _initialValue + renderQueueModifier;
         }
     }
 
