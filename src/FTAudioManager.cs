@@ -54,7 +54,7 @@ public class FTAudioManager : FTObject
         }
 
         //get a free sound channel
-        int freeChannel = GetFreeChannelGMethod();
+        int freeChannel = GetFreeChannel();
         if (freeChannel == -1)
         {
             Debug.Log("**************** NO CHANNELS AVAILABLE ****************** ");
@@ -87,7 +87,7 @@ public class FTAudioManager : FTObject
     /// the first non-looping one even if playing, cutting it off. Returns -1 only when every other
     /// channel loops.
     /// </summary>
-    private int GetFreeChannelGMethod()
+    private int GetFreeChannel()
     {
       int index = 0;
       
