@@ -13,7 +13,7 @@ public class FTCore : MonoBehaviour
     private GameObject _systemObject;
     public InputManager inputManager;
     private GameObject _loadingAnimationPrefab;
-    public static Vector2 assetResolution = new Vector2((float) Screen.width, (float) Screen.height);
+    public static Vector2 assetResolution = new Vector2(Screen.width, Screen.height);
     private object _sceneMessage;
     private FTObject _dataLoadingAnim;
     private int _dataLoadingCount;
@@ -28,7 +28,7 @@ public class FTCore : MonoBehaviour
     public Canvas CoreCanvas;
     private GameObject _vignette;
     private Perlin _perlin;
-    public static Vector2 halfResolution = new Vector2((float) (Screen.width / 2), (float) (Screen.height / 2));
+    public static Vector2 halfResolution = new Vector2(Screen.width / 2, Screen.height / 2);
     private int _lastTip = 0;
     private Aspect _aspect;
     public enum Aspect
@@ -83,8 +83,7 @@ public class FTCore : MonoBehaviour
     {
         get
         {
-            UnityEngine.UI.Image image = this._vignette.GetComponent<UnityEngine.UI.Image>() as UnityEngine.UI.Image;
-            return image;
+            return this._vignette.GetComponent<UnityEngine.UI.Image>();
         }
     }
 
@@ -140,8 +139,7 @@ public class FTCore : MonoBehaviour
     {
         get
         {
-            MenuMessage sceneMessage = (MenuMessage) this._sceneMessage;
-            return sceneMessage;
+            return (MenuMessage) this._sceneMessage;
         }
     }
 
@@ -153,12 +151,12 @@ public class FTCore : MonoBehaviour
     {
         if ((FTCore._instance == null) && !_destroyed)
         {
-            GameObject launchSettings = GameObject.Find("_Launcher").GetComponent<FTLaunchSettings>().systemObject;
-            GameObject obj3 = (GameObject) UnityEngine.Object.Instantiate(launchSettings);
-            obj3.name = "_System";
-            FTCore._instance = obj3.GetComponent<FTCore>();
-            FTCore._instance._systemObject = obj3;
-            UnityEngine.Object.DontDestroyOnLoad(obj3);
+            GameObject systemPrefab = GameObject.Find("_Launcher").GetComponent<FTLaunchSettings>().systemObject;
+            GameObject systemObject = UnityEngine.Object.Instantiate(systemPrefab);
+            systemObject.name = "_System";
+            FTCore._instance = systemObject.GetComponent<FTCore>();
+            FTCore._instance._systemObject = systemObject;
+            UnityEngine.Object.DontDestroyOnLoad(systemObject);
             Locale.GetSystemLanguage();
         }
     }
@@ -243,10 +241,10 @@ public class FTCore : MonoBehaviour
             {
                 this._dataLoadingCount = 0;
             }
-            AnimateLoader _load = this._dataLoadingAnim.GetComponent<AnimateLoader>();
-            _load.HideSpecialType();
-            _load.RemoveWiseFish();
-            _load.ShowDetails(false);
+            AnimateLoader loader = this._dataLoadingAnim.GetComponent<AnimateLoader>();
+            loader.HideSpecialType();
+            loader.RemoveWiseFish();
+            loader.ShowDetails(false);
             // StopAniRender runs from iTween's oncomplete once the 0.2 s fade finishes.
             this.FadeOutBg();
         }
@@ -357,8 +355,8 @@ public class FTCore : MonoBehaviour
     {
         Camera camera = Camera.main;
         iTween.Stop(camera.gameObject);
-        GameCamera component = camera.GetComponent<GameCamera>();
-        component.enabled = false;
+        GameCamera gameCamera = camera.GetComponent<GameCamera>();
+        gameCamera.enabled = false;
         camera.fov = 60f;
         Transform transform = camera.transform;
         transform.parent.position = new Vector3(-4605.862f, -206.2354f, -400f);
