@@ -155,20 +155,20 @@ public class GameManager : MonoBehaviour
 		switch (levelType)
 		{
 		case LevelType.Speed:
-			hudInstance = (GameObject) Instantiate(prefabSpeedHud.gameObject);
+			hudInstance = Instantiate(prefabSpeedHud.gameObject);
 			break;
 
 		case LevelType.Disaster:
-			hudInstance = (GameObject) Instantiate(prefabDisasterHud.gameObject);
+			hudInstance = Instantiate(prefabDisasterHud.gameObject);
 			break;
 
 		case LevelType.Normal:
-			hudInstance = (GameObject) Instantiate(prefabNormalHud.gameObject);
+			hudInstance = Instantiate(prefabNormalHud.gameObject);
 			break;
 
 		// Level types not handled above, including None, get the normal HUD.
 		default:
-			hudInstance = (GameObject) Instantiate(prefabNormalHud.gameObject);
+			hudInstance = Instantiate(prefabNormalHud.gameObject);
 			break;
 		}
 
@@ -362,7 +362,7 @@ public class GameManager : MonoBehaviour
 		// so the resets here happen once per start or restart.
 		case States.Spawn:
 			{
-				getPossKillsReset();
+				ResetActorsAndCollectibles();
 				StatsManager.Instance.StartLevel (); // Start level timer
 				HudManager.Instance.ResetHud();
 				StartLevelIntro();
@@ -537,7 +537,7 @@ public class GameManager : MonoBehaviour
 	}
 
 	// Reset and stop all AI
-	void getPossKillsReset()
+	void ResetActorsAndCollectibles()
 	{
 		// Fish
 		GameObject shoals = GameObject.Find("Shoals");
@@ -585,11 +585,11 @@ public class GameManager : MonoBehaviour
 			}
 		}
 
-		GameObject cocGroups = GameObject.Find("StaticCrocodiles");
-		if (cocGroups)
+		GameObject crocGroups = GameObject.Find("StaticCrocodiles");
+		if (crocGroups)
 		{
 			// Reset stationary AI
-			AISpawner[] aiSpawners = cocGroups.GetComponentsInChildren<AISpawner>();
+			AISpawner[] aiSpawners = crocGroups.GetComponentsInChildren<AISpawner>();
 			foreach (AISpawner aiSpawner in aiSpawners)
 			{
 				aiSpawner.ForceSleepActors();
@@ -768,8 +768,8 @@ public class GameManager : MonoBehaviour
 
 		// Make the logo fadeOut
 		Image logoInstance = GameObject.FindGameObjectWithTag("Logo").GetComponent<Image>();
-		Tween levelCounterFade = logoInstance.DOFade(0, 0.2f); // fadeOut the logo
-		levelCounterFade.SetDelay(4);
+		Tween logoFade = logoInstance.DOFade(0, 0.2f); // fadeOut the logo
+		logoFade.SetDelay(4);
 		Messenger.Invoke("PlayerGameStart");  // Tell Stats Manager to reset game started flag
 	}
 
@@ -1090,8 +1090,8 @@ public class GameManager : MonoBehaviour
 
 		// Make the logo fade back in
 		Image logoInstance = GameObject.FindGameObjectWithTag("Logo").GetComponent<Image>();
-		Tween levelCounterFade = logoInstance.DOFade(1, 0.2f); // fadeIn the logo
-		levelCounterFade.SetDelay(2);
+		Tween logoFade = logoInstance.DOFade(1, 0.2f); // fadeIn the logo
+		logoFade.SetDelay(2);
 	}
 
 	void UpdateLevelComplete()
@@ -1141,8 +1141,8 @@ public class GameManager : MonoBehaviour
 		// Make the logo fade back in
 		Image logoInstance = GameObject.FindGameObjectWithTag("Logo").GetComponent<Image>();
 		DOTween.Kill(logoInstance);
-		Tween levelCounterFade = logoInstance.DOFade(1, 0.2f); // fadeIn the logo
-		levelCounterFade.SetDelay(0.5f);
+		Tween logoFade = logoInstance.DOFade(1, 0.2f); // fadeIn the logo
+		logoFade.SetDelay(0.5f);
 
 		_exiting = true;
 
@@ -1230,8 +1230,8 @@ public class GameManager : MonoBehaviour
 		// Make the logo fade back in
 		Image logoInstance = GameObject.FindGameObjectWithTag("Logo").GetComponent<Image>();
 		DOTween.Kill(logoInstance);
-		Tween levelCounterFade = logoInstance.DOFade(1, 0.2f); // fadeIn the logo
-		levelCounterFade.SetDelay(0.5f);
+		Tween logoFade = logoInstance.DOFade(1, 0.2f); // fadeIn the logo
+		logoFade.SetDelay(0.5f);
 
 		_restarting = true;
 
@@ -1305,8 +1305,8 @@ public class GameManager : MonoBehaviour
 			// Make the logo fade back in
 			Image logoInstance = GameObject.FindGameObjectWithTag("Logo").GetComponent<Image>();
 			DOTween.Kill(logoInstance);
-			Tween levelCounterFade = logoInstance.DOFade(1, 0.2f); // fadeIn the logo
-			levelCounterFade.SetDelay(0.5f);
+			Tween logoFade = logoInstance.DOFade(1, 0.2f); // fadeIn the logo
+			logoFade.SetDelay(0.5f);
 			
 			// go to next level
 			FTCore.Instance.LoadScene(nextLevel, null);
