@@ -334,9 +334,7 @@ public class StatsManager : MonoBehaviour
 			int levIndex = GameManager.Instance.LevelSettings.levelId - 1;
 			SaveLevel svLev = GetSavedLevel(levIndex);
 			int prevCol = svLev.HoopsCollectedIds.Count; 
-			int c = ((_hoopsInLevel - _hoops) + prevCol); 
-			
-			return c;
+			return ((_hoopsInLevel - _hoops) + prevCol);
 		}
 	}
 	
@@ -348,9 +346,7 @@ public class StatsManager : MonoBehaviour
 			int levIndex = GameManager.Instance.LevelSettings.levelId - 1;
 			SaveLevel svLev = GetSavedLevel(levIndex);
 			int prevCol = svLev.Stars; 
-			int c = ((_starsInLevel - _stars) + prevCol); 
-			
-			return c; 
+			return ((_starsInLevel - _stars) + prevCol);
 		}
 	}
 	
@@ -431,19 +427,19 @@ public class StatsManager : MonoBehaviour
 	{
 		get 
 		{ 
-			int _totalScore = 0;
+			int totalScore = 0;
 			
 			if (_savedLevels == null)
 			{
 				SetupStats();
-				return _totalScore;
+				return totalScore;
 			}
 			
 			for (int i = 0; i < _savedLevels.Count; i++) 
 			{
-				_totalScore += _savedLevels[i].Score;
+				totalScore += _savedLevels[i].Score;
 			}
-			return _totalScore;
+			return totalScore;
 		}
 	}
 	
@@ -454,22 +450,22 @@ public class StatsManager : MonoBehaviour
 	{
 		get 
 		{ 
-			float _totalTime = 0.0f;
+			float totalTime = 0.0f;
 			
 			if (_savedLevels == null)
 			{
 				SetupStats();
-				return _totalTime;
+				return totalTime;
 			}
 			
 			for (int i = 0; i < _savedLevels.Count; i++) 
 			{
 				if (_savedLevels[i].Type == LevelTypes.LevelKinds.Speed)
 				{
-					_totalTime += _savedLevels[i].LevelTime;
+					totalTime += _savedLevels[i].LevelTime;
 				}
 			}
-			return _totalTime;
+			return totalTime;
 		}
 	}
 	
@@ -477,22 +473,22 @@ public class StatsManager : MonoBehaviour
 	{
 		get 
 		{ 
-			int _totalMedals = 0;
+			int totalMedals = 0;
 			
 			if (_savedLevels == null)
 			{
 				SetupStats();
-				return _totalMedals;
+				return totalMedals;
 			}
 			
 			for (int i = 0; i < _savedLevels.Count; i++) 
 			{
 				if (_savedLevels[i].Medal == MedalType.Bronze) 
 				{
-					_totalMedals++;
+					totalMedals++;
 				}
 			}
-			return _totalMedals;
+			return totalMedals;
 		}
 	}
 	
@@ -500,22 +496,22 @@ public class StatsManager : MonoBehaviour
 	{
 		get 
 		{ 
-			int _totalMedals = 0;
+			int totalMedals = 0;
 
 			if (_savedLevels == null)
 			{
 				SetupStats();
-				return _totalMedals;
+				return totalMedals;
 			}
 			
 			for (int i = 0; i < _savedLevels.Count; i++) 
 			{
 				if (_savedLevels[i].Medal == MedalType.Silver) 
 				{
-					_totalMedals++;
+					totalMedals++;
 				}
 			}
-			return _totalMedals;
+			return totalMedals;
 		}
 	}
 	
@@ -523,22 +519,22 @@ public class StatsManager : MonoBehaviour
 	{
 		get 
 		{ 
-			int _totalMedals = 0;
+			int totalMedals = 0;
 		
 			if (_savedLevels == null)
 			{
 				SetupStats();
-				return _totalMedals;
+				return totalMedals;
 			}
 		
 			for (int i = 0; i < _savedLevels.Count; i++) 
 			{
 				if (_savedLevels[i].Medal == MedalType.Gold)
 				{
-					_totalMedals++;
+					totalMedals++;
 				}
 			}
-			return _totalMedals;
+			return totalMedals;
 		}
 	}
 	
@@ -751,8 +747,8 @@ public class StatsManager : MonoBehaviour
 		bool hasAllGolds = true;
 		int hasAllItems = 0;
 		
-		int[] zn1Hp =  LevelCollectibles.Zone1Hoops;
-		int[] zn1St = LevelCollectibles.Zone1Stars;
+		int[] zoneHoops =  LevelCollectibles.Zone1Hoops;
+		int[] zoneStars = LevelCollectibles.Zone1Stars;
 		
 		int numOfCompletedLevels = 0;
 		
@@ -768,26 +764,26 @@ public class StatsManager : MonoBehaviour
 			// Level id 11 gives zone (10 / 8) = 1 and position 10 - 8 = 2 within that zone. Zone 0
 			// uses the zone 1 arrays set before the loop.
 			int zoneId = (_savedLevels[i].LevelId - 1) / ZONE_LEVELS;
-			int levelId = ((_savedLevels[i].LevelId - 1) - (zoneId * ZONE_LEVELS));
+			int levelInZone = ((_savedLevels[i].LevelId - 1) - (zoneId * ZONE_LEVELS));
 			
 			switch (zoneId)
 			{
 				case 1:
-					zn1Hp =  LevelCollectibles.Zone2Hoops;
-					zn1St = LevelCollectibles.Zone2Stars;
+					zoneHoops =  LevelCollectibles.Zone2Hoops;
+					zoneStars = LevelCollectibles.Zone2Stars;
 					break;
 				case 2:
-					zn1Hp =  LevelCollectibles.Zone3Hoops;
-					zn1St = LevelCollectibles.Zone3Stars;
+					zoneHoops =  LevelCollectibles.Zone3Hoops;
+					zoneStars = LevelCollectibles.Zone3Stars;
 					break;
 				case 3:
-					zn1Hp =  LevelCollectibles.Zone4Hoops;
-					zn1St = LevelCollectibles.Zone4Stars;
+					zoneHoops =  LevelCollectibles.Zone4Hoops;
+					zoneStars = LevelCollectibles.Zone4Stars;
 					break;
 			}
 			if (_savedLevels[i].Type == LevelTypes.LevelKinds.Normal)
 			{
-				if (_savedLevels[i].Hoops == zn1Hp[levelId] && _savedLevels[i].Stars == zn1St[levelId])
+				if (_savedLevels[i].Hoops == zoneHoops[levelInZone] && _savedLevels[i].Stars == zoneStars[levelInZone])
 				{
 					hasAllItems++;
 				}
@@ -979,7 +975,7 @@ public class StatsManager : MonoBehaviour
 	// break down the level objects to save form
 	void SetUpInitialLevelsSave()
 	{
-		List<SaveLevel> _saveLevels = new List<SaveLevel>();
+		List<SaveLevel> saveLevels = new List<SaveLevel>();
 
 		LevelTypes.LevelKinds[] zoneLayout;
 		
@@ -1026,14 +1022,14 @@ public class StatsManager : MonoBehaviour
 				sLevel.Medal = MedalType.None;
 				sLevel.HoopsCollectedIds = new List<int>();
 				
-				_saveLevels.Add(sLevel);
+				saveLevels.Add(sLevel);
 				curLevel++;
 			}
 			
 		}
 		
-		_savedLevels = _saveLevels;
-		SerializeLevelsToXML(_saveLevels);
+		_savedLevels = saveLevels;
+		SerializeLevelsToXML(saveLevels);
 	}
 	
 	/// <summary>
