@@ -381,14 +381,14 @@ public class GameCamera : MonoBehaviour
         _defaultPitchFocusTime = pitchFocusTime;
 
         // Sort out left edge
-        GameObject cleg = GameObject.FindWithTag("CameraLeftEdge");
-        if (cleg)
+        GameObject leftEdgeMarker = GameObject.FindWithTag("CameraLeftEdge");
+        if (leftEdgeMarker)
         {
             // The marker's right side becomes the hard left limit. The marker is then destroyed,
             // so the lookup runs only once.
-            _leftEdgeReal = cleg.GetComponent<Collider>().bounds.max.x;
+            _leftEdgeReal = leftEdgeMarker.GetComponent<Collider>().bounds.max.x;
             _leftEdge = _leftEdgeReal - _leftEdgeIntroOffSet;
-            Destroy(cleg);
+            Destroy(leftEdgeMarker);
         }
         else
         {
@@ -655,20 +655,20 @@ public class GameCamera : MonoBehaviour
 
         // Pitch calculation
         float targetpitch = _targetPitch;
-        // A positive altitude means the camera is below the water surface. At zero or below, the
+        // A positive depth means the camera is below the water surface. At zero or below, the
         // camera is in the air.
-        float altitiude = _waterSurface - pos.y;
-        if (altitiude <= 0f)
+        float depth = _waterSurface - pos.y;
+        if (depth <= 0f)
         {
             // Above the surface, pitch blends from 0 to inAirTargetPitch over inAirRolloff metres.
             // With the defaults, 4 m above the water gives -10 * 0.5 = -5 degrees.
-            targetpitch = inAirTargetPitch * Mathf.Clamp01(-altitiude / inAirRolloff);
+            targetpitch = inAirTargetPitch * Mathf.Clamp01(-depth / inAirRolloff);
         }
-        else if (altitiude < _waterRolloff)
+        else if (depth < _waterRolloff)
         {
             // Just under the surface, pitch fades towards 0 so that it meets the in-air value
             // without a jump. Halfway through _waterRolloff, the pitch is half of _targetPitch.
-            targetpitch *= altitiude / _waterRolloff;
+            targetpitch *= depth / _waterRolloff;
         }
         _currentPitch = Mathf.SmoothDampAngle(_currentPitch, targetpitch, ref _smoothPitch, pitchFocusTime);
 
@@ -894,14 +894,14 @@ public class GameCamera : MonoBehaviour
 
         // Pitch calculation
         float targetpitch = _targetPitch;
-        float altitiude = _waterSurface - pos.y;
-        if (altitiude <= 0f)
+        float depth = _waterSurface - pos.y;
+        if (depth <= 0f)
         {
-            targetpitch = inAirTargetPitch * Mathf.Clamp01(-altitiude / inAirRolloff);
+            targetpitch = inAirTargetPitch * Mathf.Clamp01(-depth / inAirRolloff);
         }
-        else if (altitiude < _waterRolloff)
+        else if (depth < _waterRolloff)
         {
-            targetpitch *= altitiude / _waterRolloff;
+            targetpitch *= depth / _waterRolloff;
         }
         _currentPitch = Mathf.SmoothDampAngle(_currentPitch, targetpitch, ref _smoothPitch,  pitchFocusTime);
 
