@@ -205,13 +205,13 @@ public class WaterSurface : MonoBehaviour
 					// frames. The edge vertices are moved against pos.x so the strip's ends stay
 					// at the water's width while the layer slides.
 					Vector3[] vertices = waveVertices[i];
-						float waterHalfWidth = -_waterWidth / 2;
+						float leftEdge = -_waterWidth / 2;
 						float rightEdge = _waterWidth / 2;
 
-						waterHalfWidth -= pos.x;
-						vertices[0].x = waterHalfWidth;
-						vertices[1].x = waterHalfWidth;
-						vertices[2].x = waterHalfWidth;
+						leftEdge -= pos.x;
+						vertices[0].x = leftEdge;
+						vertices[1].x = leftEdge;
+						vertices[2].x = leftEdge;
 
 						rightEdge -= pos.x;
 						// The last three vertices are the right-edge column: crest, surface base
@@ -504,7 +504,7 @@ public class WaterSurface : MonoBehaviour
 		for(int i = fullTiles; i >= 0; --i)
 		{
 			
-			uvs[index++] = new Vector2(u,0.010f);	
+			uvs[index++] = new Vector2(u,UV_EDGE_FIX);	
 			uvs[index++] = new Vector2(u,0.990f);		
 			
 			++u;
