@@ -154,7 +154,7 @@ using UnityEngine;
 	/// </summary>
 	private void tryAgain()
     {
-		GameObject fish = Object.Instantiate(MinefishRespawn) as GameObject;
+		GameObject fish = Object.Instantiate(MinefishRespawn);
 		fish.transform.position = _mineFishPosition;
 		
 		ActorMineFish child_mf = fish.GetComponent<ActorMineFish>();

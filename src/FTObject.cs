@@ -339,7 +339,7 @@ public class FTObject : MonoBehaviour
 
     public static GameObject Create(GameObject original, FTScreen screen = null)
     {
-        GameObject go = (GameObject)Object.Instantiate(original);
+        GameObject go = Object.Instantiate(original);
 
         if (!go)
             return null;
@@ -368,7 +368,7 @@ public class FTObject : MonoBehaviour
 
     public static GameObject Create(GameObject original, GameObject parent, bool reset_translation = true)
     {
-        GameObject go = (GameObject)Object.Instantiate(original);
+        GameObject go = Object.Instantiate(original);
 
         if (!go)
             return null;

@@ -166,7 +166,7 @@ public class NuclearComplex : MonoBehaviour
 	/// </summary>
 	private void tryAgain()
     {
-		GameObject fish = Object.Instantiate(MinefishRespawn) as GameObject;
+		GameObject fish = Object.Instantiate(MinefishRespawn);
 		
 		ActorMineFish child_mf = fish.GetComponent<ActorMineFish>();
 		

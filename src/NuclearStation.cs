@@ -62,7 +62,7 @@ public class NuclearStation : MonoBehaviour
 			
 			if (EmitterObject)
 			{
-				GameObject emitter = Object.Instantiate(EmitterObject) as GameObject;
+				GameObject emitter = Object.Instantiate(EmitterObject);
 				
 				explosionOffset.z -= 3.0f;
 				emitter.transform.position = explosionOffset;

@@ -34,7 +34,7 @@ public class ScoreBoard : MonoBehaviour
 		if (_scoreboard_graphic == null)
 			return;
 
-		_go_scoreboard_graphic = (GameObject)Object.Instantiate(_scoreboard_graphic);
+		_go_scoreboard_graphic = Object.Instantiate(_scoreboard_graphic);
 		_go_scoreboard_graphic.transform.position = _position;
 		_go_scoreboard_graphic.transform.parent = container.transform;
 

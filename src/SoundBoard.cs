@@ -56,7 +56,7 @@ public class SoundBoard: MonoBehaviour{
 			position.z-=zrand;
 		}
 
-		go_soundboard_graphic = (GameObject)Instantiate(soundboard_graphic);
+		go_soundboard_graphic = Instantiate(soundboard_graphic);
 		go_soundboard_graphic.transform.position=position;
 		go_soundboard_graphic.transform.parent=parent.transform;
 		go_soundboard_graphic.transform.Rotate(0.0f,0.0f,UnityEngine.Random.Range(-rotationRange,rotationRange));

@@ -36,7 +36,7 @@ public class SoundBoardEnemy: MonoBehaviour{
 		GameObject parent = GameManager.Instance.SoundBoards;
 
 		// soundboard_graphic has no fallback here and must not be null.
-		go_soundboard_graphic = (GameObject)Instantiate(soundboard_graphic);
+		go_soundboard_graphic = Instantiate(soundboard_graphic);
 		go_soundboard_graphic.transform.position=position;
 		go_soundboard_graphic.transform.parent=parent.transform;
 		go_soundboard_graphic.transform.Rotate(0.0f,0.0f,UnityEngine.Random.Range(-rotationRange,rotationRange));
