@@ -11,8 +11,8 @@ public class CustomMaterial : MonoBehaviour
         // renderer's own colour. Reading .material gives that renderer its own material copy.
         if (color != Color.clear)
         {
-            var s = GetComponentInChildren<Renderer>();
-            s.material.SetColor("_Color", color);
+            var childRenderer = GetComponentInChildren<Renderer>();
+            childRenderer.material.SetColor("_Color", color);
         }
     }
 }
