@@ -513,8 +513,7 @@ public class InputManager : MonoBehaviour
     {
         Vector2 v = touchMoving - touchStart;
         _dragMagnitude = v.magnitude;
-        float newAngle = Mathf.Atan2(v.y, v.x) * Mathf.Rad2Deg;
-        _newAngle = newAngle;
+        _newAngle = Mathf.Atan2(v.y, v.x) * Mathf.Rad2Deg;
 
         // Drag length is scaled so 350 pixels places the marker at its full 140 radius; the marker
         // stays at least 5 away.
