@@ -120,7 +120,7 @@ public class MobileLeaderBoard : MonoBehaviour
 	void LeaderBoardScoresDownloaded(LeaderboardScoresDownloaded scoresDownloaded, bool isFound)
 	{
 		LeaderboardEntry[] entryArray = new LeaderboardEntry[scoresDownloaded.EntryCount];
-		int[] details = new int[(int)scoresDownloaded.EntryCount];
+		int[] details = new int[scoresDownloaded.EntryCount];
 	}
 	void LeaderBoardScoreUserDownloaded(LeaderboardScoresDownloaded scoresDownloaded, bool isFound)
 	{
