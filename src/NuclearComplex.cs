@@ -198,11 +198,11 @@ public class NuclearComplex : MonoBehaviour
 
 		fish.transform.localScale = new Vector3(scale, scale, scale);
 		
-		Rigidbody rigide = fish.GetComponent<Rigidbody>();
+		Rigidbody fishBody = fish.GetComponent<Rigidbody>();
 		// Clears leftover motion from the prefab before the fish is released.
-		rigide.velocity = rigide.angularVelocity = Vector3.zero;
-		rigide.isKinematic = true;
-		rigide.isKinematic = false;
+		fishBody.velocity = fishBody.angularVelocity = Vector3.zero;
+		fishBody.isKinematic = true;
+		fishBody.isKinematic = false;
 		
 		child_mf.nuclearComplex = this;
 		child_mf.counterObject = mfCounterObject;
