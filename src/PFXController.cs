@@ -5,24 +5,24 @@ public class PFXController : FTObject
 	/// <summary>
 	/// Each animator's colour keys are replaced by Recolour, keeping only their alpha.
 	/// </summary>
-	public ParticleAnimator[] _fxToRecolour;		//  ”the array of affected animators
-	public Transform[] _fxToScale;					//	”the array of affected transforms
+	public ParticleAnimator[] _fxToRecolour;		//  the array of affected animators
+	public Transform[] _fxToScale;					//	the array of affected transforms
 	public ParticleEmitter[] _constantEmitters;
 	
-	public bool followPlayer;			//	”followPlayer takes precedence over followTarget, if both are on.
-	public bool followTarget;			//	”how the particle should track stuff/target emitters to their target
-	public float objectFollowTime = 1.0f;		//	”the time for how long itll stick around
+	public bool followPlayer;			//	followPlayer takes precedence over followTarget, if both are on.
+	public bool followTarget;			//	how the particle should track stuff/target emitters to their target
+	public float objectFollowTime = 1.0f;		//	the time for how long itll stick around
 	
-	private GameObject _followObject;			//	”the object being followed when followTarget is on
-	private float _followTime = 0.0f;			//	”time at which the particle will end following the player
-	private float _destroyTime = 0.0f;			//	”time at which the particle will destroy itself
-	private Vector3 _originOffset;		//	”if there is an object then save the offset from it
-	private bool _isFollowing = false;			//	”used to determine if the prefab is currently following a gameobject
+	private GameObject _followObject;			//	the object being followed when followTarget is on
+	private float _followTime = 0.0f;			//	time at which the particle will end following the player
+	private float _destroyTime = 0.0f;			//	time at which the particle will destroy itself
+	private Vector3 _originOffset;		//	if there is an object then save the offset from it
+	private bool _isFollowing = false;			//	used to determine if the prefab is currently following a gameobject
 	public bool pfxDestroyOnComplete = true;
 	
 	
 	
-//	”--------------------GETTERS/SETTERS--------------------
+//	--------------------GETTERS/SETTERS--------------------
 	public GameObject FollowObject
 	{
 		get { return _followObject; }
@@ -35,19 +35,19 @@ public class PFXController : FTObject
 		}
 	}
 	
-//	”--------------------UNITY FUNCS--------------------
+//	--------------------UNITY FUNCS--------------------
 	// Update is called once per frame
 	void Update()
 	{				
-		//	”used to keep the particle following the player
+		//	used to keep the particle following the player
 		if(followPlayer)
 		{
-			//	”keep following the player
+			//	keep following the player
 			if(FTCore.Instance.Time < _followTime)
 			{
 				transform.position = GameManager.Instance.Player.transform.position;
 								
-				//	”deal with if there are constant emitters, ie. limited/unlimited emitters that are continually spawning particles while the object is alive
+				//	deal with if there are constant emitters, ie. limited/unlimited emitters that are continually spawning particles while the object is alive
 				foreach(ParticleEmitter pe in _constantEmitters)
 				{
 					pe.Emit();
@@ -83,7 +83,7 @@ public class PFXController : FTObject
 		}
 	}
 	
-//	”--------------------FUNCTIONS--------------------
+//	--------------------FUNCTIONS--------------------
 	public void EndFollow()
 	{
 		// Cuts following short; the destroy time set in InitialisePFX is left as it is.
@@ -135,7 +135,7 @@ public class PFXController : FTObject
 		this.transform.localRotation = rotAmount;		
 	}
 	
-	//	” use localVelocity to lock the particle to the direction it needs to travel in, so it doesnt follow the rotation of the player
+	//	 use localVelocity to lock the particle to the direction it needs to travel in, so it doesnt follow the rotation of the player
 	public void SetLocalVelocity(Vector3 localVel)
 	{
 		foreach(ParticleEmitter pfxEmitter in _constantEmitters)
