@@ -11,7 +11,7 @@ public class TrackRelativeTo : MonoBehaviour {
 	
 	private Transform _transform;
 	private Transform _targetTransform;
-	private TextureTicker _textTicker;
+	private TextureTicker _textureTicker;
 	private bool _hasWinked;
 
 	void Awake ()
@@ -28,7 +28,7 @@ public class TrackRelativeTo : MonoBehaviour {
 			target = GameManager.Instance.Player.gameObject;	
 		}
 
-		_textTicker = gameObject.GetComponent<TextureTicker> ();
+		_textureTicker = gameObject.GetComponent<TextureTicker> ();
 
 		_targetTransform = target.transform;
 	}
@@ -41,12 +41,12 @@ public class TrackRelativeTo : MonoBehaviour {
 		
 		_transform.position = pos;
 		
-		if (_textTicker != null) {
+		if (_textureTicker != null) {
 			if (GameManager.Instance.Player.IsUnderwater == false) {
 				// _hasWinked is cleared only while underwater, so the ticker fires once per
 				// surfacing, not every frame above water.
 				if (!_hasWinked) {
-					_textTicker.PlayTicker ();
+					_textureTicker.PlayTicker ();
 					_hasWinked = true;
 				}
 			} else {
