@@ -71,8 +71,8 @@ public class SoundBoardsListener : MonoBehaviour
             if(con)
             {
                 //make sure kill floor gets turned off when the boss is destroyed
-                GameObject Bounds = GameObject.FindWithTag("EnemyBounds");
-                Bounds.SetActiveRecursively(false);
+                GameObject enemyBounds = GameObject.FindWithTag("EnemyBounds");
+                enemyBounds.SetActiveRecursively(false);
 
                 con.enemyExplosions.ShowExplosions(target.transform.position, con.explosionObject, con.enemyDeathCam);
             }
@@ -112,7 +112,7 @@ public class SoundBoardsListener : MonoBehaviour
         
         SoundBoardMessage con = collectible.GetComponent<SoundBoardMessage>();
     	// The destroy board still shows on repeat hits of collected items.
-    	if(con && con && con.destroy)
+    	if(con && con.destroy)
     	{
         	con.destroy.InitialiseSoundBoard(collectible.transform.position, con.overrideDestroyGraphic);
         }
