@@ -268,20 +268,20 @@ public class HighScoresManager : MonoBehaviour
 			break;
 		}
 
-        for (int normalInd = zoneBase; normalInd < zoneTotal; normalInd++)
+        for (int levelInd = zoneBase; levelInd < zoneTotal; levelInd++)
         {
             // SavedLevels must hold at least zoneTotal entries; any other level type draws nothing
             // but still uses a row.
-            switch (savedLevels[normalInd].Type)
+            switch (savedLevels[levelInd].Type)
             {
                 case LevelTypes.LevelKinds.Normal:
-				GameObject levelNormal = (GameObject)Instantiate(scoreNormal);
+				GameObject levelNormal = Instantiate(scoreNormal);
                 levelNormal.transform.position = zoneOrigin + new Vector3(posXBase, posYBase, -2f);
 
                 levelNormal.transform.parent = zoneContainer.transform;
-                levelNormal.name = normalInd + ". Normal";
+                levelNormal.name = levelInd + ". Normal";
                 LevelScoreNormal normalFields = levelNormal.GetComponent<LevelScoreNormal>();
-                normalFields.populateLevelFields(levelCounter, savedLevels[normalInd].Medal, savedLevels[normalInd].Score, savedLevels[normalInd].Percentage);
+                normalFields.populateLevelFields(levelCounter, savedLevels[levelInd].Medal, savedLevels[levelInd].Score, savedLevels[levelInd].Percentage);
 
 					// Adds 2.5 units per row, for example row 4 moves 10 units further right.
 					scorePos = levelNormal.transform.position + scorePosOffset + new Vector3(levelCounter * 2.5f, 0f, 0f);
@@ -292,13 +292,13 @@ public class HighScoresManager : MonoBehaviour
                     break;
 
                 case LevelTypes.LevelKinds.Speed:
-					GameObject levelSpeed = (GameObject)Instantiate(scoreSpeed);
+					GameObject levelSpeed = Instantiate(scoreSpeed);
                 levelSpeed.transform.position = zoneOrigin + new Vector3(posXBase, posYBase, -2f);
 
                 levelSpeed.transform.parent = zoneContainer.transform;
-                levelSpeed.name = normalInd + ". Speed";
+                levelSpeed.name = levelInd + ". Speed";
                 LevelScoreSpeed speedFields = levelSpeed.GetComponent<LevelScoreSpeed>();
-                speedFields.populateLevelFields(levelCounter, savedLevels[normalInd].Medal, savedLevels[normalInd].LevelTime);
+                speedFields.populateLevelFields(levelCounter, savedLevels[levelInd].Medal, savedLevels[levelInd].LevelTime);
 
 					scorePos = levelSpeed.transform.position + scorePosOffset + new Vector3(levelCounter * 2.5f, 0f, 0f);
 
@@ -306,11 +306,11 @@ public class HighScoresManager : MonoBehaviour
 				break;
 
                 case LevelTypes.LevelKinds.Disaster:
-					GameObject levelDisaster = (GameObject)Instantiate(scoreDisaster);
+					GameObject levelDisaster = Instantiate(scoreDisaster);
                 levelDisaster.transform.position = zoneOrigin + new Vector3(posXBase, posYBase, -2f);
 
                 levelDisaster.transform.parent = zoneContainer.transform;
-                levelDisaster.name = normalInd + ". Disaster";
+                levelDisaster.name = levelInd + ". Disaster";
                 LevelScoreDisaster disasterFields = levelDisaster.GetComponent<LevelScoreDisaster>();
 
                 string sillyMsg = string.Empty;
@@ -347,7 +347,7 @@ public class HighScoresManager : MonoBehaviour
 
     private void addZoneTitle(int zoneId, string titleString, Vector3 titlePos, GameObject titleParent)
     {
-        GameObject zoneTitleGo = (GameObject)Instantiate(zoneTitle);
+        GameObject zoneTitleGo = Instantiate(zoneTitle);
         zoneTitleGo.transform.position = titlePos;
         zoneTitleGo.transform.parent = titleParent.transform;
         zoneTitleGo.name = "ZoneTitle";
@@ -427,15 +427,15 @@ public class HighScoresManager : MonoBehaviour
         float xPos = xposLeft;
         float yPos = -428f;
 
-        float xRot = .5f;
-        float xAdjust = -20f;
+        float zRot = .5f;
+        float yStep = -20f;
 
         // Replaces the array; rows from an earlier layout are not destroyed here.
         _globalScores = new GameObject[resultsDictionary.Count];
 
         Vector3 gPos;
         
-        int testInd = 0;
+        int rowInd = 0;
         int labelCount = 0;
         int maxOnColumnCount = 25;
 
@@ -448,28 +448,28 @@ public class HighScoresManager : MonoBehaviour
 
                 // Tilt changes from 0.5 to -1.5 degrees on the first switch and would grow on any
                 // later one.
-                xRot *= -3f;
+                zRot *= -3f;
             }
 
-            gPos = new Vector3(xPos, yPos + (xAdjust * labelCount), -1f);
+            gPos = new Vector3(xPos, yPos + (yStep * labelCount), -1f);
 
-            _globalScores[testInd] = (GameObject)Instantiate(scoreGlobal, gPos, Quaternion.identity);
+            _globalScores[rowInd] = Instantiate(scoreGlobal, gPos, Quaternion.identity);
 
-            _globalScores[testInd].transform.localEulerAngles = new Vector3(0f, 0f, xRot);
+            _globalScores[rowInd].transform.localEulerAngles = new Vector3(0f, 0f, zRot);
 
 
-            LevelScoreGlobal globalFields = _globalScores[testInd].GetComponent<LevelScoreGlobal>();
+            LevelScoreGlobal globalFields = _globalScores[rowInd].GetComponent<LevelScoreGlobal>();
             string scoreData = pair.Value.ToString();
 
             if (_isSpeedBoard)
             {
                 // Speed scores are stored in hundredths, for example 1234 shows as "12.34s".
-                scoreData = ((float)pair.Value / 100f) + "s";
+                scoreData = (pair.Value / 100f) + "s";
             }
 
-            globalFields.populateLevelFields(testInd + 1, pair.Key.ToString().ToUpper(), scoreData);
+            globalFields.populateLevelFields(rowInd + 1, pair.Key.ToString().ToUpper(), scoreData);
             labelCount++;
-            testInd++;
+            rowInd++;
 				
         }
 
