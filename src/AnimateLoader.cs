@@ -49,7 +49,7 @@ public class AnimateLoader : MonoBehaviour
         // The int range excludes its upper bound, so this yields 0 to Length-1.
         int fishInd = UnityEngine.Random.Range(0, fishPrefabs.Length);
 
-        _wiseFish = (GameObject)Instantiate(fishPrefabs[fishInd]);
+        _wiseFish = Instantiate(fishPrefabs[fishInd]);
 
         // specific for the intro level
         if (SceneManager.GetActiveScene().name == "Intro" ||

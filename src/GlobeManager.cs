@@ -264,17 +264,17 @@ public class GlobeManager : MonoBehaviour
 		// _zoneIndex changes only here, so during the two-stage rotations it still holds the old
 		// zone until the first tween completes.
 		_zoneIndex = (int)paramsObj["zInd"];
-		float tym = (float)paramsObj["time"];
+		float rotateTime = (float)paramsObj["time"];
 
 		Debug.Log ("_zoneIndex = " + _zoneIndex);
-		Debug.Log ("time = " + tym);
+		Debug.Log ("time = " + rotateTime);
 		Hashtable pObj = new Hashtable();
 		pObj.Add("showZoneMaterial", true);
 
 		Hashtable rotateObj = new Hashtable();
 		rotateObj.Add("rotation", _zoneRotations[_zoneIndex]);
 		rotateObj.Add("easetype", easeTypeZoneRotate);
-		rotateObj.Add("time", tym);
+		rotateObj.Add("time", rotateTime);
 		rotateObj.Add("oncompletetarget", gameObject);
 		rotateObj.Add("oncompleteparams", pObj);
 		rotateObj.Add("oncomplete", "showZoneInfo");
@@ -528,9 +528,9 @@ public class GlobeManager : MonoBehaviour
 
 	public void showLevelParticleFx ()
 	{
-		GameObject ld = (GameObject)Instantiate(levelUnlockedEffect, _currDotsZone[_levelIndex].transform.position, _currDotsZone[_levelIndex].transform.rotation);
+		GameObject effect = Instantiate(levelUnlockedEffect, _currDotsZone[_levelIndex].transform.position, _currDotsZone[_levelIndex].transform.rotation);
 		// Parented to the dot's holder so the effect turns along with the globe.
-		ld.transform.parent = _currDotsZone[_levelIndex].transform.parent;
+		effect.transform.parent = _currDotsZone[_levelIndex].transform.parent;
 		highlightLevelDot ();
 
 		AudioEffectSource.PlayOneShot (levelUnlockedAudio);
@@ -541,7 +541,7 @@ public class GlobeManager : MonoBehaviour
 		Vector3 pos = transform.position;
 		// Moved 250 units along negative Z from the globe centre.
 		pos.z -= 250;
-		GameObject ld = (GameObject)Instantiate(zoneUnlockedEffect, pos, Quaternion.identity);
+		Instantiate(zoneUnlockedEffect, pos, Quaternion.identity);
 
 		AudioEffectSource.PlayOneShot(zoneUnlockedAudio);
 	}
