@@ -635,7 +635,6 @@ public class HudManager : MonoBehaviour {
 		// transform.
 		yield return new WaitForSeconds(0.1f);
 		starsObject.transform.localScale = _origStarScale;
-		Vector3 bounceUp = Vector3.Scale(_origStarScale, new Vector3(10f, 10, 10f));
 
 		starsObject.GetComponent<RectTransform>().DOMove(new Vector3(600f,400f,0f), 1);
 		Tween scaleTween = starsObject.GetComponent<RectTransform>().DOScale(new Vector3(0.6f,0.6f,0.6f), 1);
@@ -716,7 +715,7 @@ public class HudManager : MonoBehaviour {
 		
 		_hoopState = HoopState.AllGot;
 		
-		AudioMessage msg = AudioPlaySingleVol(hoopsGotAudio, 1f);
+		AudioPlaySingleVol(hoopsGotAudio, 1f);
 		
 		if (_allCollectedPrizeUp)
 			FadeStarOut();
@@ -731,7 +730,6 @@ public class HudManager : MonoBehaviour {
 	public IEnumerator AllHoopsUpDelay() {
 		yield return new WaitForSeconds(0.1f);
 		hoopObject.transform.localScale = _origHoopScale;
-		Vector3 bounceUp = Vector3.Scale(_origHoopScale, new Vector3(8f, 8, 8f));
 		
 		hoopObject.GetComponent<RectTransform>().DOMove(new Vector3(600f,400f,0f), 1);
 		Tween scaleTween = hoopObject.GetComponent<RectTransform>().DOScale(new Vector3(0.6f,0.6f,0.6f), 1);
@@ -807,8 +805,6 @@ public class HudManager : MonoBehaviour {
 	}
 
 	public void BounceMedalUp() {
-		Vector3 bounceUp = Vector3.Scale(_origMedalScale,new Vector3(6f, 6f, 6f));
-
 		medalObject.transform.localScale = Vector3.zero;
 		Tween tween = medalObject.GetComponent<RectTransform>().DOMove(new Vector3(600f,400f,0f), 0.2f);
 		tween.SetEase(Ease.InOutSine);
@@ -936,7 +932,7 @@ public class HudManager : MonoBehaviour {
 		_comboShowing = false;		
 	}
 	
-	public void ShowAlertMessage(string comboMsg, Color msgColor, float flashTime) {
+	public void ShowAlertMessage(string alertMsg, Color msgColor, float flashTime) {
 		if (_comboShowing) {
 			// Alert text starts transparent so the combo fade-out does not overlap a visible
 			// alert.
@@ -952,7 +948,7 @@ public class HudManager : MonoBehaviour {
 		
 		_lastAlertState = _alertState;
 		_alertShowing = true;
-		alertMessage.text = comboMsg;
+		alertMessage.text = alertMsg;
 		alertMessage.color = msgColor;
 		FTCore.Instance.VignetteMaterial.color = msgColor;
 		Color tempColor = alertMessage.color;
