@@ -660,10 +660,10 @@ public class MainMenuManager : MonoBehaviour
 					// On the charity page, a select press raycasts from the mouse position and
 					// opens the donation page only when the hit collider is named "Pangea".
 					Ray ray = GameObject.FindWithTag("MainCamera").GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
-                    RaycastHit outRay;
-					if (Physics.Raycast(ray, out outRay, 10000f)) 
+                    RaycastHit hit;
+					if (Physics.Raycast(ray, out hit, 10000f)) 
 					{
-						if (outRay.collider.name == "Pangea") 
+						if (hit.collider.name == "Pangea") 
 						{
 							Application.OpenURL("https://www.pangeaseed.foundation/donate/");
 						}
@@ -1154,7 +1154,6 @@ public class MainMenuManager : MonoBehaviour
 		{
 			fadeOutMenu();
 			AudioPlaySingle(AudioZoomIn);				
-			int lastUnlockedZoneIndex = StatsManager.Instance.Zone;
 			AudioPlaySingle(AudioZoomIn);
 			ZoomInOnGlobe();		
 			_menuPlayState = MenuPlayStates.Transition;
@@ -1502,14 +1501,14 @@ public class MainMenuManager : MonoBehaviour
 		
 		iTween.MoveTo(MenuCamGo, zParams);
 
-		Hashtable yParameters = new Hashtable();
-        yParameters.Add("alpha", 1);
-        yParameters.Add("amount", 0);
-        yParameters.Add("easetype", easeTypeZoomIn);
-        yParameters.Add("time", zoomDownTime * 2);
-        yParameters.Add("oncomplete", "loadLevel");
-        yParameters.Add("oncompletetarget", gameObject);
-        iTween.FadeFrom(levInfoScreen, yParameters);
+		Hashtable fadeParams = new Hashtable();
+        fadeParams.Add("alpha", 1);
+        fadeParams.Add("amount", 0);
+        fadeParams.Add("easetype", easeTypeZoomIn);
+        fadeParams.Add("time", zoomDownTime * 2);
+        fadeParams.Add("oncomplete", "loadLevel");
+        fadeParams.Add("oncompletetarget", gameObject);
+        iTween.FadeFrom(levInfoScreen, fadeParams);
         levInfoScreen.active = true;
     }
 
@@ -1532,7 +1531,7 @@ public class MainMenuManager : MonoBehaviour
     IEnumerator loadLevel()
     {
 		menuHolder.SetActive(false);
-        string loadLevel = _globeManager.LevelDot.name;
+        string levelName = _globeManager.LevelDot.name;
 
 		// pop back from menu screen before loading next level
 		if (FTScreenManager.Instance.GetInFocus().gameObject != gameObject)
@@ -1540,7 +1539,7 @@ public class MainMenuManager : MonoBehaviour
 	        yield return StartCoroutine(FTScreenManager.Instance.Pop(true, false));
 		}
 
-        FTCore.Instance.LoadScene(loadLevel, null);
+        FTCore.Instance.LoadScene(levelName, null);
 
         yield return StartCoroutine(FTScreenManager.Instance.Pop(true));        
     }
