@@ -312,15 +312,13 @@ public class SplashScreens : MonoBehaviour
 
     void Countdown()
     {
-        int currentSplash = _currentSplash;
         // Absolute change time: at Time.time 10 with a splash time of 5, the change happens at 15.
-        _splashChangeTime = Time.time + splashTimes[currentSplash];
+        _splashChangeTime = Time.time + splashTimes[_currentSplash];
     }
 
     void FadeOutCountdown()
     {
-        int currentSplash = _currentSplash;
-        _splashFadeTime = Time.time + splashTimes[currentSplash] - FADE_OUT_TIME;
+        _splashFadeTime = Time.time + splashTimes[_currentSplash] - FADE_OUT_TIME;
     }
     void FadeOutMovie()
     {
