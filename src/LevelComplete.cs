@@ -274,13 +274,12 @@ public class LevelComplete : MonoBehaviour
             
             if(_haveUnlockedZone)
             {
-                int next_zone = statsMan.Zone + 1;
-                statsMan.SaveZoneUnlock(next_zone);
+                int nextZone = statsMan.Zone + 1;
+                statsMan.SaveZoneUnlock(nextZone);
                 
-                string nextLevel = string.Empty;
                 // Points the continue path at the first level of the new zone. Zone 4 leads to the
                 // ending.
-                switch( next_zone )
+                switch( nextZone )
                 {
                     case 1:
                         GameManager.Instance.LevelSettings.nextLevel = "2.0";

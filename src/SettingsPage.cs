@@ -99,14 +99,14 @@ public class SettingsPage : MonoBehaviour
             sfxTrans.localScale = musicTrans.localScale = new Vector3(1.1f, 1.1f, 1.1f);
 
             Vector2 posSfx = sfxTrans.anchoredPosition;
-            Vector2 posMsic = musicTrans.anchoredPosition;
+            Vector2 posMusic = musicTrans.anchoredPosition;
 
             posSfx.y -= 10.0f;
             posSfx.x += 10.0f;
             sfxTrans.anchoredPosition = posSfx;
 
-            posMsic.y += 13.0f;
-            musicTrans.anchoredPosition = posMsic;
+            posMusic.y += 13.0f;
+            musicTrans.anchoredPosition = posMusic;
 
         }
 

@@ -111,13 +111,13 @@ public class StandardButton : Button {
 		// the inspector has no effect.
 		_buttonBg.GetComponent<Image>().color = new Color(0.0F, 0.6F, 0.7F);
 
-		var _sfxLevel = StatsManager.Instance.SfxLevel;
+		var sfxLevel = StatsManager.Instance.SfxLevel;
 		
 		if (_audioManager != null) 
 		{
 			// The highlight sound is skipped in any scene whose name contains a dot.
 			if(SceneManager.GetActiveScene().name.IndexOf(".") == -1){
-				_audioManager.Play(AudioHighlight, Camera.main.transform.position, _sfxLevel, 1f,false);
+				_audioManager.Play(AudioHighlight, Camera.main.transform.position, sfxLevel, 1f,false);
 			}
 		}
 	}
