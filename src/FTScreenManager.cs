@@ -29,7 +29,7 @@ public class FTScreenManager : FTObject
             this._fallbackScreen = value;
             if (value != null)
             {
-                FTObject.BroadcastAllFTO("OnNewFallbackScreen", (object) value);
+                FTObject.BroadcastAllFTO("OnNewFallbackScreen", value);
             }
         }
     }
