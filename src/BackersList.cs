@@ -16,7 +16,7 @@ public class BackersList : MonoBehaviour
 	#region monobehaviour overrides 
 	void Start () 
 	{
-        // Columns hold 25, 24, 26, 27 and 20 names, numbered 001 to 147 in order across the
+        // Columns hold 25, 24, 26, 25, 27 and 20 names, numbered 001 to 147 in order across the
         // columns.
         BackersTextOne.Text = "Backer 001\nBacker 002\nBacker 003\nBacker 004\nBacker 005\nBacker 006\nBacker 007\nBacker 008\nBacker 009\nBacker 010\nBacker 011\nBacker 012\nBacker 013\nBacker 014\nBacker 015\nBacker 016\nBacker 017\nBacker 018\nBacker 019\nBacker 020\nBacker 021\nBacker 022\nBacker 023\nBacker 024\nBacker 025";
         BackersTextTwo.Text = "Backer 026\nBacker 027\nBacker 028\nBacker 029\nBacker 030\nBacker 031\nBacker 032\nBacker 033\nBacker 034\nBacker 035\nBacker 036\nBacker 037\nBacker 038\nBacker 039\nBacker 040\nBacker 041\nBacker 042\nBacker 043\nBacker 044\nBacker 045\nBacker 046\nBacker 047\nBacker 048\nBacker 049";

@@ -141,8 +141,8 @@ public class BindMenu : MonoBehaviour
             }
             else if (_inputManager.GetButtonDown(InputManager.Controls.UISelect))
             {
-                // Relies on SelectedItem being in range; it stays -1 until the invoked reset runs,
-                // and that case would throw here.
+                // The setter refuses -1, so _selectedItem stays in range; until the invoked reset
+                // runs it still holds the last selection.
                 MenuButtons[_selectedItem].Pressed();
                 switch (_menuItems[_selectedItem])
                 {
