@@ -112,7 +112,7 @@ public class GlobeManager : MonoBehaviour
 		_zoneRotations [2] = new Vector3 (49, 334, 40);
 		_zoneRotations [3] = new Vector3 (4, 271, 89);
 
-		_zone1DotRots = new Vector3[8];
+		_zone1DotRots = new Vector3[ZONE_LEVELS];
 		_zone1DotRots [0] = new Vector3 (350, 228, 17);
 		_zone1DotRots [1] = new Vector3 (346, 227, 12);
 		_zone1DotRots [2] = new Vector3 (344, 248, 12);
@@ -122,7 +122,7 @@ public class GlobeManager : MonoBehaviour
 		_zone1DotRots [6] = new Vector3 (330, 198, 18);
 		_zone1DotRots [7] = new Vector3 (339, 210, 31);
 
-		_zone2DotRots = new Vector3[8];
+		_zone2DotRots = new Vector3[ZONE_LEVELS];
 		_zone2DotRots [0] = new Vector3 (32, 197, 78);
 		_zone2DotRots [1] = new Vector3 (60, 120, 50);
 		_zone2DotRots [2] = new Vector3 (55, 116, 64);
@@ -132,7 +132,7 @@ public class GlobeManager : MonoBehaviour
 		_zone2DotRots [6] = new Vector3 (28, 191, 86);
 		_zone2DotRots [7] = new Vector3 (58, -210, -263);
 
-		_zone3DotRots = new Vector3[8];
+		_zone3DotRots = new Vector3[ZONE_LEVELS];
 		_zone3DotRots [0] = new Vector3 (352, 349, 47);
 		_zone3DotRots [1] = new Vector3 (22, 2, 44);
 		_zone3DotRots [2] = new Vector3 (34, 10, 34);
@@ -142,7 +142,7 @@ public class GlobeManager : MonoBehaviour
 		_zone3DotRots [6] = new Vector3 (31, 319, 23);
 		_zone3DotRots [7] = new Vector3 (10, 323, 20);
 
-		_zone4DotRots = new Vector3[8];
+		_zone4DotRots = new Vector3[ZONE_LEVELS];
 		_zone4DotRots [0] = new Vector3 (353, 294, 91);
 		_zone4DotRots [1] = new Vector3 (13, 296, 76);
 		_zone4DotRots [2] = new Vector3 (25, 268, 66);
