@@ -528,7 +528,7 @@ public class GlobeManager : MonoBehaviour
 
 	public void showLevelParticleFx ()
 	{
-		GameObject effect = Instantiate(levelUnlockedEffect, _currDotsZone[_levelIndex].transform.position, _currDotsZone[_levelIndex].transform.rotation);
+		GameObject effect = (GameObject)Instantiate(levelUnlockedEffect, _currDotsZone[_levelIndex].transform.position, _currDotsZone[_levelIndex].transform.rotation);
 		// Parented to the dot's holder so the effect turns along with the globe.
 		effect.transform.parent = _currDotsZone[_levelIndex].transform.parent;
 		highlightLevelDot ();

@@ -453,7 +453,7 @@ public class HighScoresManager : MonoBehaviour
 
             gPos = new Vector3(xPos, yPos + (yStep * labelCount), -1f);
 
-            _globalScores[rowInd] = Instantiate(scoreGlobal, gPos, Quaternion.identity);
+            _globalScores[rowInd] = (GameObject)Instantiate(scoreGlobal, gPos, Quaternion.identity);
 
             _globalScores[rowInd].transform.localEulerAngles = new Vector3(0f, 0f, zRot);
 
